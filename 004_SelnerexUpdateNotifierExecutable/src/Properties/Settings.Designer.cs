@@ -1,0 +1,17 @@
+using System.CodeDom.Compiler;
+using System.Configuration;
+
+
+namespace Selnerex.UpdateNotifier.Executable.Properties
+{
+    [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.6.0.0")]
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static Settings defaultInstance = ((Settings)(Synchronized(new Settings())));
+
+        public static Settings Default
+        {
+            get { return defaultInstance; }
+        }
+    }
+}
