@@ -331,6 +331,60 @@ public partial class App : PrismApplication
     }
 
 
+    /// <summary>
+    /// Registers the engine bridge, the account service, the program's own services and the
+    /// dialogs that IDialogService.ShowDialog opens by name.
+    /// </summary>
+    protected override void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        containerRegistry.RegisterSingleton<IBackendCommunicator, Services.DLLCommunicator.BackendCommunicator>();
+        containerRegistry.RegisterSingleton<IEliteBackend, EliteBackend>();
+        containerRegistry.RegisterSingleton<IDaldaTroConfiguration, Factories.DaldaTroConfiguration>();
+        containerRegistry.RegisterSingleton<IDaldaTroResourceManager, Factories.DaldaTroResourceManager>();
+        containerRegistry.RegisterSingleton<ICommonPopupDialogFactory, Factories.CommonPopupDialogFactory>();
+        containerRegistry.RegisterSingleton<IDialogManagerService, DialogManagerService>();
+        containerRegistry.RegisterSingleton<IUserLoginService, UserLoginService>();
+        containerRegistry.RegisterSingleton<IIdentityService, IdentityService>();
+        containerRegistry.RegisterSingleton<IDownloadReportService, DownloadReportService>();
+        containerRegistry.RegisterSingleton<DaldaTroViewModel>();
+
+        containerRegistry.Register<Interfaces.ViewModels.IScanningViewModel, ScanningViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IQuickScanViewModel, QuickScanViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IScanningProcessViewModel, ScanningProcessViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IScanReportViewModel, ScanReportViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IScanHistoryViewModel, ScanHistoryViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.ISettingsViewModel, SettingsViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IToolsViewModel, ToolsViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IThreatViewModel, ThreatViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.ILiveUpdateViewModel, LiveUpdateViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IProductInfoViewModel, ProductInfoViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IPrivacyViewModel, PrivacyViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IPerformanceViewModel, PerformanceViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IProfileViewModel, ProfileViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IIdentityViewModel, IdentityViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IIdentityActivateViewModel, IdentityActivateViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IOptionsViewModel, OptionsViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.ILoginViewModel, LoginViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IExtensionsViewModel, ExtensionsViewModel>();
+        containerRegistry.Register<Interfaces.ViewModels.IUSBManagerPopupViewModel, USBManagerPopupViewModel>();
+
+        containerRegistry.RegisterDialog<LoginMessage, LoginMessageViewModel>();
+        containerRegistry.RegisterDialog<EmailLoginView, EmailLoginViewModel>();
+        containerRegistry.RegisterDialog<EmailVerificationView, EmailVerificationViewModel>();
+        containerRegistry.RegisterDialog<EmailWelcomeView, EmailWelcomeViewModel>();
+        containerRegistry.RegisterDialog<AccountCreateView, AccountCreateViewModel>();
+        containerRegistry.RegisterDialog<CheckEmailView, CheckEmailViewModel>();
+        containerRegistry.RegisterDialog<ForgotPasswordView, ForgotPasswordViewModel>();
+        containerRegistry.RegisterDialog<ResetPasswordView, ResetPasswordViewModel>();
+        containerRegistry.RegisterDialog<ErrorDialogView, ErrorDialogViewModel>();
+        containerRegistry.RegisterDialog<DiagnosticView, DiagnosticViewModel>();
+        containerRegistry.RegisterDialog<SendReportView, SendReportViewModel>();
+        containerRegistry.RegisterDialog<DownloadReportView, DownloadReportViewModel>();
+        containerRegistry.RegisterDialog<DownloadReportEndSession, DownloadReportEndSessionModel>();
+        containerRegistry.RegisterDialog<DownloadReportSuccessView, DownloadReportSuccessViewModel>();
+        containerRegistry.RegisterDialog<DownloadReportFailedView, DownloadReportFailedViewModel>();
+    }
+
     protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
     {
         moduleCatalog.AddModule<Modules.DaldaTroModule>();

@@ -10,7 +10,6 @@ using Prism.Regions;
 using DaldaTro.Interfaces.Common;
 using DaldaTro.Models.Common;
 using DaldaTro.ViewModels;
-using DaldaTro.CustomEventArgs;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;

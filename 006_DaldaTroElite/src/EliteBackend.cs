@@ -106,6 +106,102 @@ namespace DaldaTro.Elite
             return PrepareStatus(res, data);
         }
 
+        public unsafe Tuple<bool, EliteStatus> Signup(string User, string Pass)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ELITE SIGNUP");
+
+            int res;
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            fixed (byte* userPtr = cStrBytes(User))
+            fixed (byte* passPtr = cStrBytes(Pass))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteSignup((char*)userPtr, (char*)passPtr, (char*)dataPtr, 4096);
+            }
+
+            return PrepareStatus(res, data);
+        }
+
+        public unsafe Tuple<bool, EliteStatus> Login(string User, string Pass)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ELITE LOGIN");
+
+            int res;
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            fixed (byte* userPtr = cStrBytes(User))
+            fixed (byte* passPtr = cStrBytes(Pass))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteLogin((char*)userPtr, (char*)passPtr, (char*)dataPtr, 4096);
+            }
+
+            return PrepareStatus(res, data);
+        }
+
+        public unsafe Tuple<bool, EliteStatus> TokenRefresh(string Token)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ELITE TOKEN REFRESH");
+
+            int res;
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            fixed (byte* tokenPtr = cStrBytes(Token))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteTokenLogin((char*)tokenPtr, (char*)dataPtr, 4096);
+            }
+
+            return PrepareStatus(res, data);
+        }
+
+        public unsafe Tuple<bool, EliteStatus> ActivateByLicense(string License)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ACTIVATE BY LICENSE");
+
+            int res;
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            fixed (byte* licensePtr = cStrBytes(License))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteActivateByLicense((char*)licensePtr, (char*)dataPtr, 4096);
+            }
+
+            return PrepareStatus(res, data);
+        }
+
+        public unsafe bool ActivateBySharedLicense(string Email, string Pass)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ACTIVATE BY SHARED LICENSE");
+
+            int res;
+            fixed (byte* emailPtr = cStrBytes(Email))
+            fixed (byte* passPtr = cStrBytes(Pass))
+            {
+                res = EliteActivateBySharedLicense((char*)emailPtr, (char*)passPtr);
+            }
+
+            return res == 0;
+        }
+
+        public unsafe Tuple<bool, EliteStatus> ConfirmEmail(string Code)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ELITE CONFIRM EMAIL");
+
+            int res;
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            fixed (byte* codePtr = cStrBytes(Code))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteConfirmEmail((char*)codePtr, (char*)dataPtr, 4096);
+            }
+
+            return PrepareStatus(res, data);
+        }
+
         public unsafe bool ActivateByEmail(string Email)
         {
             Console.WriteLine(">>>>>>>>>> C# ACTIVATE BY EMAIL");
@@ -198,6 +294,33 @@ namespace DaldaTro.Elite
                 Console.WriteLine("ERROR: IDENTITY STATUS FAILED");
                 // A failure returns an empty string, so callers should check the flag, not the
                 // text.
+                return new Tuple<bool, string>(false, string.Empty);
+            }
+        }
+
+        public unsafe Tuple<bool, string> IdentityEnroll(string firstName, string lastName, string email)
+        {
+            Console.WriteLine(">>>>>>>>>> C# ELITE IDENTITY ENROLL");
+
+            byte[] data = Enumerable.Repeat<byte>(0, 4096).ToArray();
+
+            int res;
+            fixed (byte* firstNamePtr = cStrBytes(firstName))
+            fixed (byte* lastNamePtr = cStrBytes(lastName))
+            fixed (byte* emailPtr = cStrBytes(email))
+            fixed (byte* dataPtr = data)
+            {
+                res = EliteIdentityEnroll((char*)firstNamePtr, (char*)lastNamePtr, (char*)emailPtr, (char*)dataPtr, 4096);
+            }
+
+            if (res == 0)
+            {
+                string result = Encoding.UTF8.GetString(data).TrimEnd('\0');
+                return new Tuple<bool, string>(true, result);
+            }
+            else
+            {
+                Console.WriteLine("ERROR: IDENTITY ENROLL FAILED");
                 return new Tuple<bool, string>(false, string.Empty);
             }
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Foundation.Annotations;
-using Foundation.Common.Helpers;
-using Foundation.Common.Reflection.Utils;
 using Foundation.Composition;
 using Foundation.Rpc.Communication;
 using Foundation.Rpc.Server.Internal;

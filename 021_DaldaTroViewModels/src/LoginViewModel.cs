@@ -8,7 +8,6 @@ using DaldaTro.Interfaces.Common;
 using DaldaTro.Interfaces.Services;
 using DaldaTro.Interfaces.ViewModels;
 using DaldaTro.Models;
-using DaldaTro.Models.Backend;
 using DaldaTro.Models.Common;
 using DaldaTro.ViewModels.Base;
 using DaldaTro.Models.AVModels;

@@ -3,7 +3,6 @@ using Prism.Regions;
 using DaldaTro.Interfaces.Common;
 using DaldaTro.Interfaces.Services;
 using DaldaTro.Interfaces.ViewModels;
-using DaldaTro.Models.AVSquark;
 using DaldaTro.ViewModels.Base;
 
 namespace DaldaTro.ViewModels

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Prism.Commands;
 using DaldaTro.ViewModels.Base;
 using DaldaTro.Common;
-using DaldaTro.Common.Backend;
 using DaldaTro.Interfaces.Common;
 using DaldaTro.Interfaces.Services;
 using DaldaTro.Interfaces.ViewModels;
@@ -16,7 +15,6 @@ using DaldaTro.Models.PubSubEvents;
 using Prism.Events;
 using DaldaTro.Models.AVModels;
 using System.Diagnostics;
-using DaldaTro.Common.EliteBackend;
 
 namespace DaldaTro.ViewModels
 {
@@ -132,7 +130,7 @@ namespace DaldaTro.ViewModels
         private void OnLogOutCommand()
         {
             string title = _resourceManager.GetResourceValue("Logout_Confirmation_header");
-            string message = _resourceManager.GetResourceValue("Logout-Confirmation_Message");
+            string message = _resourceManager.GetResourceValue("Logout_Confirmation_Message");
 
             bool isOkay = _commonPopupDialogFactory.ShowConfirmationPopup(title, message, _resourceManager.GetResourceValue("Confirmation_Popup_No_Button"), _resourceManager.GetResourceValue("Confirmation_Popup_Yes_Button"), 440, 200);
 

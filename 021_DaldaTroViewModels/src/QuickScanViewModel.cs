@@ -597,7 +597,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
         private bool CanSetSchedule()
@@ -626,7 +626,7 @@ namespace DaldaTro.ViewModels
                     List<string> driveSelected = SchedulerDriveEntityList?.Where(d => d.IsSelected).Select(d => d.DriveName).ToList();
                     if (driveSelected.Count() == 0)
                     {
-                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedular_Please_ select_least_one_drive"));
+                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedular_Please__select_least_one_drive"), Models.Common.NotificationIcon.Warning);
                     }
                     else
                     {
@@ -661,7 +661,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -712,7 +712,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -739,7 +739,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -781,7 +781,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
         /// <summary>
@@ -808,7 +808,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -840,7 +840,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -875,7 +875,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -887,7 +887,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -905,7 +905,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -923,7 +923,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
 
@@ -1041,7 +1041,7 @@ namespace DaldaTro.ViewModels
             }
             catch (System.Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, Models.Common.NotificationIcon.Error);
             }
         }
         private void ReadUIVisibilitySettings()

@@ -11,7 +11,6 @@ using DaldaTro.Interfaces.Services;
 using DaldaTro.Interfaces.ViewModels;
 using DaldaTro.Models.AVModels;
 using DaldaTro.Models.Common;
-using DaldaTro.Models.EventModels;
 using DaldaTro.Models.PubSubEvents;
 using DaldaTro.ViewModels.Base;
 

@@ -6,20 +6,16 @@ using System;
 using DaldaTro.Diagnostics.Interfaces;
 using DaldaTro.Diagnostics.Interfaces.Common;
 using DaldaTro.Diagnostics.Interfaces.ViewModels;
-using DaldaTro.Diagnostics.Interfaces.WorkFlow.ReceiveVideo;
 using DaldaTro.Diagnostics.Models;
 using DaldaTro.Diagnostics.Models.AVModels;
 using DaldaTro.Diagnostics.Models.Common;
 using DaldaTro.Diagnostics.Models.PubSubEvents;
-using DaldaTro.Diagnostics.Models.WorkFlow.ReceiveVideo;
 
 namespace DaldaTro.Diagnostics.ViewModels
 {
     using Prism.Regions;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using DaldaTro.Diagnostics.Models.Generator;
-    using DaldaTro.Diagnostics.Models.Video;
     using static DaldaTro.Diagnostics.Models.Ticket.UdSupportReport;
 
     /// <summary>

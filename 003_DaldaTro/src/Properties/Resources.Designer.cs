@@ -384,6 +384,15 @@ namespace DaldaTro.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Your e-mail address has been registered. Please check your inbox.
+        /// </summary>
+        public static string Email_Registered {
+            get {
+                return ResourceManager.GetString("Email_Registered", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to This email is taken..
         /// </summary>
         public static string Email_Taken {

@@ -60,7 +60,7 @@ namespace DaldaTro.Factories
                 case NotificationIcon.Error:
                     imageType = MessageBoxImage.Error;
                     break;
-                case NotificationIcon.Exclamation:
+                case NotificationIcon.Exclaimation:
                     imageType = MessageBoxImage.Exclamation;
                     break;
                 case NotificationIcon.Question:

@@ -9,9 +9,10 @@ namespace DaldaTro.Diagnostics.Models.Diagnostic
     class DiagnosticsConstants
     {
         /// <summary>
-        /// Endpoint for the India region; other regions use a different host.
+        /// Endpoint for the India region by default; other regions use a different host. It is the
+        /// DiagnosticsApiUrl setting of the program's configuration file.
         /// </summary>
-        public const string ApiUrl = "https://in.appcenter.ms/logs?Api-Version=1.0.0";      // This URL is for India region App Center
+        public static string ApiUrl => Properties.Settings.Default.DiagnosticsApiUrl;
 
         /// <summary>
         /// Sent as the "app-secret" header; the service rejects posts whose secret does not match

@@ -18,6 +18,8 @@ namespace Foundation.AuraPlatform.Auth
 
         protected static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
+        protected const string HttpApiKeyAuthTokenType = "ApiKey";
+
         #endregion
 
         #region Fields

@@ -7,5 +7,9 @@ namespace DaldaTro.Models.AVModels
     {   
         public string EventName { get; set; }
         public bool EventValue { get; set; }
+        /// <summary>
+        /// Optional payload, such as the view that raised the flag.
+        /// </summary>
+        public object Data { get; set; }
     }
 }

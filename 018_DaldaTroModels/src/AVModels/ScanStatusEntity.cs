@@ -69,6 +69,7 @@ namespace DaldaTro.Models.AVModels
             {
                 SetProperty(ref _scanPath, value);
                 RaisePropertyChanged(nameof(ScanDisplayStatus));
+                RaisePropertyChanged(nameof(ScanElapsedTime));
             }
         }
 
@@ -82,6 +83,15 @@ namespace DaldaTro.Models.AVModels
         {
             get { return _scanStartTime; }
             set { SetProperty(ref _scanStartTime, value); }
+        }
+
+        /// <summary>
+        /// Computed on each read and refreshed only when ScanPath changes; before ScanStartTime is
+        /// set it counts from DateTime.MinValue.
+        /// </summary>
+        public TimeSpan ScanElapsedTime
+        {
+            get { return DateTime.Now - ScanStartTime; }
         }
 
         /// <summary>

@@ -15,6 +15,10 @@ namespace DaldaTro.Models.Common
         HeuristicScanML,
         CookiesScan,
         EnableGamingMode,
-        ActiveMonitor
+        ActiveMonitor,
+        /// <summary>
+        /// Count of the flags above: the length of the array exchanged with the engine.
+        /// </summary>
+        MAX_NO_OF_ADV_FLAG
     }
 }

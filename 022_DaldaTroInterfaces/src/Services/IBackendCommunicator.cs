@@ -68,7 +68,7 @@ namespace DaldaTro.Interfaces.Services
         /// Only scanType is required; customFilePath is read only for scans that target a given
         /// path.
         /// </summary>
-        void StartScan(TYPE_OF_SCAN scanType, ENUM_SCAN_CONDITION scanCondition = ENUM_SCAN_CONDITION.NOT_RUNNING_CONDITION, bool isDeepScan = false, bool isCriticalScan = false, bool isShutdownFinish = false, string customFilePath = "");
+        void StartScan(TYPE_OF_SCAN scanType, ENUM_SCAN_CONDITION scanCondition = ENUM_SCAN_CONDITION.ENUM_SC_DO_NOT_RUN_SCAN, bool isDeepScan = false, bool isCriticalScan = false, bool isShutdownFinish = false, string customFilePath = "");
 
         void LaunchUI();
 

@@ -1,0 +1,18 @@
+namespace DaldaTro.Models.ComModels
+{
+    #region Namespaces
+
+    using System.Runtime.InteropServices;
+
+    #endregion Namespaces
+
+    /// <summary>
+    ///     Application on the white list
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    public struct WhiteListedApps
+    {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+        public string WhiteApplicationPath;
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The identity protection activation view.
+    /// </summary>
+    public interface IIdentityActivateViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The options view.
+    /// </summary>
+    public interface IOptionsViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The performance view.
+    /// </summary>
+    public interface IPerformanceViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The privacy view.
+    /// </summary>
+    public interface IPrivacyViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The history of finished scans.
+    /// </summary>
+    public interface IScanHistoryViewModel
+    {
+    }
+}

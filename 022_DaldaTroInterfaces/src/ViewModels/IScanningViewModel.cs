@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The scanning view.
+    /// </summary>
+    public interface IScanningViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DaldaTro.Interfaces.ViewModels
+{
+    /// <summary>
+    /// The tools view (USB manager, app lists, crypt monitor).
+    /// </summary>
+    public interface IToolsViewModel
+    {
+    }
+}

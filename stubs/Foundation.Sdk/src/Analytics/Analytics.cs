@@ -1,0 +1,102 @@
+// Stands in for Foundation.Analytics of the maker's SDK (Google Analytics parameters, their
+// appenders and the client identification), which is not available.
+using System;
+using System.Collections.Generic;
+using Foundation.Analytics.GA.Appender;
+using Foundation.Analytics.GA.Parameters;
+using Foundation.Analytics.Identification;
+using Foundation.Annotations;
+using Foundation.Common.Data;
+using Foundation.Composition;
+using Foundation.Sdk;
+
+namespace Foundation.Analytics.Identification
+{
+    /// <summary>How analytics tells this client apart from others.</summary>
+    public interface IAnalyticsIdentification
+    {
+        IValueProvider<Guid> ClientId { get; }
+    }
+
+    public interface IAnalyticsIdentificationFactory
+    {
+        IAnalyticsIdentification Client(IValueProvider<Guid> clientIdProvider);
+    }
+
+    public sealed class AnalyticsIdentificationFactory : IAnalyticsIdentificationFactory
+    {
+        public IAnalyticsIdentification Client(IValueProvider<Guid> clientIdProvider)
+        {
+            return new ClientIdentification(Check.NotNull(clientIdProvider, nameof(clientIdProvider)));
+        }
+
+        private sealed class ClientIdentification : IAnalyticsIdentification
+        {
+            public ClientIdentification(IValueProvider<Guid> clientId)
+            {
+                ClientId = clientId;
+            }
+
+            public IValueProvider<Guid> ClientId { get; }
+        }
+    }
+}
+
+namespace Foundation.Analytics.GA.Parameters
+{
+    public interface IGoogleAnalyticsParameters
+    {
+        string TrackingId { get; }
+
+        IAnalyticsIdentification Identification { get; }
+    }
+
+    public abstract class BaseGoogleAnalyticsParameters : IGoogleAnalyticsParameters
+    {
+        public abstract string TrackingId { get; }
+
+        public abstract IAnalyticsIdentification Identification { get; }
+    }
+}
+
+namespace Foundation.Analytics.GA.Appender
+{
+    /// <summary>Adds parameters to each analytics hit.</summary>
+    public interface IAnalyticsParametersAppender
+    {
+        void Append(IDictionary<string, string> parameters);
+    }
+
+    /// <summary>Sends the product's version as the application version parameter.</summary>
+    public class ProductInstanceAppInfoParametersAppender : IAnalyticsParametersAppender
+    {
+        private readonly IProductInstance _productInstance;
+
+        public ProductInstanceAppInfoParametersAppender(IProductInstance productInstance)
+        {
+            _productInstance = Check.NotNull(productInstance, nameof(productInstance));
+        }
+
+        /// <summary>The parameter's name; "av" (application version) unless overridden.</summary>
+        protected virtual string NameOverride => "av";
+
+        public void Append(IDictionary<string, string> parameters)
+        {
+            Check.NotNull(parameters, nameof(parameters));
+            parameters[NameOverride] = _productInstance.Version.ToString();
+        }
+    }
+}
+
+namespace Foundation.Analytics
+{
+    /// <summary>Registers the analytics client identification.</summary>
+    public sealed class AnalyticsComponent : ICompositionComponent
+    {
+        public void Register(ICompositionRegistrar registrar)
+        {
+            Check.NotNull(registrar, nameof(registrar));
+            registrar.RegisterSingleton<IAnalyticsIdentificationFactory, AnalyticsIdentificationFactory>();
+        }
+    }
+}

@@ -1,0 +1,57 @@
+// Stands in for the feature flags of Foundation.Sdk.Features in the maker's SDK, which are not
+// available: a feature key, the manager that tells whether a feature is on, and the local flags.
+using System;
+using System.Runtime.Serialization;
+using Foundation.Annotations;
+
+namespace Foundation.Sdk.Features
+{
+    /// <summary>The name of a feature; two keys with the same name are equal.</summary>
+    [DataContract]
+    public sealed class FeatureKey : IEquatable<FeatureKey>
+    {
+        public FeatureKey(string name)
+        {
+            Name = Check.NotEmpty(name, nameof(name));
+        }
+
+        [DataMember]
+        public string Name { get; private set; }
+
+        public static explicit operator FeatureKey(string name) => new FeatureKey(name);
+
+        public bool Equals(FeatureKey other) => other != null && string.Equals(Name, other.Name, StringComparison.Ordinal);
+
+        public override bool Equals(object obj) => Equals(obj as FeatureKey);
+
+        public override int GetHashCode() => StringComparer.Ordinal.GetHashCode(Name ?? string.Empty);
+
+        public override string ToString() => Name;
+    }
+
+    public sealed class FeatureChangedEventArgs : EventArgs
+    {
+        public FeatureChangedEventArgs(FeatureKey featureKey, bool isEnabled)
+        {
+            FeatureKey = Check.NotNull(featureKey, nameof(featureKey));
+            IsEnabled = isEnabled;
+        }
+
+        public FeatureKey FeatureKey { get; }
+
+        public bool IsEnabled { get; }
+    }
+
+    public interface IFeatureManager
+    {
+        event EventHandler<FeatureChangedEventArgs> FeatureChanged;
+
+        bool IsFeatureEnabled(FeatureKey featureKey);
+    }
+
+    /// <summary>Tells which features this process knows itself.</summary>
+    public interface IFeatureExistence
+    {
+        bool IsFeatureExist(FeatureKey featureKey);
+    }
+}
