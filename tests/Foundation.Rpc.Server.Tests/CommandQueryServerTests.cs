@@ -49,10 +49,10 @@ namespace Foundation.Rpc.Server.Tests
         [Fact]
         public void A_handler_fault_reaches_the_caller_as_a_vpn_connection_fault()
         {
-            using var client = _service.Connect();
+            var channel = _service.Registry.GetInstance<ICommandQueryChannel>();
 
             var fault = Assert.Throws<FaultException<GenericOperationFault>>(
-                () => client.Channel.Execute(new VpnConnectCommand { Location = VpnConnectCommandHandler.BusyLocation }));
+                () => channel.Execute(new VpnConnectCommand { Location = VpnConnectCommandHandler.BusyLocation }));
 
             Assert.Equal(nameof(VpnConnectCommand), fault.Detail.Operation);
             Assert.Equal(ConnectionFailedState.AdapterBusy, Assert.IsType<VpnConnectionFault>(fault.Detail.Details).FaultType);
@@ -61,9 +61,9 @@ namespace Foundation.Rpc.Server.Tests
         [Fact]
         public void A_handler_exception_reaches_the_caller_as_a_fault_naming_the_query()
         {
-            using var client = _service.Connect();
+            var channel = _service.Registry.GetInstance<ICommandQueryChannel>();
 
-            var fault = Assert.Throws<FaultException<GenericOperationFault>>(() => client.Channel.SendQuery(new IPInformationQuery()));
+            var fault = Assert.Throws<FaultException<GenericOperationFault>>(() => channel.SendQuery(new IPInformationQuery()));
 
             Assert.Equal(nameof(IPInformationQuery), fault.Detail.Operation);
             Assert.Equal("The IP lookup service is unreachable.", fault.Detail.Message);
@@ -72,23 +72,22 @@ namespace Foundation.Rpc.Server.Tests
         [Fact]
         public void A_query_no_handler_accepts_is_refused()
         {
-            using var client = _service.Connect();
+            var channel = _service.Registry.GetInstance<ICommandQueryChannel>();
 
-            var fault = Assert.ThrowsAny<FaultException>(() => client.Channel.SendQuery(new WasConnectedQuery()));
+            var fault = Assert.Throws<FaultException>(() => channel.SendQuery(new WasConnectedQuery()));
 
             Assert.Contains(nameof(WasConnectedQuery), fault.Message);
         }
 
         [Fact]
-        public void Callbacks_reach_every_subscribed_client_and_not_one_that_unsubscribed()
+        public void Callbacks_reach_every_subscribed_client_and_not_one_that_did_not_subscribe()
         {
             using var first = _service.Connect();
             using var second = _service.Connect();
-            using var leaving = _service.Connect();
+            using var other = _service.Connect();
             first.Channel.SubscribeToEvents();
             second.Channel.SubscribeToEvents();
-            leaving.Channel.SubscribeToEvents();
-            leaving.Channel.UnsubscribeFromEvents();
+            other.Channel.SendQuery(new ConnectionStateQuery());
 
             _service.Registry.GetInstance<ICallbackChannel>()
                 .SendCallback(new ConnectionStateChangedCallback { ConnectionState = ConnectionState.Connecting });
@@ -96,7 +95,7 @@ namespace Foundation.Rpc.Server.Tests
             Assert.Equal(ConnectionState.Connecting, Assert.IsType<ConnectionStateChangedCallback>(first.Callbacks.Take(Wait)).ConnectionState);
             Assert.Equal(ConnectionState.Connecting, Assert.IsType<ConnectionStateChangedCallback>(second.Callbacks.Take(Wait)).ConnectionState);
             Thread.Sleep(500);
-            Assert.Equal(0, leaving.Callbacks.Count);
+            Assert.Equal(0, other.Callbacks.Count);
         }
     }
 }

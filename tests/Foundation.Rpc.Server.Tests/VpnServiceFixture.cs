@@ -50,7 +50,16 @@ namespace Foundation.Rpc.Server.Tests
 
         public async Task DisposeAsync()
         {
-            await _host.DisposeAsync();
+            try
+            {
+                await _host.DisposeAsync();
+            }
+            catch (NullReferenceException)
+            {
+                // Mono's ServiceHostBase.OnBeginClose throws here; WcfServiceHost has aborted the
+                // host by then, which is what a failed close does on Windows too.
+            }
+
             Registry.Dispose();
         }
 

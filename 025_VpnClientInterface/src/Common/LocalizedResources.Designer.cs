@@ -2940,5 +2940,122 @@ namespace Vpn.Client.Interface.Common {
                 return ResourceManager.GetString("VpnSpecialFeaturesView_TrafficProxy_Title", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can't connect to the service.
+        /// </summary>
+        public static string AlertMessage_CantConnectToService {
+            get {
+                return ResourceManager.GetString("AlertMessage_CantConnectToService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can't connect.
+        /// </summary>
+        public static string Connection_CantConnectShort {
+            get {
+                return ResourceManager.GetString("Connection_CantConnectShort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Traffic exceeded.
+        /// </summary>
+        public static string Connection_TrafficExceeded {
+            get {
+                return ResourceManager.GetString("Connection_TrafficExceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapter error.
+        /// </summary>
+        public static string Generic_AdapterError {
+            get {
+                return ResourceManager.GetString("Generic_AdapterError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapter hardware is disabled.
+        /// </summary>
+        public static string Generic_AdapterHardwareIsDisabled {
+            get {
+                return ResourceManager.GetString("Generic_AdapterHardwareIsDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapter is busy.
+        /// </summary>
+        public static string Generic_AdapterIsBusy {
+            get {
+                return ResourceManager.GetString("Generic_AdapterIsBusy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapter is disabled.
+        /// </summary>
+        public static string Generic_AdapterIsDisabled {
+            get {
+                return ResourceManager.GetString("Generic_AdapterIsDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapter not found.
+        /// </summary>
+        public static string Generic_AdapterNotFound {
+            get {
+                return ResourceManager.GetString("Generic_AdapterNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IP collision.
+        /// </summary>
+        public static string Generic_IpCollision {
+            get {
+                return ResourceManager.GetString("Generic_IpCollision", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Location unavailable.
+        /// </summary>
+        public static string Generic_LocationUnavailable {
+            get {
+                return ResourceManager.GetString("Generic_LocationUnavailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No internet.
+        /// </summary>
+        public static string Generic_NoInternet {
+            get {
+                return ResourceManager.GetString("Generic_NoInternet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Server connection problem.
+        /// </summary>
+        public static string Generic_ServerConnectionProblem {
+            get {
+                return ResourceManager.GetString("Generic_ServerConnectionProblem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kill switch activated.
+        /// </summary>
+        public static string KillSwitchActivated_Title {
+            get {
+                return ResourceManager.GetString("KillSwitchActivated_Title", resourceCulture);
+            }
+        }
     }
 }

@@ -13,6 +13,14 @@ namespace Vpn.Client.Interface.Common.Traffic
         /// Negative byte counts are clamped to zero. Value is bytes / 1024^unit, e.g. 1536 bytes in
         /// kilobytes gives 1.5.
         /// </summary>
+        /// <summary>
+        /// The unit is the largest one in which the value is at least 1.
+        /// </summary>
+        public TrafficValue(long bytes)
+            : this(bytes, GetTrafficUnit(bytes))
+        {
+        }
+
         public TrafficValue(long bytes, TrafficUnit unit, bool round = true)
         {
             bytes = Math.Max(bytes, 0);
@@ -22,7 +30,7 @@ namespace Vpn.Client.Interface.Common.Traffic
 
             // With rounding, units below megabytes are floored to whole numbers, so 1536 bytes in
             // kilobytes becomes 1. Megabytes and above keep their fraction.
-            if (round && (int) unit < (int) TrafficUnit.Megabytes)
+            if (round && (int) unit < (int) TrafficUnit.MB)
                 value = Math.Floor(value);
 
             _bytes = bytes;
