@@ -359,6 +359,8 @@ namespace Vpn.Client.Interface
 
             base.ConfigureModuleCatalog(moduleCatalog);
             moduleCatalog.AddModule<InfrastructureModule>();
+            // The interface module below depends on it by name.
+            moduleCatalog.AddModule<CoreModule>();
             moduleCatalog.AddModule(SdkModuleType);
             moduleCatalog.AddModule(ProductOverridesModuleType);
             // Services load only after the SDK, the product overrides and the shared client

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Foundation.Annotations;
 using Foundation.Common.Threading;
 using JetBrains.Annotations;
+using NotNullAttribute = Foundation.Annotations.NotNullAttribute;
 using Prism.Commands;
 using Prism.Regions;
 using Vpn.Client.Infrastructure.Navigation;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Controls;
 using Foundation.Annotations;
 using JetBrains.Annotations;
+using NotNullAttribute = Foundation.Annotations.NotNullAttribute;
 using Prism.Regions;
 using Vpn.Client.Infrastructure.Navigation;
 using Vpn.Client.Services.Dialogs;

@@ -1,17 +1,12 @@
 // Stands in for the initialization of Vpn.Client.Infrastructure in the maker's client layers,
-// which is not available: a service that the container initializes once it has created it.
+// which is not available: the container extension that initializes a service (IInitializable)
+// once it has created it.
 using Unity.Builder;
 using Unity.Extension;
 using Unity.Strategies;
 
 namespace Vpn.Client.Infrastructure.Initialization
 {
-    /// <summary>Called once, when the container creates the instance.</summary>
-    public interface IInitializable
-    {
-        void Initialize();
-    }
-
     /// <summary>Calls <see cref="IInitializable.Initialize"/> on each instance the container builds.</summary>
     public sealed class InitializableContainerExtension : UnityContainerExtension
     {
