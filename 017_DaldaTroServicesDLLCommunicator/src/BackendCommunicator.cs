@@ -466,7 +466,7 @@ namespace DaldaTro.Services.DLLCommunicator
             StartScanFromUI(oScanStatus, oScanResult, objScanStartInfo);
             // The Scanning status is published right after the native start call returns, not when
             // the engine sends its first progress message.
-            RaiseScanStatusChange(ScanStatus.Scanning);
+            RaiseScanStatusChange(ScanStatus.Running);
         }
 
         private void RaiseScanStatusChange(ScanStatus scanStatus)
@@ -547,19 +547,19 @@ namespace DaldaTro.Services.DLLCommunicator
             // status differs, so the UI state must match the engine state for the toggle to go the
             // right way.
             PauseResumeScanner();
-            RaiseScanStatusChange(ScanStatus.Pause);
+            RaiseScanStatusChange(ScanStatus.Paused);
         }
 
         public void ResumeScan()
         {
             PauseResumeScanner();
-            RaiseScanStatusChange(ScanStatus.Scanning);
+            RaiseScanStatusChange(ScanStatus.Running);
         }
 
         public void StopScan()
         {
             StopScanner();
-            RaiseScanStatusChange(ScanStatus.Stop);
+            RaiseScanStatusChange(ScanStatus.Stopped);
         }
 
         public void CheckScannerState()

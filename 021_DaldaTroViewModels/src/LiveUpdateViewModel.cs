@@ -254,7 +254,7 @@ namespace DaldaTro.ViewModels
         /// </summary>
         public void OnStopLiveUpdate()
         {
-            string title = _resourceManager.GetResourceValue("Live_Update_Confirmation_Header");
+            string title = _resourceManager.GetResourceValue("Live_Update Confirmation_Header");
             string message = _resourceManager.GetResourceValue("Live_Update_ConfirmationPopup");
             if (_commonPopupDialogFactory.ShowConfirmationPopup(title, message, _resourceManager.GetResourceValue("Cancel_Button_Confirmationbox"),
                  _resourceManager.GetResourceValue("Live_Update_ConfirmationPopup_OkButton"),440, 200))

@@ -130,7 +130,7 @@ namespace DaldaTro.ViewModels
         private void OnLogOutCommand()
         {
             string title = _resourceManager.GetResourceValue("Logout_Confirmation_header");
-            string message = _resourceManager.GetResourceValue("Logout_Confirmation_Message");
+            string message = _resourceManager.GetResourceValue("Logout-Confirmation_Message");
 
             bool isOkay = _commonPopupDialogFactory.ShowConfirmationPopup(title, message, _resourceManager.GetResourceValue("Confirmation_Popup_No_Button"), _resourceManager.GetResourceValue("Confirmation_Popup_Yes_Button"), 440, 200);
 

@@ -626,7 +626,7 @@ namespace DaldaTro.ViewModels
                     List<string> driveSelected = SchedulerDriveEntityList?.Where(d => d.IsSelected).Select(d => d.DriveName).ToList();
                     if (driveSelected.Count() == 0)
                     {
-                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedular_Please__select_least_one_drive"), Models.Common.NotificationIcon.Warning);
+                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedular_Please_ select_least_one_drive"), Models.Common.NotificationIcon.Warning);
                     }
                     else
                     {

@@ -458,11 +458,11 @@ static ScanGraphInfo graph[10];
 static int graph_n;
 
 static pthread_t scan_thread;
-static int scan_running, scan_paused, scan_stop;
-static pthread_cond_t pause_cond = PTHREAD_COND_INITIALIZER;
-static ScanStatusCallback status_cb;
-static ScanResultCallback result_cb;
-static ScanStartInfo start_info;
+static int scan_running, scan_requested, scan_paused, scan_stop;
+static pthread_cond_t pause_cond = PTHREAD_COND_INITIALIZER, request_cond = PTHREAD_COND_INITIALIZER;
+static ScanStatusCallback status_cb, requested_status_cb;
+static ScanResultCallback result_cb, requested_result_cb;
+static ScanStartInfo start_info, requested_info;
 static uint32_t files_total, files_done;
 static int counting, max_depth;
 
@@ -601,7 +601,9 @@ static void record_finished_scan(void)
     pthread_mutex_unlock(&lock);
 }
 
-static void *scan_main(void *arg)
+/* One scan at a time, always on the same worker thread: threads that called into the managed
+ * side are not ended and re-made for every scan. */
+static void run_scan(void)
 {
     static char roots[16][PATH_MAX];
     int n = scan_roots(roots, 16), stopped = 0;
@@ -613,36 +615,48 @@ static void *scan_main(void *arg)
         send_status(MSG_SCANNING_FILE, roots[i]);
         stopped = nftw(roots[i], visit, 32, FTW_PHYS | FTW_MOUNT | FTW_ACTIONRETVAL) == 1;
     }
-    if (!stopped) {
-        record_finished_scan();
-        files_total = files_done;
-        send_status(MSG_SCAN_FINISHED, "");
-    }
+    if (!stopped) record_finished_scan();
+    /* The scan is over before its end is told, so a start made on hearing it is not refused. */
     pthread_mutex_lock(&lock);
     scan_running = 0;
     pthread_mutex_unlock(&lock);
+    if (!stopped) {
+        files_total = files_done;
+        send_status(MSG_SCAN_FINISHED, "");
+    }
+}
+
+static void *scan_worker(void *arg)
+{
+    for (;;) {
+        pthread_mutex_lock(&lock);
+        while (!scan_requested) pthread_cond_wait(&request_cond, &lock);
+        scan_requested = 0;
+        status_cb = requested_status_cb;
+        result_cb = requested_result_cb;
+        start_info = requested_info;
+        threats_n = 0;
+        files_total = files_done = 0;
+        max_depth = 0;
+        pthread_mutex_unlock(&lock);
+        run_scan();
+    }
     return NULL;
 }
 
 void StartScanFromUI(ScanStatusCallback on_status, ScanResultCallback on_result, ScanStartInfo info)
 {
     pthread_mutex_lock(&lock);
-    if (scan_running) { pthread_mutex_unlock(&lock); return; }
-    if (scan_thread) pthread_join(scan_thread, NULL);
-    if (!eicar[0]) build_eicar();
-    status_cb = on_status;
-    result_cb = on_result;
-    start_info = info;
-    threats_n = 0;
-    files_total = files_done = 0;
-    max_depth = 0;
-    scan_paused = scan_stop = 0;
-    scan_running = 1;
-    pthread_mutex_unlock(&lock);
-    if (pthread_create(&scan_thread, NULL, scan_main, NULL) != 0) {
-        scan_thread = 0;
-        scan_running = 0;
+    if (!scan_running && (scan_thread || pthread_create(&scan_thread, NULL, scan_worker, NULL) == 0)) {
+        if (!eicar[0]) build_eicar();
+        requested_status_cb = on_status;
+        requested_result_cb = on_result;
+        requested_info = info;
+        scan_paused = scan_stop = 0;
+        scan_running = scan_requested = 1;
+        pthread_cond_signal(&request_cond);
     }
+    pthread_mutex_unlock(&lock);
 }
 
 int CheckScannerRunningState(void) { return scan_running; }

@@ -25,9 +25,10 @@ typedef void (*LiveUpdateStatusCallback)(LiveUpdateStatusData data);
 #define ALREADY_RUNNING 2
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t request_cond = PTHREAD_COND_INITIALIZER;
 static pthread_t worker;
-static int running, stop;
-static LiveUpdateStatusCallback callback;
+static int running, requested, stop;
+static LiveUpdateStatusCallback callback, requested_callback;
 
 static void ascii(uint16_t *dst, size_t cap, const char *s)
 {
@@ -50,7 +51,9 @@ static void report(int message, int percentage, int success_err, const char *fil
     if (callback) callback(d);
 }
 
-static void *update_main(void *arg)
+/* Updates run one at a time on the same worker thread: threads that called into the managed side
+ * are not ended and re-made for every update. */
+static void run_update(void)
 {
     int stopped = 0;
     report(MSG_DOWNLOADING_VDEF, 0, 0, "", "Checking for updates");
@@ -61,10 +64,22 @@ static void *update_main(void *arg)
         pthread_mutex_unlock(&lock);
         if (!stopped) report(MSG_PROC_DWNLD_VDEF, step * 100 / STEPS, 0, "0", "Checking for updates");
     }
-    if (!stopped) report(MSG_PROC_FINISHED, 100, 0, "", "Up to date");
     pthread_mutex_lock(&lock);
     running = 0;
     pthread_mutex_unlock(&lock);
+    if (!stopped) report(MSG_PROC_FINISHED, 100, 0, "", "Up to date");
+}
+
+static void *update_worker(void *arg)
+{
+    for (;;) {
+        pthread_mutex_lock(&lock);
+        while (!requested) pthread_cond_wait(&request_cond, &lock);
+        requested = 0;
+        callback = requested_callback;
+        pthread_mutex_unlock(&lock);
+        run_update();
+    }
     return NULL;
 }
 
@@ -72,12 +87,13 @@ int StartLiveUpdate(LiveUpdateStatusCallback on_status, LiveUpdate_Option option
 {
     pthread_mutex_lock(&lock);
     if (running) { pthread_mutex_unlock(&lock); return ALREADY_RUNNING; }
-    if (worker) pthread_join(worker, NULL);
-    callback = on_status;
-    stop = 0;
-    running = 1;
-    int err = pthread_create(&worker, NULL, update_main, NULL);
-    if (err) { worker = 0; running = 0; }
+    int err = worker ? 0 : pthread_create(&worker, NULL, update_worker, NULL);
+    if (!err) {
+        requested_callback = on_status;
+        stop = 0;
+        running = requested = 1;
+        pthread_cond_signal(&request_cond);
+    }
     pthread_mutex_unlock(&lock);
     return err ? -1 : 0;
 }

@@ -101,7 +101,7 @@ public class EngineTests : IDisposable
         while (_backend.Scanningon() && DateTime.UtcNow < deadline) Thread.Sleep(20);
         Assert.False(_backend.Scanningon());
         Assert.DoesNotContain(_progress.ToArray(), p => p.IsCompleted);
-        lock (_states) Assert.Equal(new[] { ScanStatus.Scanning, ScanStatus.Pause, ScanStatus.Scanning, ScanStatus.Stop }, _states);
+        lock (_states) Assert.Equal(new[] { ScanStatus.Running, ScanStatus.Paused, ScanStatus.Running, ScanStatus.Stopped }, _states.ToArray());
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public class EngineTests : IDisposable
         Assert.False(File.Exists(threat));
         var entry = Assert.Single(_backend.GetQuarantainDataList(), q => q.ThreatFilePath == threat);
 
-        var handled = _backend.RecoverExcludeDeleteQuarantainData(new List<ThreatFileEntity> { entry }, E_RECOVER_SPYWARE_ACTION.RECOVER);
+        var handled = _backend.RecoverExcludeDeleteQuarantainData(new List<ThreatFileEntity> { entry }, E_RECOVER_SPYWARE_ACTION.E_ACTION_RECOVER);
 
         Assert.Equal(new List<int> { entry.Index }, handled);
         Assert.Equal(Eicar(), File.ReadAllText(threat));

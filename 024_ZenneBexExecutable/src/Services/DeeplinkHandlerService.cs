@@ -34,7 +34,8 @@ namespace ZenneBex.Executable.Services
                                                      ISubscriptionService subscriptionService,
                                                      IApplicationSettingsService settingsService,
                                                      IUserService userService,
-                                                     IAppLaunchStrategy launchStrategy)
+                                                     IAppLaunchStrategy launchStrategy,
+                                                     IConfirmationDialogService confirmationDialogService)
         {
             this.apiClient = apiClient;
             this.jwtAuthService = jwtAuthService;
@@ -42,6 +43,7 @@ namespace ZenneBex.Executable.Services
             this.settingsService = settingsService;
             this.userService = userService;
             this.launchStrategy = launchStrategy;
+            this.confirmationDialogService = confirmationDialogService;
         }
 
         public IApiClient ApiClient => apiClient;

@@ -5,6 +5,7 @@ using Prism.Regions;
 using Vpn.Client.Infrastructure.Initialization;
 using Vpn.Client.Infrastructure.Navigation;
 using Vpn.Client.Services.UpdateWall;
+using ZenneBex.Executable.Navigation;
 
 namespace ZenneBex.Executable.Services
 {

@@ -39,6 +39,8 @@ namespace ZenneBex.Executable.ViewModels
         /// </summary>
         private static readonly Regex ExtractedDomainValidationTemplate = new Regex(@"((?:\b(?:[a-zA-Z0-9-]+\.)+(?:xn--[a-zA-Z0-9-]{10,}|[a-z]{2,24}))|(?:(?:[0-9]{1,3}\.){3}[0-9]{1,3}))");
 
+        private const string ActionCallback = Constants.OnApplyDomainKey;
+
         private static readonly IEqualityComparer<ExcludedDomain> ExcludeDomainComparer = new ExcludedDomainComparer();
 
         private string _Domain;

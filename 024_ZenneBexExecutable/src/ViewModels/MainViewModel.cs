@@ -219,7 +219,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
                     {
                         var navigationParams = new NavigationParameters
                         {
-                            { "reason", d.Action },
+                            { nameof(Notes), d.Action },
                         };
 
                         // The view may have been left while the disconnect was awaited, so this is

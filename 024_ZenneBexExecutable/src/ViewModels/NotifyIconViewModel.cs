@@ -32,7 +32,7 @@ using Vpn.Client.Services.VirtualLocation;
 namespace ZenneBex.Executable.ViewModels
 {
     /// <summary>
-    /// Tray icon state for the VPN client. Menu entries appear only for a signed-in Prime user
+    /// Tray icon state for the VPN client. Menu entries appear only for a signed-in Premium user
     /// while no update wall is requested. Services are resolved in InitializeTray, not in the
     /// constructor, so the handlers and Dispose depend on InitializeTray having run first.
     /// </summary>
@@ -277,7 +277,7 @@ namespace ZenneBex.Executable.ViewModels
 
         private void UpdateMenuOptions()
         {
-            ShowMenuOptions = UserService.SignedIn && UserService.UserType == UserType.Prime && !UpdateWallService.IsUpdateWallRequested;
+            ShowMenuOptions = UserService.SignedIn && UserService.UserType == UserType.Premium && !UpdateWallService.IsUpdateWallRequested;
             // The button getters also read ShowMenuOptions, so bindings must be told to re-read
             // them after it changes.
             RaisePropertyChanged(nameof(ShowConnectButton));

@@ -168,8 +168,8 @@ namespace ZenneBex.Executable.ViewModels
                 var parameters = new NavigationParameters
                 {
                     {"UIEvent", description.Action},
-                    {"Action", new Func<UIEventDescription, Task>(_ => ReconnectAsync(description, onConfirmed))},
-                    {"KillSwitch", isKillSwitchChanged}
+                    {"reconnect", new Func<UIEventDescription, Task>(_ => ReconnectAsync(description, onConfirmed))},
+                    {Dialogs.ReconnectDialogViewModel.IsDisablingKillSwitchKey, isKillSwitchChanged}
                 };
 
                 // ApplyDialogResult runs however the dialog closes, reverting settings when no

@@ -85,9 +85,9 @@ namespace ZenneBex.Executable.ViewModels.Bundle
                 {
                     var parameters = new NavigationParameters();
                     // The sign-in view receives this callback so it can continue to the results
-                    // after a successful login; "param2" tags the flow as "DWS".
-                    parameters.Add("param1", (Action) NavigateToDwsAfter);
-                    parameters.Add("param2", "DWS");
+                    // after a successful login; "HeaderKey" tags the flow as "DWS".
+                    parameters.Add("SuccessActionKey", (Action) NavigateToDwsAfter);
+                    parameters.Add("HeaderKey", "DWS");
                     NavigateTo<SignInPasswordView>(parameters);
                 }
             }

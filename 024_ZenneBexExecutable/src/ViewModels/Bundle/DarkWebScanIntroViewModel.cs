@@ -44,8 +44,8 @@ namespace ZenneBex.Executable.ViewModels.Bundle
                 var parameters = new NavigationParameters();
                 // Same parameters as on the bundle home, so sign-in returns to the results
                 // whichever page started the flow.
-                parameters.Add("param1", (Action) NavigateToDwsAfter);
-                parameters.Add("param2", "DWS");
+                parameters.Add("SuccessActionKey", (Action) NavigateToDwsAfter);
+                parameters.Add("HeaderKey", "DWS");
                 NavigateTo<SignInPasswordView>(parameters);
             }
         }
