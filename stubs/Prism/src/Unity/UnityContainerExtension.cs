@@ -4,7 +4,6 @@
 using System;
 using Prism.Ioc;
 using Unity;
-using Unity.Lifetime;
 
 namespace Prism.Unity.Ioc
 {
@@ -61,7 +60,7 @@ namespace Prism.Unity.Ioc
 
         void IFactoryRegistry.RegisterFactory(Type type, Func<object> factory)
         {
-            Instance.RegisterFactory(type, _ => factory(), new ContainerControlledLifetimeManager());
+            Instance.RegisterFactory(type, _ => factory());
         }
     }
 }
