@@ -209,7 +209,7 @@ namespace DaldaTro.ViewModels
                                 // they reach the backend when the list is saved or an entry is
                                 // deleted.
                                 this.ExtensionEntites.Insert(0, extensionEntity);
-                                this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_AddedSuccessfully"), DaldaTro.Models.Common.NotificationIcon.Save);
+                                this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_AddedSuccessfully"), DaldaTro.Models.Common.NotificationIcon.Success);
                                 this.ExtensionStr = string.Empty;
                             }
                             else
@@ -233,7 +233,7 @@ namespace DaldaTro.ViewModels
         private void SaveList()
         {
             this._backendCommunicator.SaveExtension(this.ExtensionEntites);
-            this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_Save_List_Successfully"), DaldaTro.Models.Common.NotificationIcon.Save);
+            this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_Save_List_Successfully"), DaldaTro.Models.Common.NotificationIcon.Success);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace DaldaTro.ViewModels
                     // Deleting saves at once, so any unsaved additions are stored along with it.
                     this._backendCommunicator.SaveExtension(this.ExtensionEntites);
                     this.IsDataLoadInProgress = false;
-                    this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_DeleteSuccess"), DaldaTro.Models.Common.NotificationIcon.Save);
+                    this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), this._resourceManager.GetResourceValue("Exclude_Extension_DeleteSuccess"), DaldaTro.Models.Common.NotificationIcon.Success);
                 }
                 else
                 {

@@ -92,7 +92,7 @@ namespace DaldaTro.ViewModels
         /// <summary>
         /// Computed from LastScanMode. Notification comes from the LastScanMode setter.
         /// </summary>
-        public bool IsCustomScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN;
+        public bool IsCustomScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM;
         public bool IsSelectedFullScanForShutDown
         {
             get => _isSelectedFullScanForShutDown;
@@ -113,7 +113,7 @@ namespace DaldaTro.ViewModels
             get => _fullScanCompletedEntity;
             set => SetProperty(ref _fullScanCompletedEntity, value);
         }
-        public bool IsFullScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.FULL_SCAN;
+        public bool IsFullScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL;
         public ObservableCollection<DriveEntity> DriveEntityList
         {
             get => _driveEntityList;
@@ -171,11 +171,11 @@ namespace DaldaTro.ViewModels
             {
                 switch (LastScanMode)
                 {
-                    case Models.Common.TYPE_OF_SCAN.QUICK_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK:
                         return "Quick Scan";
-                    case Models.Common.TYPE_OF_SCAN.FULL_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL:
                         return "Full Scan";
-                    case Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM:
                         return "Custom Scan";
                     default:
                         return "";
@@ -195,7 +195,7 @@ namespace DaldaTro.ViewModels
         /// </summary>
         public TimeSpan ScanElapsedTime => _stopwatch.Elapsed;
         private readonly System.Diagnostics.Stopwatch _stopwatch = new Stopwatch();
-        public bool IsQuickScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.QUICK_SCAN;
+        public bool IsQuickScanMode => LastScanMode == Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK;
         public ScanStatusEntity QuickScanCompletedEntity
         {
             get => _quickScanCompletedEntity;
@@ -431,23 +431,23 @@ namespace DaldaTro.ViewModels
                     // These command-line starts skip the login and quarantine size checks that the
                     // interactive start commands perform.
                     Utility.IsCommandLineProcessed = true;
-                    LastScanMode = Models.Common.TYPE_OF_SCAN.QUICK_SCAN;
+                    LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK;
                     InitializeScanningEntities();
-                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.QUICK_SCAN, Models.Common.ENUM_SCAN_CONDITION.SYSTEM_SCHEDULER, false, false, false, ClicommandArgs);
+                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_SCHEDULED, false, false, false, ClicommandArgs);
                 }
                 else if (ClicommandArgs.Contains("-SCHEDULARFULL"))
                 {
                     Utility.IsCommandLineProcessed = true;
-                    LastScanMode = Models.Common.TYPE_OF_SCAN.FULL_SCAN;
+                    LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL;
                     InitializeScanningEntities();
-                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.FULL_SCAN, Models.Common.ENUM_SCAN_CONDITION.SYSTEM_SCHEDULER, false, false, false, ClicommandArgs);
+                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_SCHEDULED, false, false, false, ClicommandArgs);
                 }
                 else if (ClicommandArgs.Contains("-AUTOSCAN"))
                 {
                     Utility.IsCommandLineProcessed = true;
-                    LastScanMode = Models.Common.TYPE_OF_SCAN.QUICK_SCAN;
+                    LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK;
                     InitializeScanningEntities();
-                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.QUICK_SCAN, Models.Common.ENUM_SCAN_CONDITION.AUTO_SCAN, false, false, false, ClicommandArgs);
+                    _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_AUTOSCAN, false, false, false, ClicommandArgs);
                 }
             }
             // Utility.ISQuickScan asks for a quick scan on arrival at this view. The flag is
@@ -500,17 +500,17 @@ namespace DaldaTro.ViewModels
                 // credited to the new mode.
                 switch (LastScanMode)
                 {
-                    case Models.Common.TYPE_OF_SCAN.QUICK_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK:
                         QuickScanCompletedEntity.ScanStatus = "Scan Finished";
                         QuickScanCompletedEntity.FilesCount = scanStatusEntity.FilesCount;
                         QuickScanCompletedEntity.ThreatCount = scanStatusEntity.ThreatCount;
                         break;
-                    case Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM:
                         CustomScanCompletedEntity.ScanStatus = "Scan Finished";
                         CustomScanCompletedEntity.FilesCount = scanStatusEntity.FilesCount;
                         CustomScanCompletedEntity.ThreatCount = scanStatusEntity.ThreatCount;
                         break;
-                    case Models.Common.TYPE_OF_SCAN.FULL_SCAN:
+                    case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL:
                         FullScanCompletedEntity.ScanStatus = "Scan Finished";
                         FullScanCompletedEntity.FilesCount = scanStatusEntity.FilesCount;
                         FullScanCompletedEntity.ThreatCount = scanStatusEntity.ThreatCount;
@@ -642,7 +642,7 @@ namespace DaldaTro.ViewModels
                         IsScheduleSet = true;
                         IsEnableVal = false;
                         ApplyScheduleEnable = false;
-                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_apply_successfully"), Models.Common.NotificationIcon.Tick);
+                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_apply_successfully"), Models.Common.NotificationIcon.Success);
                     }
                 }
                 else
@@ -656,7 +656,7 @@ namespace DaldaTro.ViewModels
                     IsScheduleSet = true;
                     IsEnableVal = false;
                     ApplyScheduleEnable = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_apply_successfully"), Models.Common.NotificationIcon.Tick);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_apply_successfully"), Models.Common.NotificationIcon.Success);
                 }
             }
             catch (System.Exception ex)
@@ -708,7 +708,7 @@ namespace DaldaTro.ViewModels
                     IsEnableVal = true;
                 }
                 ApplyScheduleEnable = true;
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_Cancel_successfully"), Models.Common.NotificationIcon.Tick);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), _resourceManager.GetResourceValue("Schedule_Cancel_successfully"), Models.Common.NotificationIcon.Success);
             }
             catch (System.Exception ex)
             {
@@ -733,9 +733,9 @@ namespace DaldaTro.ViewModels
                 {
                     return;
                 }
-                LastScanMode = Models.Common.TYPE_OF_SCAN.QUICK_SCAN;
+                LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK;
                 InitializeScanningEntities();
-                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.QUICK_SCAN, Models.Common.ENUM_SCAN_CONDITION.DEAFULT_SCAN, false, false, false, "");
+                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_USERCLICKED, false, false, false, "");
             }
             catch (System.Exception ex)
             {
@@ -772,9 +772,9 @@ namespace DaldaTro.ViewModels
                 {
                     return;
                 }
-                LastScanMode = Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN;
+                LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM;
                 InitializeScanningEntities();
-                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN, Models.Common.ENUM_SCAN_CONDITION.DEAFULT_SCAN, IsSelectedCustomScanForDeepScan, false, IsSelectedCustomScanForShutDown, CustomScanFileFolderPath);
+                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_USERCLICKED, IsSelectedCustomScanForDeepScan, false, IsSelectedCustomScanForShutDown, CustomScanFileFolderPath);
                 // The path is cleared once the scan request is sent, so the next custom scan needs
                 // a fresh selection. If StartScan throws, the path is kept.
                 CustomScanFileFolderPath = string.Empty;
@@ -832,11 +832,11 @@ namespace DaldaTro.ViewModels
                 {
                     return;
                 }
-                LastScanMode = Models.Common.TYPE_OF_SCAN.FULL_SCAN;
+                LastScanMode = Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL;
                 InitializeScanningEntities();
                 var driveSelected = DriveEntityList?.Where(d => d.IsSelected).Select(d => d.DriveName);
                 string driveToScan = string.Join("|", driveSelected);
-                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.FULL_SCAN, Models.Common.ENUM_SCAN_CONDITION.DEAFULT_SCAN, IsSelectedFullScanForDeepScan, IsSelectedFullScanForCriticalScan, IsSelectedFullScanForShutDown, driveToScan);
+                _backendCommunicator.StartScan(Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL, Models.Common.ENUM_SCAN_CONDITION.ENUM_SC_USERCLICKED, IsSelectedFullScanForDeepScan, IsSelectedFullScanForCriticalScan, IsSelectedFullScanForShutDown, driveToScan);
             }
             catch (System.Exception ex)
             {
@@ -859,13 +859,13 @@ namespace DaldaTro.ViewModels
                     _backendCommunicator.StopScan();
                     switch (LastScanMode)
                     {
-                        case Models.Common.TYPE_OF_SCAN.QUICK_SCAN:
+                        case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_QUICK:
                             QuickScanCompletedEntity.ScanStatus = _resourceManager.GetResourceValue("Scanning_cancelled_Message");
                             break;
-                        case Models.Common.TYPE_OF_SCAN.CUSTOM_SCAN:
+                        case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_CUSTOM:
                             CustomScanCompletedEntity.ScanStatus = _resourceManager.GetResourceValue("Scanning_cancelled_Message");
                             break;
-                        case Models.Common.TYPE_OF_SCAN.FULL_SCAN:
+                        case Models.Common.TYPE_OF_SCAN.ENUM_SCAN_FULL:
                             FullScanCompletedEntity.ScanStatus = _resourceManager.GetResourceValue("Scanning_cancelled_Message");
                             break;
                         default:

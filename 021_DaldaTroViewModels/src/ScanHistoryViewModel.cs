@@ -218,7 +218,7 @@ namespace DaldaTro.ViewModels
                 IsDataLoadInProgress = false;
                 // Reached only when the backend call returned without throwing. An exception skips
                 // this toast and shows the error message instead.
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"),_resourceManager.GetResourceValue("ThreatViewModel_DeleteEntry_History"), NotificationIcon.Clear);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"),_resourceManager.GetResourceValue("ThreatViewModel_DeleteEntry_History"), NotificationIcon.Success);
             }
             catch (Exception e)
             {

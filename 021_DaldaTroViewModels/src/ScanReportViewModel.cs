@@ -157,7 +157,7 @@ namespace DaldaTro.ViewModels
                 _backendCommunicator.GetAdvSettings(ref itotalFlagS, enableFlagSetting);
 
                 // A flag value of 1 sets IsEnable to false. Any other value sets it to true.
-                if (enableFlagSetting[Convert.ToInt32(AdvanceSettings.ENABLE_THREAT_CLEAN)] == 1)
+                if (enableFlagSetting[Convert.ToInt32(AdvanceSettings.AutoQuarantine)] == 1)
                 {
                     IsEnable = false;
                 }
@@ -233,7 +233,7 @@ namespace DaldaTro.ViewModels
                     _backendCommunicator.ThreatReportList = ThreatReportList.ToList();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
                 IsDataLoadInProgress = false;
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Clean successfully.", NotificationIcon.Clear);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Clean successfully.", NotificationIcon.Success);
             }
             catch (Exception e)
             {

@@ -39,7 +39,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isActMonNotification, value);
-                SaveCustomSetting(CustomSettings.TakeActionWhenMonitorDetcs, _isActMonNotification);
+                SaveCustomSetting(CustomSettings.ShowActMonNotification, _isActMonNotification);
 
             }
         }
@@ -54,7 +54,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isCleanTempRecycleFiles, value);
-                SaveCustomSetting(CustomSettings.BootTimeScan, _isCleanTempRecycleFiles);
+                SaveCustomSetting(CustomSettings.CleanTempRecycleFiles, _isCleanTempRecycleFiles);
             }
         }
 
@@ -68,7 +68,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isCleanTempInternetFiles, value);
-                SaveCustomSetting(CustomSettings.BootTimeRepair, _isCleanTempInternetFiles);
+                SaveCustomSetting(CustomSettings.CleanTempInternetFiles, _isCleanTempInternetFiles);
             }
         }
 
@@ -96,7 +96,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isLiveUpdateReminder, value);
-                SaveCustomSetting(CustomSettings.ReminderAboutOutdated, _isLiveUpdateReminder);
+                SaveCustomSetting(CustomSettings.LiveUpdateReminder, _isLiveUpdateReminder);
             }
         }
 
@@ -123,7 +123,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isWindowStartScan, value);
-                SaveAdvanceSetting(AdvanceSettings.ScanMemorryWhenWindowStart, _isWindowStartScan);
+                SaveAdvanceSetting(AdvanceSettings.WindowStartScan, _isWindowStartScan);
             }
         }
 
@@ -150,7 +150,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isProtectSysRegistry, value);
-                SaveAdvanceSetting(AdvanceSettings.ProtectSystemRegistry, _isProtectSysRegistry);
+                SaveAdvanceSetting(AdvanceSettings.ProtectSysRegistry, _isProtectSysRegistry);
             }
         }
 
@@ -164,7 +164,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isCopyProtection, value);
-                SaveAdvanceSetting(AdvanceSettings.CopyRightProtection, _isCopyProtection);
+                SaveAdvanceSetting(AdvanceSettings.CopyProtection, _isCopyProtection);
             }
         }
 
@@ -205,7 +205,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isCleanBroswer, value);
-                SaveAdvanceSetting(AdvanceSettings.CleanBroswerDriverCheckIn, _isCleanBroswer);
+                SaveAdvanceSetting(AdvanceSettings.CleanBroswer, _isCleanBroswer);
             }
         }
 
@@ -219,7 +219,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isHeuristicScanML, value);
-                SaveAdvanceSetting(AdvanceSettings.MachineLearningHeuristicScan, _isHeuristicScanML);
+                SaveAdvanceSetting(AdvanceSettings.HeuristicScanML, _isHeuristicScanML);
             }
         }
 
@@ -233,7 +233,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isCookiesScan, value);
-                SaveAdvanceSetting(AdvanceSettings.ScanCookies, _isCookiesScan);
+                SaveAdvanceSetting(AdvanceSettings.CookiesScan, _isCookiesScan);
             }
         }
 
@@ -247,7 +247,7 @@ namespace DaldaTro.ViewModels
             set
             {
                 SetProperty(ref _isGamingMode, value);
-                SaveAdvanceSetting(AdvanceSettings.GamingMode, _isGamingMode);
+                SaveAdvanceSetting(AdvanceSettings.EnableGamingMode, _isGamingMode);
             }
         }
 
@@ -1013,15 +1013,15 @@ namespace DaldaTro.ViewModels
             var customSetting = new int[6];
             int varCount = 6;
             _backendCommunicator.GetCustomSettings(ref varCount, customSetting);
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.TakeActionWhenMonitorDetcs)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.ShowActMonNotification)]))
             {
                 _isActMonNotification = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.BootTimeScan)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.CleanTempRecycleFiles)]))
             {
                 _isCleanTempRecycleFiles = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.BootTimeRepair)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.CleanTempInternetFiles)]))
             {
                 _isCleanTempInternetFiles = true;
             }
@@ -1029,11 +1029,11 @@ namespace DaldaTro.ViewModels
             {
                 _isAutomaticLiveUpdate = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.ReminderAboutOutdated)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.LiveUpdateReminder)]))
             {
                 _isLiveUpdateReminder = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.IgnoreUserAction)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(CustomSettings.DontQuarantineBackup)]))
             {
                 _isDontQuarantineBackup = true;
             }
@@ -1053,7 +1053,7 @@ namespace DaldaTro.ViewModels
             IsDataLoadInProgress = true;
             await Task.Factory.StartNew(() =>
             {
-                _backendCommunicator.SetCustomSettings(Convert.ToInt32(CustomSettings.IgnoreUserAction), IsDontQuarantineBackup ? 1 : 0);
+                _backendCommunicator.SetCustomSettings(Convert.ToInt32(CustomSettings.DontQuarantineBackup), IsDontQuarantineBackup ? 1 : 0);
             });
             IsDataLoadInProgress = false;
         }
@@ -1071,19 +1071,19 @@ namespace DaldaTro.ViewModels
             var customSetting = new int[11];
             int varCount = 11;
             _backendCommunicator.GetAdvSettings(ref varCount, customSetting);
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.ScanMemorryWhenWindowStart)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.WindowStartScan)]))
             {
                 _isWindowStartScan = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.SkipCompressedfiles)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.SkipCompressFile)]))
             {
                 _isSkipCompressFile = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.ProtectSystemRegistry)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.ProtectSysRegistry)]))
             {
                 _isProtectSysRegistry = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.CopyRightProtection)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.CopyProtection)]))
             {
                 _isCopyProtection = true;
             }
@@ -1095,19 +1095,19 @@ namespace DaldaTro.ViewModels
             {
                 _isAutoQuarantine = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.CleanBroswerDriverCheckIn)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.CleanBroswer)]))
             {
                 _isCleanBroswer = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.MachineLearningHeuristicScan)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.HeuristicScanML)]))
             {
                 _isHeuristicScanML = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.ScanCookies)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.CookiesScan)]))
             {
                 _isCookiesScan = true;
             }
-            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.GamingMode)]))
+            if (Convert.ToBoolean(customSetting[Convert.ToInt32(AdvanceSettings.EnableGamingMode)]))
             {
                 _isGamingMode = true;
             }
@@ -1121,7 +1121,7 @@ namespace DaldaTro.ViewModels
             IsDataLoadInProgress = true;
             await Task.Factory.StartNew(() =>
             {
-                _backendCommunicator.SetAdvSetting(Convert.ToInt32(AdvanceSettings.SkipCompressedfiles), IsSkipCompressFile ? 1 : 0);
+                _backendCommunicator.SetAdvSetting(Convert.ToInt32(AdvanceSettings.SkipCompressFile), IsSkipCompressFile ? 1 : 0);
             });
             IsDataLoadInProgress = false;
         }

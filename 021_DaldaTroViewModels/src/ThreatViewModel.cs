@@ -424,7 +424,7 @@ namespace DaldaTro.ViewModels
         /// </summary>
         private async void DeleteThreadListForRecover()
         {
-            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.DELETE);
+            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.E_ACTION_DELETE);
         }
 
 
@@ -433,7 +433,7 @@ namespace DaldaTro.ViewModels
         /// </summary>
         private async void RecoverAndExcludeThreatListForRecover()
         {
-            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.RECOVER_AND_EXCLUDE);
+            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.E_ACTION_EXCLUDE_RECOVER);
             // Recover-and-exclude adds backend exclusions, so the exclude list is reread after the
             // threats are processed.
             await FetchExcludeData();
@@ -444,7 +444,7 @@ namespace DaldaTro.ViewModels
         /// </summary>
         private async void RecoverThreatListForRecover()
         {
-            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.RECOVER);
+            await ProcessSelectedThreads(E_RECOVER_SPYWARE_ACTION.E_ACTION_RECOVER);
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace DaldaTro.ViewModels
                 }, TaskScheduler.FromCurrentSynchronizationContext());
                 // Clearing the search makes the refreshed list show in full.
                 SearchText = "";
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Threats processed.", NotificationIcon.Info);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Threats processed.", NotificationIcon.Information);
                 // Not awaited: the list is reread from the backend in the background, and that
                 // method clears the busy flag itself when the read finishes.
                 Loadlist();

@@ -936,7 +936,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
         }
 
@@ -955,7 +955,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
         }
 
@@ -972,7 +972,7 @@ namespace DaldaTro.ViewModels
                     // is rejected.
                     if (!Directory.Exists(CustomScanFileFolderPath) && !File.Exists(CustomScanFileFolderPath))
                     {
-                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Please Select valid path", NotificationIcon.WARNING);
+                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), "Please Select valid path", NotificationIcon.Warning);
                         return;
                     }
                     // Duplicates are found by exact string match on the path. The path setter
@@ -1004,17 +1004,17 @@ namespace DaldaTro.ViewModels
                     }
                     else
                     {
-                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_FileAlreadyAdded), NotificationIcon.WARNING);
+                        _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_FileAlreadyAdded), NotificationIcon.Warning);
                     }
                 }
                 else
                 {
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                 }
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             // The path is cleared after adding, after a duplicate, and after an error. The invalid
             // path return above skips this, so the user can correct the path.
@@ -1040,7 +1040,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1069,7 +1069,7 @@ namespace DaldaTro.ViewModels
                     // The loader flag is cleared before the warning is shown, so the loader is not
                     // left on during the toast.
                     IsDataLoadInProgress = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                     return;
                 }
                 foreach (WhiteListedAppsEntity item in selectedItems)
@@ -1080,7 +1080,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1101,7 +1101,7 @@ namespace DaldaTro.ViewModels
                 if (selectedItems == null || !selectedItems.Any())
                 {
                     IsDataLoadInProgress = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                     return;
                 }
                 foreach (BlackListedAppsEntity item in selectedItems)
@@ -1112,7 +1112,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1133,7 +1133,7 @@ namespace DaldaTro.ViewModels
                 if (selectedItems == null || !selectedItems.Any())
                 {
                     IsDataLoadInProgress = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                     return;
                 }
                 foreach (WhiteListedAppsEntity item in selectedItems)
@@ -1149,7 +1149,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1170,7 +1170,7 @@ namespace DaldaTro.ViewModels
                 if (selectedItems == null || !selectedItems.Any())
                 {
                     IsDataLoadInProgress = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                     return;
                 }
                 foreach (BlackListedAppsEntity item in selectedItems)
@@ -1186,7 +1186,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1212,13 +1212,13 @@ namespace DaldaTro.ViewModels
                 }
                 else
                 {
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                 }
                 ExtensionName = string.Empty;
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
         }
 
@@ -1240,13 +1240,13 @@ namespace DaldaTro.ViewModels
                 // The success toast is only reached when the backend call returns without
                 // throwing.
                 _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"),
-                    _resourceManager.GetResourceValue("ApplicationWhiteList_ApplySuccessFully"), NotificationIcon.CHECKMARK_CIRCLE);
+                    _resourceManager.GetResourceValue("ApplicationWhiteList_ApplySuccessFully"), NotificationIcon.Success);
 
             }
             catch (Exception ex)
             {
                 _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"),
-                    ex.Message, NotificationIcon.ERROR);
+                    ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1284,7 +1284,7 @@ namespace DaldaTro.ViewModels
                 if (selectedItems == null || !selectedItems.Any())
                 {
                     IsDataLoadInProgress = false;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.WARNING);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ToolsViewModel_Message_PleaseSelectFile), NotificationIcon.Warning);
                     return;
                 }
                 foreach (CrptExtListEntity item in selectedItems)
@@ -1295,7 +1295,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
             finally
             {
@@ -1325,7 +1325,7 @@ namespace DaldaTro.ViewModels
             }
             catch (Exception ex)
             {
-                _commonPopupDialogFactory.ShowModalMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowModalMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
             }
         }
 
@@ -1484,7 +1484,7 @@ namespace DaldaTro.ViewModels
             // is shown.
             if (selectedItems == null || !selectedItems.Any())
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SelectUSB_Error"), NotificationIcon.WARNING);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SelectUSB_Error"), NotificationIcon.Warning);
                 return;
             }
             foreach (USBManagerEntity item in selectedItems)
@@ -1604,13 +1604,13 @@ namespace DaldaTro.ViewModels
                     // Declining keeps the latch set, so every later save prompts again even if
                     // phone blocking is unchanged.
                     _Askforrestart = true;
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SettingsSaveSuccess_message"), NotificationIcon.CHECKMARK_CIRCLE);
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SettingsSaveSuccess_message"), NotificationIcon.Success);
                     return;
                 }
             }
             else
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SettingsSaveSuccess_message"), NotificationIcon.CHECKMARK_CIRCLE);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Tools_USBManager_SettingsSaveSuccess_message"), NotificationIcon.Success);
             }
         }
 
@@ -1657,7 +1657,7 @@ namespace DaldaTro.ViewModels
             // error toast.
             if (!_backendCommunicator.OnOpenUSBActivityLog())
             {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Log_not_present"), NotificationIcon.ERROR);
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Log_not_present"), NotificationIcon.Error);
             }
         }
         /// <summary>

@@ -161,10 +161,10 @@ namespace DaldaTro.Diagnostics.ViewModels
                            // navigation must happen on the UI thread.
                            Application.Current.Dispatcher.Invoke(() =>
                            {
-                               // The loader is cleared and the success screen shown whether the
-                               // task finished or faulted, because t is never inspected.
+                               // The loader is cleared; the success screen shows only when the
+                               // upload reported success, else the error screen.
                                IsDataLoadInProgress = false;
-                               _regionManager.RequestNavigate("MainContentRegion", "UCSendSuccess");
+                               _regionManager.RequestNavigate("MainContentRegion", t.Status == TaskStatus.RanToCompletion && t.Result == "Report Sent Successfully !!!" ? "UCSendSuccess" : "UCSendError");
                            });
                        });
                 }

@@ -52,9 +52,9 @@ namespace ZenneBex.Executable
 
             moduleCatalog.AddModule<NotificationModule>(InitializationMode.WhenAvailable);
 
-            // Loaded only after the SDK, services, view model and tray view model modules it
-            // depends on.
-            moduleCatalog.AddModule<ClientInterfaceModule>(SdkModuleType.Name, ServicesModuleType.Name, ModuleNames.ViewModels, nameof(NotifyIconViewModel));
+            // Loaded only after the SDK, services and view model modules it depends on; the tray
+            // view model is registered with the application's own types, before any module.
+            moduleCatalog.AddModule<ClientInterfaceModule>(SdkModuleType.Name, ServicesModuleType.Name, ModuleNames.ViewModels);
         }
 
         protected override void OnInitialized()

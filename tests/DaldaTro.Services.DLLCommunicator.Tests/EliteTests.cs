@@ -3,6 +3,7 @@ using DaldaTro.Services.DLLCommunicator;
 using Prism.Events;
 using Xunit;
 
+[Collection("Native engine")]
 public class EliteTests
 {
     [Fact]

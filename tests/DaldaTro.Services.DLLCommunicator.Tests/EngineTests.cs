@@ -11,7 +11,8 @@ using DaldaTro.Services.DLLCommunicator;
 using Prism.Events;
 using Xunit;
 
-// The engine keeps one state per process, so its tests run one after another in this class.
+// The native stand-ins keep one state per process, so these tests run one after another.
+[Collection("Native engine")]
 public class EngineTests : IDisposable
 {
     readonly EventAggregator _events = new EventAggregator();

@@ -43,7 +43,7 @@ public class ViewModelTests
     {
         var finished = false;
         _events.GetEvent<ScanningStatusEventMessage>().Subscribe(s => { if (s.Status == ScanStatus.Stopped) finished = true; }, true);
-        _backend.StartScan(TYPE_OF_SCAN.CUSTOM_SCAN, customFilePath: folder);
+        _backend.StartScan(TYPE_OF_SCAN.ENUM_SCAN_CUSTOM, customFilePath: folder);
         Assert.True(Wait.Until(() => finished), "the scan did not finish");
     }
 

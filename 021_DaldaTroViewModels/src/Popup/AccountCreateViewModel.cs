@@ -180,7 +180,7 @@ namespace DaldaTro.ViewModels.Popup
 
                 if (loginResult.Item1)
                 {
-                    ShowToastMessage("Login success, activating user..", NotificationIcon.Notification1);
+                    ShowToastMessage("Login success, activating user..", NotificationIcon.Success);
                 }
                 else
                 {

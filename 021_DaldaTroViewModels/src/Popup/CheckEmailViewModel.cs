@@ -93,7 +93,7 @@ namespace DaldaTro.ViewModels.Popup
             _dialogManagerService.RegisterDialog(this);
             // The dialog opens after the email has gone out, so the toast confirms that step
             // straight away.
-            ShowToastMessage("Email sent! Check your inbox.", NotificationIcon.Notification1);
+            ShowToastMessage("Email sent! Check your inbox.", NotificationIcon.Success);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace DaldaTro.ViewModels.Popup
             // returns.
             _eliteBackend.ActivateByEmail(UserEmail);
             ShowToastMessage("Verification code sent again, check your inbox",
-                NotificationIcon.Notification1);
+                NotificationIcon.Success);
         }
     }
 }

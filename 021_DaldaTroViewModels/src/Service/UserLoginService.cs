@@ -159,7 +159,7 @@ namespace DaldaTro.ViewModels.Service
             UpdateLoginStatus();
 
             // True only when the backend result equals the REGISTERED status code.
-            return System.Convert.ToInt32((int)REGISTRATION_STATUS.REGISTERED) == result;
+            return System.Convert.ToInt32((int)REGISTRATION_STATUS.STATUS_REGISTERED_COPY) == result;
         }
 
         public async Task<bool> ShowErrorRetry()

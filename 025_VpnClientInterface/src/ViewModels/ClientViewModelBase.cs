@@ -8,6 +8,9 @@ using Vpn.Client.Interface.Tracking;
 
 namespace Vpn.Client.Interface.ViewModels
 {
+    // Services names Vpn.Client.Services here, not this library's Vpn.Client.Interface.Services.
+    using Services = global::Vpn.Client.Services;
+
     public abstract class ClientViewModelBase
         : Infrastructure.ViewModelBase
     {

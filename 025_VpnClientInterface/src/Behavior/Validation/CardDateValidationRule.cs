@@ -79,8 +79,8 @@ public class CardDateValidationRule : ValidationRule
         // Spaces are removed before splitting on "/"; the capture-free group keeps the separator
         // out of the result.
         var splitDate = Regex.Split(str.Replace(" ", string.Empty), @"(?:/)");
-        var month = splitDate[1].Trim();
-        var year = splitDate[2].Trim();
+        var month = splitDate[0].Trim();
+        var year = splitDate[1].Trim();
 
         return (month, year);
     }

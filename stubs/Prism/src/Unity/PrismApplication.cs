@@ -10,7 +10,7 @@ namespace Prism.Unity
     {
         protected override IContainerExtension CreateContainerExtension()
         {
-            return new Ioc.UnityContainerExtension();
+            return new global::Prism.Unity.Ioc.UnityContainerExtension();
         }
     }
 }

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Foundation.Common;
+using Foundation.Common.Rpc.Subscription;
+using Prism.Regions;
+using Vpn.Client.Infrastructure.Navigation;
+using Vpn.Client.Services.ConnectOnAppLaunch;
+using Vpn.Client.Services.FirstRun;
+using Vpn.Client.Services.PrivacyPolicyUpdate;
+using Vpn.Client.Services.Subscription;
+using Vpn.Client.Services.UpdateWall;
+
+namespace ZenneBex.Executable.Tests
+{
+    internal static class TestSupport
+    {
+        public static string NewTempDirectory()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "ZenneBexExecutableTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public static SubscriptionInfo Free(string email) =>
+            new SubscriptionInfo(new SubscriptionStatus { IsAnonymous = false, Login = email });
+
+        public static SubscriptionInfo Premium(string email) =>
+            new SubscriptionInfo(new SubscriptionStatus
+            {
+                IsAnonymous = false,
+                Login = email,
+                Packages = new[] { new SubscriptionPackage { Id = "premium", ExpirationDate = DateTime.UtcNow.AddDays(30) } }
+            });
+    }
+
+    /// <summary>Records where the code navigates.</summary>
+    internal sealed class RecordingNavigationService : INavigationService
+    {
+        public List<(string Region, string View, NavigationParameters Parameters)> Navigations { get; } = new List<(string, string, NavigationParameters)>();
+
+        public void Navigate(string regionName, string viewName, NavigationParameters parameters = null)
+        {
+            Navigations.Add((regionName, viewName, parameters));
+        }
+
+        public void GoBack(string regionName = null)
+        {
+        }
+    }
+
+    /// <summary>A subscription state the test sets, raising the change the way the service does.</summary>
+    internal sealed class SettableSubscriptionService : ISubscriptionService
+    {
+        private SubscriptionInfo _info = new SubscriptionInfo();
+
+        public event ValueEventHandler<IReadOnlyCollection<ProductInfo>> AvailableProductsChanged;
+
+        public event EventHandler<SubscriptionChangedEventArgs> SubscriptionInfoChanged;
+
+        public event EventHandler SubscriptionInfoUpdateRequested;
+
+        public IReadOnlyCollection<ProductInfo> AvailableProducts => Array.Empty<ProductInfo>();
+
+        public SubscriptionInfo SubscriptionInfo
+        {
+            get => _info;
+            set
+            {
+                var old = _info;
+                _info = value;
+                SubscriptionInfoChanged?.Invoke(this, new SubscriptionChangedEventArgs(old, value));
+            }
+        }
+
+        public BundleConfig BundleConfig => null;
+
+        public int Updates { get; private set; }
+
+        public Task UpdateSubscriptionConfiguration() => Task.CompletedTask;
+
+        public Task UpdateSubscriptionInfo()
+        {
+            Updates++;
+            return Task.CompletedTask;
+        }
+
+        public Task<PurchaseReceipt> SubmitPayment(string plan, PaymentDetails details) => throw new NotSupportedException();
+
+        public Task<SubscriptionConfiguration> QuerySubscriptionConfiguration() => throw new NotSupportedException();
+    }
+
+    internal sealed class FixedUpdateWallService : IUpdateWallService
+    {
+        public event ValueEventHandler<Foundation.Common.Rpc.Update.UpdateWall> UpdateWallRequested;
+
+        public event EventHandler UpdateWallCanceled;
+
+        public bool IsUpdateWallRequested { get; set; }
+
+        public Foundation.Common.Rpc.Update.UpdateWall UpdateWall => null;
+    }
+
+    internal sealed class FixedFirstRunService : IFirstRunService
+    {
+        public bool FirstRun { get; set; }
+
+        public bool FirstRunAfterUpdate { get; set; }
+    }
+
+    internal sealed class CountingConnectOnAppStartService : IConnectOnAppStartService
+    {
+        public int Connects { get; private set; }
+
+        public Task Connect()
+        {
+            Connects++;
+            return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>Answers the privacy-policy dates the test gives and records that the notice was shown.</summary>
+    internal sealed class FixedPrivacyPolicyUpdateService : IPrivacyPolicyUpdateService
+    {
+        public event EventHandler PrivacyPolicyScreenStateChanged;
+
+        public bool IsPrivacyPolicyScreenActive { get; set; }
+
+        public PrivacyPolicyUpdateInfo Info { get; set; } = PrivacyPolicyUpdateInfo.Default;
+
+        public bool PopupShown { get; private set; }
+
+        public void SetPrivacyPolicyPopupShown() => PopupShown = true;
+
+        public PrivacyPolicyUpdateInfo QueryPrivacyPolicyUpdateInfo() => Info;
+
+        /// <summary>The service builds the info from service discovery; its constructor is the service's own.</summary>
+        public static PrivacyPolicyUpdateInfo Dates(DateTimeOffset enable, DateTimeOffset effective, DateTimeOffset lastShown) =>
+            (PrivacyPolicyUpdateInfo)Activator.CreateInstance(
+                typeof(PrivacyPolicyUpdateInfo),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null,
+                new object[] { enable, effective, lastShown },
+                null);
+    }
+}
