@@ -45,3 +45,18 @@ static class Wait
         return condition();
     }
 }
+
+/// <summary>
+/// The program's region manager (Prism) fills WPF content controls; the tests read the
+/// navigation requests instead.
+/// </summary>
+class RecordingRegionManager : Prism.Regions.IRegionManager
+{
+    public readonly List<(string Region, string Source, Prism.Regions.NavigationParameters Parameters)> Requests = new List<(string, string, Prism.Regions.NavigationParameters)>();
+
+    public Prism.Regions.IRegionCollection Regions => null;
+    public void RequestNavigate(string regionName, string source) => Requests.Add((regionName, source, null));
+    public void RequestNavigate(string regionName, string source, Prism.Regions.NavigationParameters navigationParameters) => Requests.Add((regionName, source, navigationParameters));
+    public void RequestNavigate(string regionName, string source, Action<Prism.Regions.NavigationResult> navigationCallback) => Requests.Add((regionName, source, null));
+    public void RequestNavigate(string regionName, string source, Action<Prism.Regions.NavigationResult> navigationCallback, Prism.Regions.NavigationParameters navigationParameters) => Requests.Add((regionName, source, navigationParameters));
+}

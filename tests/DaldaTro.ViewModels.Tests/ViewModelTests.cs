@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DaldaTro.Elite;
 using DaldaTro.Models.AVModels;
 using DaldaTro.Models.Common;
@@ -27,6 +28,8 @@ public class ViewModelTests
 
     public ViewModelTests()
     {
+        // The view models hand their results back through the UI thread's context.
+        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
         _backend = new BackendCommunicator(_events);
     }
 
@@ -42,11 +45,15 @@ public class ViewModelTests
     void ScanAndWait(string folder)
     {
         var finished = false;
-        _events.GetEvent<ScanningStatusEventMessage>().Subscribe(s => { if (s.Status == ScanStatus.Stopped) finished = true; }, true);
+        _events.GetEvent<ScanningDataRecievedEventMessage>().Subscribe(s => { if (s.IsCompleted) finished = true; }, true);
         _backend.StartScan(TYPE_OF_SCAN.ENUM_SCAN_CUSTOM, customFilePath: folder);
         Assert.True(Wait.Until(() => finished), "the scan did not finish");
     }
 
+    /// <summary>
+    /// Cleaning from the report publishes a loader event that the report's own handler passes to
+    /// Application.Current's dispatcher (WPF), so the test stops at the listing.
+    /// </summary>
     [Fact]
     public void ScanReportListsWhatTheScanFound()
     {
@@ -89,20 +96,28 @@ public class ViewModelTests
         Assert.True(Wait.Until(() => _popups.Toasts.Any(t => t.Message == "ThreatViewModel_Message_PleaseSelectThreat")));
     }
 
+    /// <summary>
+    /// SettingsViewModel holds a WPF ComboBoxItem field and cannot load under Mono; the extension
+    /// exclusions of the settings screen go through their own view model.
+    /// </summary>
     [Fact]
-    public void SettingsToggleReachesTheEngineAndIsReadBack()
+    public void SettingsExtensionListIsSavedToTheEngineAndRefusesExecutables()
     {
-        var settings = new SettingsViewModel(_backend, _events, _popups, _resources, new ExtensionsViewModel(_backend, _events, _popups, _resources));
-        settings.IsAutomaticLiveUpdate = true;
+        var extensions = new ExtensionsViewModel(_backend, _events, _popups, _resources);
+        Assert.True(Wait.Until(() => extensions.ExtensionEntites != null));
 
-        var values = new int[16];
-        var length = values.Length;
-        _backend.GetCustomSettings(ref length, values);
-        Assert.Equal(1, values[(int)CustomSettings.AutoLiveUpdate]);
+        extensions.ExtensionStr = ".exe";
+        extensions.AddExtensionCommand.Execute(null);
+        Assert.Contains(_popups.Toasts, t => t.Message == "Exclude_Extension_NotAllowDLLEXE");
 
-        settings.IsAutomaticLiveUpdate = false;
-        var reopened = new SettingsViewModel(_backend, _events, _popups, _resources, new ExtensionsViewModel(_backend, _events, _popups, _resources));
-        Assert.False(reopened.IsAutomaticLiveUpdate);
+        var name = ".x" + Guid.NewGuid().ToString("N").Substring(0, 4);
+        extensions.ExtensionStr = name;
+        extensions.AddExtensionCommand.Execute(null);
+        extensions.SaveExtensionCommand.Execute(null);
+
+        var reopened = new ExtensionsViewModel(_backend, _events, _popups, _resources);
+        Assert.True(Wait.Until(() => reopened.ExtensionEntites != null && reopened.ExtensionEntites.Any(e => e.Extension == name)));
+        Assert.DoesNotContain(reopened.ExtensionEntites, e => e.Extension == ".exe");
     }
 
     [Fact]
@@ -160,10 +175,38 @@ public class ViewModelTests
         Assert.False(closed);
     }
 
+    /// <summary>
+    /// The confirm-email deep link (App.HandleDeepLinkEmailConfirm) hands its code to the login
+    /// service; the open verification dialog receives it, and the refused code keeps it open.
+    /// </summary>
     [Fact]
-    public void MainWindowModelFollowsTheScanAndNamesTheMenu()
+    public void ConfirmEmailCodeReachesTheOpenVerificationDialog()
     {
-        var main = new DaldaTroViewModel(_backend, null, _events, _resources, new EliteBackend(), null);
+        var dialogs = new DialogManagerService();
+        var elite = new EliteBackend();
+        var logins = new DaldaTro.ViewModels.Service.UserLoginService(null, null, _backend, dialogs, _events, elite);
+        Assert.False(logins.HandleVerificationCode("123456"));
+
+        var verification = new EmailVerificationViewModel(elite, logins, _resources, dialogs);
+        var closed = false;
+        verification.RequestClose += _ => closed = true;
+        string received = null;
+        verification.OnCodeUpdated += code => received = code;
+        verification.OnDialogOpened(new Prism.Services.Dialogs.DialogParameters { { "Email", "user@example.com" } });
+
+        Assert.True(logins.HandleVerificationCode("123456"));
+        Assert.Equal("123456", received);
+
+        verification.HandleVerificationCode(received);
+        Assert.True(Wait.Until(() => verification.ToastMessage.Title == "Invalid code" && !verification.IsLoading));
+        Assert.False(closed);
+    }
+
+    [Fact]
+    public void MainWindowModelFollowsTheScanAndNavigatesTheMenu()
+    {
+        var regions = new RecordingRegionManager();
+        var main = new DaldaTroViewModel(_backend, regions, _events, _resources, new EliteBackend(), null);
 
         _events.GetEvent<BoolStatusEventMessage>().Publish(new BoolStatusEvent { EventName = "ScanningOnStatusUpdate", EventValue = true });
         Assert.True(main.IsScanningOn);
@@ -172,14 +215,32 @@ public class ViewModelTests
 
         main.LoadMenuItemNames();
         Assert.Equal("LeftSideMenu_MenuItemLabel_ScanOptions", main.MenuScanOptions);
+
+        // The scan history item opens the history tab of the performance screen.
+        main.NavigateCommand.Execute("UCQuickScan");
+        main.NavigateCommand.Execute("ScanHistory");
+        Assert.Equal(("MainContentRegion", "UCQuickScan"), (regions.Requests[0].Region, regions.Requests[0].Source));
+        Assert.Equal("UCPerformance", regions.Requests[1].Source);
+        Assert.Equal("ScanHistory", regions.Requests[1].Parameters.GetValue<string>("TAB"));
     }
 
     [Fact]
-    public void AuthorizeTokenStartWithoutAStoredTokenRegistersNobody()
+    public void AuthorizeTokenStartIsRefusedAndRegistersNobody()
     {
         var main = new DaldaTroViewModel(_backend, null, _events, _resources, new EliteBackend(), null);
+        Assert.False(main.AuthenticateToken());
 
+        _backend.StoreRegistrationToken("stored-refresh-token", string.Empty, string.Empty);
         Assert.False(main.AuthenticateToken());
         Assert.False(_backend.IsUserLoggedIn());
+    }
+
+    [Fact]
+    public void ScanStartIsRefusedWhileSignedOut()
+    {
+        var scanning = new ScanningViewModel(_backend, _events, null, _popups, _resources, new EliteBackend(), null);
+        scanning.StartScanninngCommand.Execute(null);
+
+        Assert.Contains(_popups.Toasts, t => t.Message == "Generic_Error_UserNotLoggedIn");
     }
 }

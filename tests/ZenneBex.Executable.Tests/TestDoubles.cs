@@ -145,3 +145,89 @@ namespace ZenneBex.Executable.Tests
                 null);
     }
 }
+
+namespace ZenneBex.Executable.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+    using Foundation.Common.Data;
+    using Foundation.Sdk;
+    using Foundation.Tracking;
+    using Vpn.Client.Services.Connection;
+    using Vpn.Client.Services.Dialogs;
+
+    /// <summary>Keeps every tracked meta event.</summary>
+    internal sealed class RecordingMetaEventTracker : IMetaEventTracker
+    {
+        public List<IMetaEvent> Events { get; } = new List<IMetaEvent>();
+
+        public void Track(IMetaEvent metaEvent) => Events.Add(metaEvent);
+    }
+
+    /// <summary>Keeps every tracked named event.</summary>
+    internal sealed class RecordingEventTracker : IEventTracker
+    {
+        public List<(string Name, IReadOnlyDictionary<string, object> Properties)> Events { get; } = new List<(string, IReadOnlyDictionary<string, object>)>();
+
+        public void Track(string eventName, IReadOnlyDictionary<string, object> propertyBag) => Events.Add((eventName, propertyBag));
+    }
+
+    /// <summary>Answers every confirmation with the answer the test sets.</summary>
+    internal sealed class AnsweringConfirmationDialogService : IConfirmationDialogService
+    {
+        public bool Answer { get; set; }
+
+        public List<string> Titles { get; } = new List<string>();
+
+        public Task<bool> ShowConfirmationDialog(string title, string text, string placementKey, string cancelButtonLabel = null, string confirmButtonLabel = null)
+        {
+            Titles.Add(title);
+            return Task.FromResult(Answer);
+        }
+    }
+
+    internal sealed class NoReconnectService : IReconnectService
+    {
+        public bool CanReconnect => false;
+
+        public int Reconnects { get; private set; }
+
+        public Task ReconnectAsync()
+        {
+            Reconnects++;
+            return Task.CompletedTask;
+        }
+    }
+
+    internal sealed class RecordingAlertService : IAlertService
+    {
+        public List<string> Errors { get; } = new List<string>();
+
+        public List<string> Successes { get; } = new List<string>();
+
+        public void ShowError(string message, string placement) => Errors.Add(message);
+
+        public void ShowErrorWithAction(string message, string actionTitle, System.Windows.Input.ICommand actionCommand, string placement) => Errors.Add(message);
+
+        public void ShowSuccess(string message, string placement) => Successes.Add(message);
+    }
+
+    internal sealed class TestProductInstance : IProductInstance
+    {
+        public string PrimaryCanonicalName => "symeto";
+        public string TrackingAppName => "symeto";
+        public string PartnerApiCarrierID => "symeto";
+        public string FullImageName => string.Empty;
+        public string DisplayName => "SymeTo";
+        public ICollection<string> AlternativeCanonicalNames => new[] { "symeto" };
+        public string Brand => "selnerex";
+        public Version Version => new Version(1, 0);
+        public int Release => 0;
+        public string PackageId => "test";
+        public IValueProvider<string> Channel => ValueProvider.Create(string.Empty);
+        public IValueProvider<string> ServiceDiscoveryChannel => ValueProvider.Create(string.Empty);
+        public IValueProvider<string> Tag => ValueProvider.Create(string.Empty);
+        public IValueProvider<string> DeviceHash => ValueProvider.Create("device");
+    }
+}

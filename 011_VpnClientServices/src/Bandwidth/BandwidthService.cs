@@ -252,7 +252,7 @@ namespace Vpn.Client.Services.Bandwidth
             Logger.Trace(FormattableString.Invariant($"OnConnectionStateInfoStateChanged ==> state:{this.ConnectionStateInfo.State}"));
             // Usage is rechecked whenever the connection becomes Free, because the free allowance
             // only matters in that state.
-            if (this.ConnectionStateInfo.State == Connection.ConnectionState.Free)
+            if (this.ConnectionStateInfo.State == Connection.ConnectionState.Connected)
             {
                 await this.UpdateBandwidthStatus();
             }

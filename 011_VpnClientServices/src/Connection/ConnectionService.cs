@@ -29,7 +29,7 @@ namespace Vpn.Client.Services.Connection
     /// RPC, and reconnects are serialized through a task queue so that overlapping location and
     /// tier changes run one after another.
     /// </summary>
-    internal sealed class ConnectionService : IConnectionService
+    internal sealed class ConnectionService : IConnectionService, IConnectionStateInfo, IDisposable
     {
         private static readonly ILogger Log = LogManager.GetCurrentClassLogger();
 

@@ -231,7 +231,7 @@ namespace Vpn.Client.Services.Linking
 			// status.
 			SettingsService.LinkingStatus.Value = e != null ? e.Value switch
 			{
-				UserType.Anonymous => DeviceLinkingStatus.NotLinked,
+				UserType.Free => DeviceLinkingStatus.NotLinked,
 				UserType.Premium => DeviceLinkingStatus.Confirmed,
 				_ => SettingsService.LinkingStatus.Value
 			} : SettingsService.LinkingStatus.Value;

@@ -71,7 +71,7 @@ namespace Vpn.Client.Services.UpdateWall
 
             if (IsUpdateWallRequested)
             {
-                if (_connectionStateInfo.State != VpnState.Disconnected && updateWall.IsBlocker)
+                if (_connectionStateInfo.State != ConnectionState.Disconnected && updateWall.IsBlocker)
                 {
                     // The disconnect is started but not awaited, so listeners of
                     // UpdateWallRequested are notified while the tunnel may still be up. Only a

@@ -31,12 +31,12 @@ namespace DaldaTro.Resources.Convertors
             {
                 ScanStatus status = (ScanStatus)value;
 
-                if (status == ScanStatus.Scaning)
+                if (status == ScanStatus.Running)
                     return _resourceManager.GetString("Scanning_Process_Title");
                 else if (status == ScanStatus.Paused)
                     return _resourceManager.GetString("Scanning_Process_Paused_Title");
             }
-            // Any status other than Scaning or Paused falls through to here as well.
+            // Any status other than Running or Paused falls through to here as well.
             return string.Empty;
         }
 

@@ -31,7 +31,7 @@ namespace Vpn.Client.Services.Api.IdentityGuard
         private readonly ISubscriptionService _subscriptionService;
         private readonly IServiceConfigurationDiscoverer<AuraPlatformConfig> _auraServiceConfigurationDiscoverer;
 
-        internal IdentityGuardApi(
+        public IdentityGuardApi(
             IHttpMessageHandlerFactory httpMessageHandlerFactory,
             IJWTAuthService jwtAuthService,
             ISubscriptionService subscriptionService,

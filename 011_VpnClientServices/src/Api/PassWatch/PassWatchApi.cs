@@ -16,7 +16,7 @@ namespace Vpn.Client.Services.Api.PassWatch
         private readonly IApiClient _apiClient;
         private readonly ISubscriptionService _subscriptionService;
 
-        internal PassWatchApi(IApiClient apiClient, ISubscriptionService subscriptionService)
+        public PassWatchApi(IApiClient apiClient, ISubscriptionService subscriptionService)
         {
             _apiClient = Check.NotNull(apiClient, nameof(apiClient));
             _subscriptionService = Check.NotNull(subscriptionService, nameof(subscriptionService));

@@ -88,6 +88,11 @@ namespace Vpn.Client.Services.Subscription.Reporting
 
         static partial class Parameters
         {
+            public static class EventNames
+            {
+                public const string UserInfo = "user_info";
+            }
+
             public static class PropertyKeys
             {
                 public const string UserLoginType = "user_login_type";

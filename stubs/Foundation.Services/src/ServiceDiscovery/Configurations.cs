@@ -122,7 +122,7 @@ namespace Foundation.ServiceDiscovery.Configuration.AuraPlatform
     {
         public Uri[] Domains { get; set; } = Array.Empty<Uri>();
 
-        public Uri[] IdentityGuardDomains { get; set; } = Array.Empty<Uri>();
+        public string[] IdentityGuardDomains { get; set; } = Array.Empty<string>();
     }
 }
 

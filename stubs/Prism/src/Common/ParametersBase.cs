@@ -31,8 +31,6 @@ namespace Prism.Common
             }
         }
 
-        public int Count => _entries.Count;
-
         public void Add(string key, object value)
         {
             _entries.Add(new KeyValuePair<string, object>(key, value));

@@ -17,7 +17,7 @@ namespace Prism.Events
     {
         private readonly List<IEventSubscription> _subscriptions = new List<IEventSubscription>();
 
-        public SynchronizationContext SynchronizationContext { get; set; }
+        internal SynchronizationContext SynchronizationContext { get; set; }
 
         /// <summary>
         /// The live subscriptions: those whose subscriber has been collected are removed first.
@@ -78,7 +78,7 @@ namespace Prism.Events
             }
         }
 
-        public virtual void Unsubscribe(SubscriptionToken token)
+        internal void Unsubscribe(SubscriptionToken token)
         {
             lock (_subscriptions)
             {

@@ -68,10 +68,9 @@ namespace Prism.Ioc
         public static IContainerRegistry RegisterSingleton(this IContainerRegistry registry, Type[] from, Type to)
         {
             registry.RegisterSingleton(to, to);
-            var provider = (IContainerProvider)registry;
             foreach (var service in from)
             {
-                registry.RegisterFactory(service, () => provider.Resolve(to));
+                registry.Register(service, to);
             }
 
             return registry;
@@ -102,15 +101,5 @@ namespace Prism.Ioc
             registry.Register(typeof(object), typeof(TView), name ?? typeof(TView).Name);
             return registry;
         }
-
-        private static void RegisterFactory(this IContainerRegistry registry, Type type, Func<object> factory)
-        {
-            ((IFactoryRegistry)registry).RegisterFactory(type, factory);
-        }
-    }
-
-    internal interface IFactoryRegistry
-    {
-        void RegisterFactory(Type type, Func<object> factory);
     }
 }

@@ -49,8 +49,6 @@ namespace Prism.Modularity
 
     public interface IModuleCatalog
     {
-        IEnumerable<ModuleInfo> Modules { get; }
-
         IModuleCatalog AddModule(ModuleInfo moduleInfo);
     }
 
@@ -75,8 +73,6 @@ namespace Prism.Modularity
     public class ModuleCatalog : IModuleCatalog
     {
         private readonly List<ModuleInfo> _modules = new List<ModuleInfo>();
-
-        public IEnumerable<ModuleInfo> Modules => _modules;
 
         public IModuleCatalog AddModule(ModuleInfo moduleInfo)
         {

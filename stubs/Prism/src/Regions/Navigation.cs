@@ -20,13 +20,42 @@ namespace Prism.Regions
         void OnNavigatedFrom(NavigationContext navigationContext);
     }
 
+    /// <summary>
+    /// Implemented by a view or its view model that may keep the region on it: navigation away
+    /// goes on only when it calls the continuation with true.
+    /// </summary>
+    public interface IConfirmNavigationRequest : INavigationAware
+    {
+        void ConfirmNavigationRequest(NavigationContext navigationContext, Action<bool> continuationCallback);
+    }
+
+    public interface IRegionNavigationService
+    {
+        IRegion Region { get; }
+
+        IRegionNavigationJournal Journal { get; }
+    }
+
+    /// <summary>
+    /// The navigations of one region, so that it can go back to the previous view.
+    /// </summary>
+    public interface IRegionNavigationJournal
+    {
+        bool CanGoBack { get; }
+
+        void GoBack();
+    }
+
     public class NavigationContext
     {
-        public NavigationContext(Uri uri, NavigationParameters parameters)
+        public NavigationContext(IRegionNavigationService navigationService, Uri uri, NavigationParameters parameters)
         {
+            NavigationService = navigationService;
             Uri = uri;
             Parameters = parameters ?? new NavigationParameters();
         }
+
+        public IRegionNavigationService NavigationService { get; }
 
         public Uri Uri { get; }
 

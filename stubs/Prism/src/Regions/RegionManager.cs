@@ -109,19 +109,20 @@ namespace Prism.Regions
                 throw new ArgumentNullException(nameof(navigationCallback));
             }
 
-            var context = new NavigationContext(new Uri(source, UriKind.RelativeOrAbsolute), navigationParameters);
-            if (!_regions.Contains(regionName))
+            var uri = new Uri(source, UriKind.RelativeOrAbsolute);
+            if (!_regions.ContainsRegionWithName(regionName))
             {
                 UpdateRegions();
             }
 
-            if (!_regions.Contains(regionName))
+            if (!_regions.ContainsRegionWithName(regionName))
             {
+                var context = new NavigationContext(null, uri, navigationParameters);
                 navigationCallback(new NavigationResult(context, new KeyNotFoundException("The region manager does not contain the " + regionName + " region.")));
                 return;
             }
 
-            ((Region)_regions[regionName]).Navigate(_container, context, navigationCallback);
+            ((Region)_regions[regionName]).Navigate(uri, navigationParameters, navigationCallback, false);
         }
 
         private static void OnRegionNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -162,12 +163,12 @@ namespace Prism.Regions
                 throw new InvalidOperationException("The region " + name + " must be hosted by a ContentControl.");
             }
 
-            if (regionManager._regions.Contains(name) && ReferenceEquals(((Region)regionManager._regions[name]).Host, contentControl))
+            if (regionManager._regions.ContainsRegionWithName(name) && ReferenceEquals(((Region)regionManager._regions[name]).Host, contentControl))
             {
                 return;
             }
 
-            regionManager._regions.Set(new Region(name, contentControl));
+            regionManager._regions.Set(new Region(name, contentControl, regionManager._container));
         }
 
         private static IRegionManager FindRegionManager(DependencyObject element)
@@ -215,7 +216,7 @@ namespace Prism.Regions
                 }
             }
 
-            public bool Contains(string regionName)
+            public bool ContainsRegionWithName(string regionName)
             {
                 lock (_regions)
                 {

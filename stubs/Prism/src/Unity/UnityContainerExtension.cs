@@ -11,7 +11,7 @@ namespace Prism.Unity.Ioc
     /// Prism's container abstraction over a Unity container. The container can resolve this
     /// extension as IContainerExtension, IContainerProvider and IContainerRegistry.
     /// </summary>
-    public class UnityContainerExtension : IContainerExtension<IUnityContainer>, IFactoryRegistry
+    public class UnityContainerExtension : IContainerExtension<IUnityContainer>
     {
         public UnityContainerExtension()
             : this(new UnityContainer())
@@ -56,11 +56,6 @@ namespace Prism.Unity.Ioc
         public void Register(Type from, Type to, string name)
         {
             Instance.RegisterType(from, to, name);
-        }
-
-        void IFactoryRegistry.RegisterFactory(Type type, Func<object> factory)
-        {
-            Instance.RegisterFactory(type, _ => factory());
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Vpn.Client.Services.PrivacyPolicyUpdate
+{
+    internal static class WellKnownNames
+    {
+        public const string LastPrivacyPolicyPopupShownTimeEntryKey = "LastPrivacyPolicyPopupShownTime";
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Foundation.Common.Data.Persistence;
+using Vpn.Client.Interface.Tracking;
+using Vpn.Client.Services.UserSettings;
+using Xunit;
+using ZenneBex.Executable.ViewModels;
+
+namespace ZenneBex.Executable.Tests
+{
+    /// <summary>The toggles of the settings screen, as the screen's view model sets them.</summary>
+    public sealed class SettingsTests
+    {
+        private readonly UserSettingsService _userSettings = new UserSettingsService(new FileDataContainer(TestSupport.NewTempDirectory()));
+        private readonly AnsweringConfirmationDialogService _confirmations = new AnsweringConfirmationDialogService();
+        private readonly RecordingMetaEventTracker _tracker = new RecordingMetaEventTracker();
+        private readonly SettingsViewModel _settings;
+
+        public SettingsTests()
+        {
+            _settings = new SettingsViewModel(_userSettings, new TestProductInstance(), _confirmations, new NoReconnectService())
+            {
+                EventTracker = _tracker
+            };
+        }
+
+        private string[] TrackedSwitches => _tracker.Events.OfType<IUIClickEvent>().Select(x => x.Action + "=" + x.Notes).ToArray();
+
+        [Fact]
+        public void TogglesReachTheUserSettingsAndAreTracked()
+        {
+            _settings.RunOnWindowsLaunch = !_userSettings.RunOnWindowsLaunch.Value;
+            var runOnLaunch = _userSettings.RunOnWindowsLaunch.Value;
+            _settings.ConnectionRating = false;
+            _settings.AlwaysOnVpn = false;
+
+            Assert.False(_userSettings.ConnectionRating.Value);
+            Assert.False(_userSettings.ReconnectAutomatically.Value);
+            Assert.False(_userSettings.AutoConnectOnStartup.Value);
+            Assert.False(_settings.AlwaysOnVpn);
+
+            _settings.AlwaysOnVpn = true;
+            Assert.True(_userSettings.ReconnectAutomatically.Value && _userSettings.AutoConnectOnStartup.Value);
+
+            Assert.Equal(
+                new[]
+                {
+                    "switch_on_windows_launch=" + runOnLaunch.ToString().ToLowerInvariant(),
+                    "switch_connection_rating=false",
+                    "switch_always_on_vpn=false",
+                    "switch_always_on_vpn=true"
+                },
+                TrackedSwitches);
+        }
+
+        [Fact]
+        public void TheKillSwitchIsTurnedOnOnlyWhenConfirmed()
+        {
+            _confirmations.Answer = false;
+            _settings.KillSwitch = true;
+            Assert.True(SpinWait.SpinUntil(() => _confirmations.Titles.Count == 1, TimeSpan.FromSeconds(5)));
+            Assert.False(_userSettings.KillSwitch.Value);
+
+            _confirmations.Answer = true;
+            _settings.KillSwitch = true;
+            Assert.True(SpinWait.SpinUntil(() => _userSettings.KillSwitch.Value, TimeSpan.FromSeconds(5)));
+
+            // Turning it off asks nothing.
+            _settings.KillSwitch = false;
+            Assert.False(_userSettings.KillSwitch.Value);
+            Assert.Equal(2, _confirmations.Titles.Count);
+        }
+    }
+}
