@@ -1,6 +1,5 @@
 using System.Linq;
 using Foundation.Common.Serialization;
-using Foundation.Composition.Extensions;
 using Foundation.Sdk.Features;
 using Prism.Ioc;
 using Unity;

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Windows;
 using Foundation.Annotations;
-using Foundation.Backend.Client.Logging.Nlog;
 using NLog;
 using Prism.Ioc;
 using Prism.Modularity;

@@ -12,6 +12,7 @@ using Foundation.Common;
 using Foundation.Common.Debugging;
 using Foundation.Common.Diagnostics;
 using Foundation.Common.Threading;
+using Foundation.Composition;
 using Foundation.Sdk;
 using Foundation.Sdk.Presentation;
 using Foundation.Sdk.Presentation.Diagnostics;
@@ -274,7 +275,7 @@ namespace Vpn.Client.Interface
             var connectionService = Container.Resolve<IConnectionService>();
             // Only an established tunnel is disconnected. Other states are left to the finalizer
             // below.
-            if (Container.Resolve<IConnectionStateInfo>().State == ConnectionState.Established)
+            if (Container.Resolve<IConnectionStateInfo>().State == ConnectionState.Connected)
             {
                 await connectionService.DisconnectAsync(VpnConnectionReason.ApplicationRun)
                     .ConfigureAwait(false);
@@ -363,6 +364,8 @@ namespace Vpn.Client.Interface
             moduleCatalog.AddModule<CoreModule>();
             moduleCatalog.AddModule(SdkModuleType);
             moduleCatalog.AddModule(ProductOverridesModuleType);
+            // The shared client services module, which the services below depend on by name.
+            moduleCatalog.AddModule<Vpn.Client.Services.ClientServicesModule>();
             // Services load only after the SDK, the product overrides and the shared client
             // services module named here.
             moduleCatalog.AddModule(ServicesModuleType, new[] { SdkModuleType.Name, ProductOverridesModuleType.Name, nameof(Vpn.Client.Services.ClientServicesModule) });

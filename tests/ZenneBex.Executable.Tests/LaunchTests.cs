@@ -18,7 +18,7 @@ namespace ZenneBex.Executable.Tests
         private readonly FixedFirstRunService _firstRun = new FixedFirstRunService();
         private readonly CountingConnectOnAppStartService _connect = new CountingConnectOnAppStartService();
         private readonly FixedPrivacyPolicyUpdateService _privacyPolicy = new FixedPrivacyPolicyUpdateService();
-        private readonly UserSettingsService _userSettings = new UserSettingsService(new FileDataContainer(TestSupport.NewTempDirectory()));
+        private readonly IUserSettingsService _userSettings = new ClientServices().UserSettings;
 
         private IAppLauncher CreateLauncher()
         {

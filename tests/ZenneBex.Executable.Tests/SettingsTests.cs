@@ -12,7 +12,7 @@ namespace ZenneBex.Executable.Tests
     /// <summary>The toggles of the settings screen, as the screen's view model sets them.</summary>
     public sealed class SettingsTests
     {
-        private readonly UserSettingsService _userSettings = new UserSettingsService(new FileDataContainer(TestSupport.NewTempDirectory()));
+        private readonly IUserSettingsService _userSettings = new ClientServices().UserSettings;
         private readonly AnsweringConfirmationDialogService _confirmations = new AnsweringConfirmationDialogService();
         private readonly RecordingMetaEventTracker _tracker = new RecordingMetaEventTracker();
         private readonly SettingsViewModel _settings;

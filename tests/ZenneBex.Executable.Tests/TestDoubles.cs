@@ -231,3 +231,94 @@ namespace ZenneBex.Executable.Tests
         public IValueProvider<string> DeviceHash => ValueProvider.Create("device");
     }
 }
+
+namespace ZenneBex.Executable.Tests
+{
+    using System.Runtime.Remoting.Messaging;
+    using System.Runtime.Remoting.Proxies;
+
+    /// <summary>
+    /// An implementation of an interface whose calls the test does not expect to matter: each call
+    /// is counted and answers the default of its return type. Used for the dialog service, whose
+    /// members name WPF controls that do not load here.
+    /// </summary>
+    internal sealed class CountingProxy<T> : RealProxy
+    {
+        public CountingProxy()
+            : base(typeof(T))
+        {
+        }
+
+        public int Calls { get; private set; }
+
+        public T Instance => (T)GetTransparentProxy();
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            Calls++;
+            var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+            var value = returnType.IsValueType && returnType != typeof(void) ? System.Activator.CreateInstance(returnType) : null;
+            return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+        }
+    }
+}
+
+namespace ZenneBex.Executable.Tests
+{
+    using Foundation.Common.Data.Persistence;
+    using Prism.Unity;
+    using Unity;
+    using Vpn.Client.Services;
+    using Vpn.Client.Services.ApplicationSettings;
+    using Vpn.Client.Services.UserSettings;
+
+    /// <summary>
+    /// The client services as the program registers them (DesktopServicesModule), over settings kept
+    /// in a fresh directory.
+    /// </summary>
+    internal sealed class ClientServices
+    {
+        private readonly IUnityContainer _container = new UnityContainer();
+
+        public ClientServices()
+        {
+            var extension = new UnityContainerExtension(_container);
+            _container.RegisterInstance<IDataContainer>(new FileDataContainer(TestSupport.NewTempDirectory()));
+            new DesktopServicesModule().RegisterTypes(extension);
+        }
+
+        /// <summary>Replaces what the module registered for <typeparamref name="T"/>.</summary>
+        public ClientServices Use<T>(T instance)
+        {
+            _container.RegisterInstance(instance);
+            return this;
+        }
+
+        public T Resolve<T>() => _container.Resolve<T>();
+
+        public IUserSettingsService UserSettings => _container.Resolve<IUserSettingsService>();
+
+        public IApplicationSettingsService ApplicationSettings => _container.Resolve<IApplicationSettingsService>();
+    }
+}
+
+namespace ZenneBex.Executable.Tests
+{
+    using Foundation.Common;
+    using Vpn.Client.Services.Connection;
+    using Vpn.Common.Rpc;
+    using Vpn.Common.Rpc.Queries;
+
+    /// <summary>A connection state the test sets.</summary>
+    internal sealed class FixedConnectionStateInfo : IConnectionStateInfo
+    {
+        public Vpn.Client.Services.Connection.ConnectionState State { get; set; } = Vpn.Client.Services.Connection.ConnectionState.Disconnected;
+
+        public event ValueEventHandler<Vpn.Client.Services.Connection.ConnectionState> StateChanged;
+
+        public LastConnectionInfo LastConnectionInfo => null;
+
+        public event ValueEventHandler<ConnectionFailedState> FailedToConnect;
+    }
+}

@@ -14,7 +14,6 @@ using NLog;
 #nullable enable
 
 using static Foundation.Common.EventHandlerExtensions;
-using static Foundation.Common.SystemExtensions;
 
 namespace Vpn.Client.Services.Subscription
 {

@@ -115,7 +115,7 @@ namespace ZenneBex.Executable.Services
             // Only a non-anonymous result marks the device as linked; an anonymous one leaves the
             // linking status as it was.
             if (!proBundle.IsAnonymous)
-                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.Linked;
+                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.Confirmed;
 
             // The session is stored before the subscription refresh, which runs after the new
             // tokens are in place.
@@ -131,7 +131,7 @@ namespace ZenneBex.Executable.Services
             if (account.IsAnonymous)
             {
                 SettingsService.UserEmailAddress.Value = string.Empty;
-                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.Unlinked;
+                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.NotLinked;
                 await SubscriptionService.UpdateSubscriptionInfo();
             }
         }

@@ -51,7 +51,7 @@ namespace ZenneBex.Executable.Services
             // marks the device as linked with a subscription.
             if (!result.IsAnonymous)
             {
-                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.LinkedWithSubscription;
+                SettingsService.LinkingStatus.Value = DeviceLinkingStatus.Confirmed;
             }
 
             // Store JWT session from sign-in response

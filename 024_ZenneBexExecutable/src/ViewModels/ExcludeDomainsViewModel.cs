@@ -9,7 +9,6 @@ using ZenneBex.Executable.Navigation;
 using ZenneBex.Executable.Properties;
 using ZenneBex.Executable.Views;
 using ZenneBex.Executable.Views.Dialogs;
-using Foundation.UI.ViewModels;
 using Foundation.Annotations;
 using Prism.Commands;
 using Vpn.Client.Interface.Common;

@@ -38,7 +38,6 @@ using Vpn.Client.Services.Subscription;
 using Vpn.Client.Services.UserIP;
 using Vpn.Client.Services.UserSettings;
 using Vpn.Client.Services.UserTraffic;
-using Foundation.UnifiedApi.Contracts.Subscription;
 
 namespace ZenneBex.Executable.ViewModels;
 
@@ -178,7 +177,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
             ConnectedTime += TimeSpan.FromMilliseconds(1000);
         };
 
-        ConnectButtonState = ConnectButtonState.Connect;
+        ConnectButtonState = ConnectButtonState.Disconnected;
     }
 
     /// <summary>
@@ -201,7 +200,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
         TrackUIClickEvent(d);
         switch (ConnectButtonState)
         {
-            case ConnectButtonState.Connect:
+            case ConnectButtonState.Disconnected:
                 await Connect();
                 break;
             // Pressing the button while it shows Connecting cancels the attempt through a
@@ -209,7 +208,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
             case ConnectButtonState.Connecting:
                 await Disconnect();
                 break;
-            case ConnectButtonState.Disconnect:
+            case ConnectButtonState.Connected:
                 // The rating prompt is offered only after a user-driven disconnect that reports
                 // success, the rating setting is on, and this view is still the current one. A
                 // failed or skipped disconnect never shows it.
@@ -408,12 +407,12 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
             catch (ServiceUnavailableException)
             {
                 _logger.Error($"{nameof(MainViewModel)}.{nameof(Connect)}: Service is not available!");
-                AlertService.ShowError(LocalizedResources.Connection_ServiceConnectionFailure);
+                AlertService.ShowError(LocalizedResources.Connection_ServiceConnectionFailure, TrackingValues.App.HomeView);
             }
             catch (ServiceCommunicationException)
             {
                 _logger.Error($"{nameof(MainViewModel)}.{nameof(Connect)}: Service unable to communicate!");
-                AlertService.ShowError(LocalizedResources.Connection_RepairApp);
+                AlertService.ShowError(LocalizedResources.Connection_RepairApp, TrackingValues.App.HomeView);
             }
         }
         finally
@@ -462,7 +461,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
 
             if (!result)
             {
-                AlertService.ShowError(LocalizedResources.Connection_RepairApp);
+                AlertService.ShowError(LocalizedResources.Connection_RepairApp, TrackingValues.App.HomeView);
                 _logger.Error("Disconnection failed!");
             }
 
@@ -482,14 +481,14 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
                 ConnectButtonState = ConnectButtonState.Connecting;
                 break;
             case ConnectionState.Connected:
-                ConnectButtonState = ConnectButtonState.Disconnect;
+                ConnectButtonState = ConnectButtonState.Connected;
                 // The virtual address is cleared on connect. A new value is expected from the IP
                 // information change event.
                 VirtualAddress = string.Empty;
                 OnConnectionEstablished();
                 break;
             case ConnectionState.Disconnected:
-                ConnectButtonState = ConnectButtonState.Connect;
+                ConnectButtonState = ConnectButtonState.Disconnected;
                 OnConnectionLost();
                 break;
         }
@@ -507,7 +506,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
 
         if (UserSettingsService.ExcludeDomains.Value || UserSettingsService.RouteDomains.Value)
         {
-            AlertService.ShowSuccess(LocalizedResources.Connection_SplitTunneling);
+            AlertService.ShowSuccess(LocalizedResources.Connection_SplitTunneling, TrackingValues.App.HomeView);
         }
     }
 
@@ -519,7 +518,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
         // active.
         if (!NetworkAvailabilityChecker.IsNetworkAvailable && !ActiveTunnelConnectionsChecker.HasActiveTunnelConnections)
         {
-            AlertService.ShowError(LocalizedResources.Connection_NoInternetConnection);
+            AlertService.ShowError(LocalizedResources.Connection_NoInternetConnection, TrackingValues.App.HomeView);
         }
     }
 
@@ -543,7 +542,7 @@ internal sealed class MainViewModel : SelnerexViewModelBase, IDisposable
 
         if (signedIn)
         {
-            AlertService.ShowSuccess(LocalizedResources.SignIn_SignedIn);
+            AlertService.ShowSuccess(LocalizedResources.SignIn_SignedIn, TrackingValues.App.HomeView);
         }
     }
 }

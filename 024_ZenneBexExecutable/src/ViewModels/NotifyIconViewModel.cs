@@ -1,6 +1,5 @@
 using Foundation.Annotations;
 using Foundation.Rpc.Client;
-using Foundation.Rpc.Client.IpcRpc;
 using Foundation.Tracking;
 using Foundation.Vpn;
 using NLog;
@@ -13,15 +12,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
-using ZenneBex.Executable.Lifetime;
 using ZenneBex.Executable.Views;
 using Vpn.Client.Infrastructure;
 using Vpn.Client.Infrastructure.Navigation;
-using Vpn.Client.Interface.Commands;
 using Vpn.Client.Interface.Events;
 using Vpn.Client.Interface.Events.MainWindow;
 using Vpn.Client.Interface.Extensions;
-using Vpn.Client.Interface.Services.Lifetime;
 using Vpn.Client.Interface.Tracking;
 using Vpn.Client.Services.Connection;
 using Vpn.Client.Services.Situation;
@@ -289,7 +285,7 @@ namespace ZenneBex.Executable.ViewModels
             Logger.Trace(
                 CultureInfo.InvariantCulture,
                 "Commanded to exit application from {0}",
-                description?.EventLocationIdentifier);
+                description?.Placement);
 
             TrackUserInteraction(description);
             // This view model also listens for this event and collapses the icon in response.
@@ -312,7 +308,7 @@ namespace ZenneBex.Executable.ViewModels
                 Logger.Error(
                     CultureInfo.InvariantCulture,
                     "Could not connect from {0} because user is not signed in.",
-                    description?.EventLocationIdentifier);
+                    description?.Placement);
             }
         }
 
@@ -330,7 +326,7 @@ namespace ZenneBex.Executable.ViewModels
                 Logger.Error(
                     CultureInfo.InvariantCulture,
                     "Could not disconnect from {0} because user is not signed in.",
-                    description?.EventLocationIdentifier);
+                    description?.Placement);
             }
         }
 

@@ -125,7 +125,7 @@ namespace ZenneBex.Executable.ViewModels
 
             base.OnNavigatedTo(navigationContext);
 
-            TrackUIViewEvent("Protocols", null);
+            TrackUIViewEvent("Protocols");
         }
 
         public override void OnNavigatedFrom(NavigationContext navigationContext)

@@ -5,7 +5,6 @@ using Prism.Regions;
 using ZenneBex.Executable.Services;
 using ZenneBex.Executable.Views;
 using Vpn.Client.Infrastructure.Regions;
-using Vpn.Client.Interface.Events.Update;
 using Vpn.Client.Interface.Tracking;
 using Vpn.Client.Services.Support;
 using Vpn.Client.Services.UpdateWall;

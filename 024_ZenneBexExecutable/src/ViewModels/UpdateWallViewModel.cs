@@ -148,7 +148,7 @@ namespace ZenneBex.Executable.ViewModels
             // Unlinked devices go to sign-in; every other linking status returns to the main view.
             switch (SettingsService.LinkingStatus.Value)
             {
-                case DeviceLinkingStatus.Unlinked:
+                case DeviceLinkingStatus.NotLinked:
                     NavigateTo<SignInView>();
                     break;
                 default:

@@ -98,7 +98,7 @@ namespace Vpn.Client.Interface.Behavior
                 {
                     fieldToCheck.GetBindingExpression(Selector.SelectedItemProperty)?.UpdateSource();
                 }
-                if (Validation.GetHasError(fieldToCheck))
+                if (System.Windows.Controls.Validation.GetHasError(fieldToCheck))
                 {
                     // Validation stops at the first field in error, so later fields keep their
                     // earlier validation state.
@@ -108,7 +108,7 @@ namespace Vpn.Client.Interface.Behavior
 
             // The error flag is taken from the whole list, so a field already marked in error from
             // before also counts.
-            FrameworkElement firstError = controlsToCheck.FirstOrDefault(Validation.GetHasError);
+            FrameworkElement firstError = controlsToCheck.FirstOrDefault(System.Windows.Controls.Validation.GetHasError);
             HasErrorFields = firstError != null;
 
             return !HasErrorFields;

@@ -120,6 +120,18 @@ namespace Vpn.Client.Interface.Extensions
             return val;
         }
 
+        /// <summary>
+        /// The element, then its parents up to the root: the logical parent where there is one,
+        /// else the visual one.
+        /// </summary>
+        public static IEnumerable<DependencyObject> GetSelfAndAncestors(this DependencyObject obj)
+        {
+            for (DependencyObject current = obj; current != null; current = LogicalTreeHelper.GetParent(current) ?? (current is Visual ? VisualTreeHelper.GetParent(current) : null))
+            {
+                yield return current;
+            }
+        }
+
         private static void GetLogicalChildCollection<T>(this DependencyObject d, ICollection<T> e) where T : DependencyObject
         {
             foreach (object child in LogicalTreeHelper.GetChildren(d))

@@ -89,11 +89,11 @@ namespace Vpn.Client.Interface.Services
                 case ConnectionFailedState.AdapterError:
                     ErrorNotificationService.ShowAdapterError();
                     break;
-                case ConnectionFailedState.IpCollision:
+                case ConnectionFailedState.IPCollision:
                     ErrorNotificationService.ShowIpCollisionError();
                     break;
-                case ConnectionFailedState.CantConnectToVPN:
-                case ConnectionFailedState.Undefined:
+                case ConnectionFailedState.VpnFailure:
+                case ConnectionFailedState.Unknown:
                     // A protocol pinned to anything other than "Auto" is blamed first, then free
                     // users get "location unavailable", and everyone else gets the generic
                     // message.
@@ -110,11 +110,11 @@ namespace Vpn.Client.Interface.Services
                         ErrorNotificationService.ShowCantConnect();
                     }
                     break;
-                case ConnectionFailedState.TrafficExceeded:
+                case ConnectionFailedState.TrafficExceed:
                     ErrorNotificationService.ShowTrafficExceeded();
                     break;
-                // Deliberately shows nothing for this state.
-                case ConnectionFailedState.LocationNotResponding:
+                // Deliberately shows nothing for this state: a connect that was called off.
+                case ConnectionFailedState.Canceled:
                     break;
                 default:
                     // Any enum value added later must get a case here, or the handler throws.

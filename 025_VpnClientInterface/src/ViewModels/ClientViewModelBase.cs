@@ -73,9 +73,9 @@ namespace Vpn.Client.Interface.ViewModels
 
                 // The value is set only when it differs, so repeated updates with an email do not
                 // rewrite an unchanged Linked status.
-                if (!oldInfoEmail && SettingsService.LinkingStatus.Value != Services.Linking.DeviceLinkingStatus.Linked)
+                if (!oldInfoEmail && SettingsService.LinkingStatus.Value != Services.Linking.DeviceLinkingStatus.Confirmed)
                 {
-                    SettingsService.LinkingStatus.Value = Services.Linking.DeviceLinkingStatus.Linked;
+                    SettingsService.LinkingStatus.Value = Services.Linking.DeviceLinkingStatus.Confirmed;
                 }
             };
         }

@@ -390,6 +390,7 @@ namespace Vpn.Client.Rpc
                 Consumed = _consumed,
                 Limit = FreeDailyLimit,
                 IsLimitReached = IsBandwidthEnabled && _consumed >= FreeDailyLimit,
+                ResetTimeRemaining = _periodStart + BandwidthPeriod - DateTime.UtcNow,
             };
         }
 

@@ -159,7 +159,7 @@ internal sealed class SignInPasswordViewModel : SelnerexViewModelBase, IDataErro
     public override void OnNavigatedTo(NavigationContext navigationContext)
     {
         base.OnNavigatedTo(navigationContext);
-        TrackUIViewEvent(UITrackerView.SignInPassword, null);
+        TrackUIViewEvent(UITrackerView.SignInPassword);
         // A null success action is allowed; it is skipped after sign-in succeeds.
         _successAction = navigationContext.Parameters.GetOrDefault<Action>("SuccessActionKey");
         Header = navigationContext.Parameters.GetOrDefault<string>("HeaderKey");

@@ -80,7 +80,7 @@ internal sealed class SignInViewModel : SelnerexViewModelBase, IDataErrorInfo
     public override void OnNavigatedTo(NavigationContext navigationContext)
     {
         base.OnNavigatedTo(navigationContext);
-        TrackUIViewEvent(UITrackerView.SignIn, null);
+        TrackUIViewEvent(UITrackerView.SignIn);
         Email = base.SettingsService.UserEmailAddress.Value;
         IsBusy = false;
     }

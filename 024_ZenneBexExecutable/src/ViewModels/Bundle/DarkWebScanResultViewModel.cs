@@ -67,7 +67,7 @@ namespace ZenneBex.Executable.ViewModels.Bundle
     private void OnPopup(UIEventDescription d)
     {
       TrackUIClickEvent(d);
-      TrackUIViewEvent("8bc20ac0-27f5-443d-b278-302c9789f3fc", null);
+      TrackUIViewEvent("8bc20ac0-27f5-443d-b278-302c9789f3fc");
       DialogService.Show<DarkWebScanDialog>(null, null);
     }
 
@@ -78,7 +78,7 @@ namespace ZenneBex.Executable.ViewModels.Bundle
     public override async void OnNavigatedTo(NavigationContext navigationContext)
     {
       base.OnNavigatedTo(navigationContext);
-      TrackUIViewEvent("a422117e-8d9b-43a9-a4ec-fc9df8062f1f", null);
+      TrackUIViewEvent("a422117e-8d9b-43a9-a4ec-fc9df8062f1f");
       try
       {
         // The query for the subscription e-mail runs first and its result is discarded; the alerts

@@ -39,7 +39,7 @@ namespace ZenneBex.Executable.ViewModels.Bundle
     public override void OnNavigatedTo(NavigationContext navigationContext)
     {
       base.OnNavigatedTo(navigationContext);
-      TrackUIViewEvent("6458aa61-b6f9-4d3d-9879-b3408d7dfb9a", null);
+      TrackUIViewEvent("6458aa61-b6f9-4d3d-9879-b3408d7dfb9a");
     }
 
     private void OnGet(UIEventDescription d)

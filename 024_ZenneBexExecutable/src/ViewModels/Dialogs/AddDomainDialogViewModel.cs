@@ -103,7 +103,7 @@ namespace ZenneBex.Executable.ViewModels.Dialogs
             // Clears previous input, which also clears the error flag through the setter.
             Domain = string.Empty;
             onApplyDomain = navigationContext.Parameters[Constants.OnApplyDomainKey] as Action<UIEventDescription>;
-            Disclaimer = (SplitTunnelingSelectionType)navigationContext.Parameters[Constants.SplitTunnelingSelectionTypeKey] == SplitTunnelingSelectionType.Bypass ?
+            Disclaimer = (SplitTunnelingSelectionType)navigationContext.Parameters[Constants.SplitTunnelingSelectionTypeKey] == SplitTunnelingSelectionType.BypassVpn ?
                 Resources.SplitTunnelingSelection_AddWebsiteDialog_BypassDisclaimer :
                 Resources.SplitTunnelingSelection_AddWebsiteDialog_RouteDisclaimer;
 

@@ -84,7 +84,7 @@ namespace ZenneBex.Executable.ViewModels.Dialogs
 
                 // Success is judged by the stored linking status, not by UnlinkDevice completing
                 // without an exception.
-                if (this.SettingsService.LinkingStatus.Value == DeviceLinkingStatus.Unlinked)
+                if (this.SettingsService.LinkingStatus.Value == DeviceLinkingStatus.NotLinked)
                 {
                     // The stored email is cleared only once the device is confirmed as unlinked.
                     this.SettingsService.UserEmailAddress.Value = string.Empty;

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Foundation.Annotations;
 using Foundation.Common;
 using Foundation.Common.Extensions;
-using Foundation.Common.Interop;
 using Foundation.Rpc.Client;
 using NLog;
 using Prism.Commands;
@@ -71,7 +70,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             var selectedItem = description.Parameter as SplitTunnelingSelectionItem;
             if (selectedItem != null)
             {
-                if (selectedItem.Type == SplitTunnelingSelectionItemType.Custom)
+                if (selectedItem.Type == SplitTunnelingSelectionItemType.Domain)
                 {
                     AddTrackUIClickEvent(UIEventAction.ExclusionModalOpen, true);
 
@@ -90,7 +89,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 
                             // Duplicate websites are detected by case-insensitive name among
                             // Custom items only.
-                            var existingItem = SelectedItems.FirstOrDefault(x => x.Type == SplitTunnelingSelectionItemType.Custom && string.Equals(x.Name, uri, StringComparison.OrdinalIgnoreCase));
+                            var existingItem = SelectedItems.FirstOrDefault(x => x.Type == SplitTunnelingSelectionItemType.Domain && string.Equals(x.Name, uri, StringComparison.OrdinalIgnoreCase));
                             if (existingItem != null)
                             {
                                 AlertService.ShowError(Resources.SplitTunnelingSelection_DomainAlreadyExists, AlertMessageLifetime.Long);
@@ -101,7 +100,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                             {
                                 Name = uri,
                                 Key = uri,
-                                Type = SplitTunnelingSelectionItemType.Custom,
+                                Type = SplitTunnelingSelectionItemType.Domain,
                             });
 
                             CheckIsReconnectRequired();
@@ -112,7 +111,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 
                     DialogService.Show<AddDomainDialog>(parameters);
                 }
-                else if (selectedItem.Type == SplitTunnelingSelectionItemType.Other)
+                else if (selectedItem.Type == SplitTunnelingSelectionItemType.Process)
                 {
                     AddTrackUIClickEvent(UIEventAction.ExclusionOtherAppsWarningModalOpen, true);
                     
@@ -121,7 +120,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                         Name = selectedItem.Name,
                         Key = selectedItem.Key,
                         Icon = selectedItem.Icon,
-                        Type = SplitTunnelingSelectionItemType.Other,
+                        Type = SplitTunnelingSelectionItemType.Process,
                     });
                     // The added app must vanish from the pick list, so the list is rebuilt from
                     // the cached apps.
@@ -146,7 +145,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             // delete action ran.
             _isDomainDeleted = false;
 
-            if (data.Type == SplitTunnelingSelectionItemType.Custom)
+            if (data.Type == SplitTunnelingSelectionItemType.Domain)
             {
                 var parameters = new NavigationParameters
                 {
@@ -165,7 +164,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 // without confirming is tracked as declined.
                 DialogService.Show<DeleteDomainDialog>(parameters, () => OnDeleteDomainDialogClosed(data.Name));
             }
-            else if (data.Type == SplitTunnelingSelectionItemType.Other)
+            else if (data.Type == SplitTunnelingSelectionItemType.Process)
             {
                 // Other items are removed at once and return to the pick list through
                 // RefreshItems.
@@ -203,7 +202,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             _isSelectionChanged = navigationContext.Parameters.GetOrDefault<bool>(SplitTunnelingIsSelectionChangedKey);
             _applyChangesAction = navigationContext.Parameters.GetOrDefault<Action>(ApplyChangesActionKey);
 
-            if (Type == SplitTunnelingSelectionType.Exclude)
+            if (Type == SplitTunnelingSelectionType.BypassVpn)
             {
                 ScreenTitle = Resources.SplitTunnelingSelection_BypassVpn;
                 // Union drops repeated items according to the item type's default equality.
@@ -211,7 +210,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                     _userSettingsService.ExcludedDomainsList.Value.Select(MapExcludedDomain).Union(
                         _userSettingsService.ExcludedProcessesList.Value.Select(MapExcludedProcess)));
             }
-            else if (Type == SplitTunnelingSelectionType.Route)
+            else if (Type == SplitTunnelingSelectionType.RouteViaVpn)
             {
                 ScreenTitle = Resources.SplitTunnelingSelection_RouteViaVpn;
                 SelectedItems = new ObservableCollection<SplitTunnelingSelectionItem>(
@@ -278,7 +277,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                         Name = application.Name,
                         Key = application.FileName,
                         Icon = FileIcon.ExtractIcon(application.IconSource),
-                        Type = SplitTunnelingSelectionItemType.Other,
+                        Type = SplitTunnelingSelectionItemType.Process,
                     };
                     list.Add(item);
                 }
@@ -309,7 +308,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                         Name = application.Name,
                         Key = application.FileName,
                         Icon = File.ReadAllBytes(application.IconSource),
-                        Type = SplitTunnelingSelectionItemType.Other,
+                        Type = SplitTunnelingSelectionItemType.Process,
                     };
                     list.Add(item);
                 }
@@ -332,10 +331,10 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             {
                 // Route mode lists only the "add website" entry; apps are not listed here and no
                 // search filter is set.
-                if (Type == SplitTunnelingSelectionType.Route)
+                if (Type == SplitTunnelingSelectionType.RouteViaVpn)
                 {
                     var routedView = new ObservableCollection<SplitTunnelingSelectionItem>();
-                    routedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Custom });
+                    routedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Domain });
                     Items = CollectionViewSource.GetDefaultView(routedView) as CollectionView;
                     IsReady = true;
                     return;
@@ -350,7 +349,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 // Apps already selected are hidden from the pick list by Name, not Key, so two
                 // apps with the same name hide each other.
                 var selectedNames = SelectedItems
-                    .Where(x => x.Type == SplitTunnelingSelectionItemType.Other)
+                    .Where(x => x.Type == SplitTunnelingSelectionItemType.Process)
                     .Select(x => x.Name)
                     .Where(x => x != null)
                     .ToImmutableHashSet();
@@ -368,7 +367,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 
                 var excludedView = new ObservableCollection<SplitTunnelingSelectionItem>(selectedItems.OrderBy(x => x.Name));
                 // The "add website" entry always sits at index 0, above the sorted apps.
-                excludedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Custom });
+                excludedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Domain });
                 Items = CollectionViewSource.GetDefaultView(excludedView) as CollectionView;
                 Items.Filter = new Predicate<object>(SearchItems);
             }
@@ -393,7 +392,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             if (IsReady && !_defaultSelectedItems.IsNullOrEmpty())
             {
                 var selectedNames = SelectedItems
-                    .Where(x => x.Type == SplitTunnelingSelectionItemType.Other)
+                    .Where(x => x.Type == SplitTunnelingSelectionItemType.Process)
                     .Select(x => x.Name)
                     .Where(x => x != null)
                     .ToImmutableHashSet();
@@ -407,7 +406,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 }
 
                 var excludedView = new ObservableCollection<SplitTunnelingSelectionItem>(selectedItems.OrderBy(x => x.Name));
-                excludedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Custom });
+                excludedView.Insert(0, new SplitTunnelingSelectionItem { Name = Resources.SplitTunnelingSelection_AddWebsite, Type = SplitTunnelingSelectionItemType.Domain });
                 Items = CollectionViewSource.GetDefaultView(excludedView) as CollectionView;
                 Items.Filter = new Predicate<object>(SearchItems);
                 return;
@@ -483,13 +482,13 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             // Items are rebuilt from settings with null callbacks, so these copies serve only for
             // comparison and raise no toggle or remove events.
             var presentSelectedItems = new List<SplitTunnelingSelectionItem>();
-            if (Type == SplitTunnelingSelectionType.Exclude)
+            if (Type == SplitTunnelingSelectionType.BypassVpn)
             {
                 presentSelectedItems = new List<SplitTunnelingSelectionItem>(
                     _userSettingsService.ExcludedDomainsList.Value.Select(x => new SplitTunnelingSelectionItem(x, null, null)).Union(
                         _userSettingsService.ExcludedProcessesList.Value.Select(x => new SplitTunnelingSelectionItem(x, null, null))));
             }
-            else if (Type == SplitTunnelingSelectionType.Route)
+            else if (Type == SplitTunnelingSelectionType.RouteViaVpn)
             {
                 presentSelectedItems = new List<SplitTunnelingSelectionItem>(
                     _userSettingsService.RoutedDomainsList.Value.Select(x => new SplitTunnelingSelectionItem(x, null, null)).Union(
@@ -513,22 +512,22 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             // exclusion on and routing off, and Route does the opposite.
             if (_isSelectionChanged)
             {
-                var isExcludeTunneling = Type == SplitTunnelingSelectionType.Exclude;
+                var isExcludeTunneling = Type == SplitTunnelingSelectionType.BypassVpn;
                 _userSettingsService.ExcludeDomains.Value = isExcludeTunneling;
                 _userSettingsService.RouteDomains.Value = !isExcludeTunneling;
             }
 
             // Custom items are saved as domains and Other items as processes; the list for the
             // other mode is left untouched.
-            if (Type == SplitTunnelingSelectionType.Exclude)
+            if (Type == SplitTunnelingSelectionType.BypassVpn)
             {
-                _userSettingsService.ExcludedDomainsList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Custom).Select(x => x.ToExcludedDomain()).ToArray();
-                _userSettingsService.ExcludedProcessesList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Other).Select(x => x.ToExcludedProcess()).ToArray();
+                _userSettingsService.ExcludedDomainsList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Domain).Select(x => x.ToExcludedDomain()).ToArray();
+                _userSettingsService.ExcludedProcessesList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Process).Select(x => x.ToExcludedProcess()).ToArray();
             }
-            else if (Type == SplitTunnelingSelectionType.Route)
+            else if (Type == SplitTunnelingSelectionType.RouteViaVpn)
             {
-                _userSettingsService.RoutedDomainsList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Custom).Select(x => x.ToRoutedDomain()).ToArray();
-                _userSettingsService.RoutedProcessesList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Other).Select(x => x.ToRoutedProcess()).ToArray();
+                _userSettingsService.RoutedDomainsList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Domain).Select(x => x.ToRoutedDomain()).ToArray();
+                _userSettingsService.RoutedProcessesList.Value = SelectedItems.Where(x => x.Type == SplitTunnelingSelectionItemType.Process).Select(x => x.ToRoutedProcess()).ToArray();
             }
 
             // Run after saving so IsSelectionChanged compares against the values just written,

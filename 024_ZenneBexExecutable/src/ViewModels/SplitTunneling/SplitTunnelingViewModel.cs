@@ -88,7 +88,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 confirmed = await confirmationDialogService.ShowConfirmationDialog(
                     Resources.SplitTunnelingSelection_RouteViaVpn,
                     string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.SplitTunnelingSelection_RouteViaVpnConfirmationFormat,
-                        Resources.Settings_PreventIPleak, Resources.SplitTunnelingSelection_RouteViaVpn), nameof(CloseCurrentView), null, Resources.Dialog_Proceed);
+                        Resources.Settings_PreventIPleak, Resources.SplitTunnelingSelection_RouteViaVpn), "CloseCurrentView", null, Resources.Dialog_Proceed);
             }
 
             if (confirmed)
@@ -147,7 +147,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 		    // to apply them, since it can trigger a reconnect itself.
 		    var parameters = new NavigationParameters
 		    {
-		        { Constants.SplitTunnelingSelectionTypeKey, SplitTunnelingSelectionType.Bypass },
+		        { Constants.SplitTunnelingSelectionTypeKey, SplitTunnelingSelectionType.BypassVpn },
 		        { Constants.ViewModelChangeKey, IsSelectionChanged() },
 		        { Constants.OnTransitionToVpnKey, new Action(ApplyChanges) }
             };
@@ -158,7 +158,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 		{
 		    var parameters = new NavigationParameters
 		    {
-		        { Constants.SplitTunnelingSelectionTypeKey, SplitTunnelingSelectionType.Route },
+		        { Constants.SplitTunnelingSelectionTypeKey, SplitTunnelingSelectionType.RouteViaVpn },
 		        { Constants.ViewModelChangeKey, IsSelectionChanged() },
 		        { Constants.OnTransitionToVpnKey, new Action(ApplyChanges) }
 		    };

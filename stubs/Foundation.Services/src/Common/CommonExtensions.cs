@@ -70,13 +70,29 @@ namespace Foundation.Common
         }
     }
 
-    public static class SystemExtensions
+}
+
+namespace Foundation.Annotations
+{
+    public static class CheckExtensions
     {
         /// <summary>The value itself; throws <see cref="ArgumentNullException"/> when it is null.</summary>
         public static T NotNull<T>(this T value, string parameterName = null)
             where T : class
         {
             return value ?? throw new ArgumentNullException(parameterName ?? "value");
+        }
+    }
+}
+
+namespace Foundation.Common.Diagnostics
+{
+    public static class ExceptionExtensions
+    {
+        /// <summary>Hands the exception to the exception policy (see <see cref="ExceptionPolicy"/>).</summary>
+        public static void ReportException(this Exception exception)
+        {
+            ExceptionPolicy.ReportException(exception);
         }
     }
 }
@@ -181,6 +197,16 @@ namespace Foundation.Common.Serialization
 
 namespace Foundation.Common.Web
 {
+    public static class HttpHeaderUtility
+    {
+        /// <summary>The User-Agent of this system's browser engine, as the SDK's HTTP requests send it.</summary>
+        public static readonly string SystemUserAgent = string.Format(
+            System.Globalization.CultureInfo.InvariantCulture,
+            "Mozilla/5.0 (Windows NT {0}.{1}; Win64; x64)",
+            Environment.OSVersion.Version.Major,
+            Environment.OSVersion.Version.Minor);
+    }
+
     public static class UrlUtility
     {
         /// <summary>The parameters of a query string ("?a=1&amp;b=2"), decoded.</summary>

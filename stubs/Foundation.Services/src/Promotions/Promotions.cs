@@ -48,7 +48,7 @@ namespace Foundation.Promotions.Configuration
         public async Task<IEnumerable<Promotion>> GetPromotionsAsync()
         {
             var config = await _discoverer.GetObservable().GetNextAsync().ConfigureAwait(false);
-            return config?.Promotions ?? Array.Empty<Promotion>();
+            return (IEnumerable<Promotion>)config?.Promotions ?? Array.Empty<Promotion>();
         }
 
         public async Task<UpdateWall> GetUpdateWallAsync()

@@ -153,7 +153,7 @@ namespace Foundation.Promotions.Configuration.ServiceDiscovery.Promotions
     {
         public static readonly PromotionsConfig Default = new PromotionsConfig();
 
-        public Promotion[] Promotions { get; set; } = Array.Empty<Promotion>();
+        public List<Promotion> Promotions { get; set; } = new List<Promotion>();
 
         public UpdateWall UpdateWall { get; set; }
     }

@@ -21,6 +21,20 @@ namespace Foundation.Common
             return new ActionDisposable(dispose);
         }
 
+        /// <summary>
+        /// Disposes all the given disposables together, last first, on the first Dispose only.
+        /// </summary>
+        public static IDisposable Create(params IDisposable[] disposables)
+        {
+            var bag = new DisposableBag(disposables.Length);
+            foreach (var disposable in disposables)
+            {
+                bag.Add(disposable);
+            }
+
+            return bag;
+        }
+
         public static bool TryDispose(object instance)
         {
             if (instance is IDisposable disposable)

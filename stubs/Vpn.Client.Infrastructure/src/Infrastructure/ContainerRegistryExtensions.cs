@@ -36,6 +36,19 @@ namespace Vpn.Client.Infrastructure.Extensions
             {
                 var registration = container.Registrations.LastOrDefault(r => r.RegisteredType == service && r.Name == null);
                 var implementation = registration?.MappedToType;
+                if (implementation == service)
+                {
+                    // A factory (one instance serving several services): the class that the
+                    // instance is registered as, itself.
+                    var classes = container.Registrations
+                        .Where(r => r.Name == null && r.RegisteredType == r.MappedToType && r.RegisteredType.IsClass && !r.RegisteredType.IsAbstract &&
+                                    service.IsAssignableFrom(r.RegisteredType) && r.RegisteredType != decorator)
+                        .Select(r => r.RegisteredType)
+                        .Distinct()
+                        .ToList();
+                    implementation = classes.Count == 1 ? classes[0] : null;
+                }
+
                 if (implementation == null || implementation == service)
                 {
                     throw new InvalidOperationException($"There is no type registered for '{service}' to decorate with '{decorator}'.");

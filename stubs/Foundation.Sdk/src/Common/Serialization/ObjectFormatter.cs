@@ -1,20 +1,9 @@
 // Stands in for the serialization helpers of Foundation.Common.Serialization in the maker's SDK,
-// which are not available: a bag of named values and the JSON form of an object.
-using System;
-using System.Collections.Generic;
+// which are not available: the JSON form of an object.
 using Newtonsoft.Json;
 
 namespace Foundation.Common.Serialization
 {
-    /// <summary>Named values of any type, written to JSON as one object.</summary>
-    public sealed class DynamicBag : Dictionary<string, object>
-    {
-        public DynamicBag()
-            : base(StringComparer.Ordinal)
-        {
-        }
-    }
-
     public static class ObjectFormatter
     {
         public static string FormatToJson(this object value)

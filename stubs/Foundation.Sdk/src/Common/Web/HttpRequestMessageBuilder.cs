@@ -43,9 +43,7 @@ namespace Foundation.Common.Web
 
         public static HttpContent Create<TContent>(TContent content)
         {
-            using var stream = new MemoryStream();
-            new DataContractJsonSerializer(typeof(TContent)).WriteObject(stream, content);
-            return new StringContent(Encoding.UTF8.GetString(stream.ToArray()), Encoding.UTF8, MediaType);
+            return new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(content), Encoding.UTF8, MediaType);
         }
 
         /// <summary>
@@ -56,8 +54,14 @@ namespace Foundation.Common.Web
         {
             await content.LoadIntoBufferAsync().ConfigureAwait(false);
             var bytes = await content.ReadAsByteArrayAsync().ConfigureAwait(false);
-            using var stream = new MemoryStream(bytes);
-            return (TContent)new DataContractJsonSerializer(typeof(TContent)).ReadObject(stream);
+            try
+            {
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<TContent>(Encoding.UTF8.GetString(bytes));
+            }
+            catch (Newtonsoft.Json.JsonException ex)
+            {
+                throw new System.Runtime.Serialization.SerializationException(ex.Message, ex);
+            }
         }
     }
 }

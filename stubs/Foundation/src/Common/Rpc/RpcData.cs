@@ -1,5 +1,6 @@
 // Stands in for the data types of Foundation.Common.Rpc in the maker's SDK, which is not available:
 // what the VPN service sends its clients.
+using System;
 using System.Runtime.Serialization;
 
 namespace Foundation.Common.Rpc
@@ -34,6 +35,10 @@ namespace Foundation.Common.Rpc.Subscription
 
         [DataMember]
         public bool IsLimitReached { get; set; }
+
+        /// <summary>How long until the limit starts over.</summary>
+        [DataMember]
+        public TimeSpan ResetTimeRemaining { get; set; }
     }
 
     /// <summary>

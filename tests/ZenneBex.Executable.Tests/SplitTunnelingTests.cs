@@ -1,0 +1,66 @@
+using System;
+using System.Threading;
+using Vpn.Client.Services.Connection;
+using Vpn.Client.Services.UserSettings;
+using Xunit;
+using ZenneBex.Executable.ViewModels.SplitTunneling;
+
+namespace ZenneBex.Executable.Tests
+{
+    /// <summary>The split-tunnelling screen: one mode at a time, applied to the user settings on leaving.</summary>
+    public sealed class SplitTunnelingTests
+    {
+        private readonly IUserSettingsService _userSettings = new ClientServices().UserSettings;
+        private readonly AnsweringConfirmationDialogService _confirmations = new AnsweringConfirmationDialogService();
+        private readonly FixedConnectionStateInfo _connection = new FixedConnectionStateInfo();
+        private readonly SplitTunnelingViewModel _splitTunneling;
+
+        public SplitTunnelingTests()
+        {
+            _splitTunneling = new SplitTunnelingViewModel(_userSettings, new NoReconnectService(), _confirmations)
+            {
+                EventTracker = new RecordingMetaEventTracker(),
+                ConnectionStateInfo = _connection
+            };
+            _userSettings.PreventIPLeaks.Value = true;
+            _splitTunneling.OnNavigatedTo(null);
+        }
+
+        [Fact]
+        public void RoutingViaTheVpnAsksToDropLeakPreventionAndIsAppliedOnLeaving()
+        {
+            _splitTunneling.BypassVpn = true;
+            _confirmations.Answer = true;
+            _splitTunneling.RouteViaVpn = true;
+
+            Assert.True(SpinWait.SpinUntil(() => _splitTunneling.RouteViaVpn, TimeSpan.FromSeconds(5)));
+            Assert.False(_splitTunneling.BypassVpn);
+            Assert.Single(_confirmations.Titles);
+            Assert.False(_userSettings.RouteDomains.Value);
+
+            _splitTunneling.OnNavigatedFrom(null);
+
+            Assert.True(_userSettings.RouteDomains.Value);
+            Assert.False(_userSettings.ExcludeDomains.Value);
+            Assert.False(_userSettings.PreventIPLeaks.Value);
+            Assert.True(_userSettings.PreventIPLeaksRestore.Value);
+        }
+
+        [Fact]
+        public void WaitsForAReconnectWhileConnected()
+        {
+            _connection.State = ConnectionState.Connected;
+            _splitTunneling.BypassVpn = true;
+
+            Assert.True(_splitTunneling.IsReconnectRequired);
+            _splitTunneling.OnNavigatedFrom(null);
+            Assert.False(_userSettings.ExcludeDomains.Value);
+
+            _connection.State = ConnectionState.Disconnected;
+            _splitTunneling.OnNavigatedTo(null);
+            _splitTunneling.BypassVpn = true;
+            _splitTunneling.OnNavigatedFrom(null);
+            Assert.True(_userSettings.ExcludeDomains.Value);
+        }
+    }
+}
