@@ -96,7 +96,9 @@ namespace Vpn.Client.Sdk
       // field added to the callback stays hidden until it is mapped here.
       var bandwidthNotificationData = new BandwidthNotificationData()
       {
-        NotificationType = e.BandwidthNotification.NotificationType,
+        // The service's kinds (Bandwidth, BandwidthBlocked, BandwidthAvailable, BandwidthProgress)
+        // share their values with the SDK's (Warning, LimitReached, Reset, BandwidthLimitRemaining).
+        NotificationType = (BandwidthNotificationType)e.BandwidthNotification.NotificationType,
         Progress = e.BandwidthNotification.Progress,
         Traffic = e.BandwidthNotification.Traffic,
         Usage = e.BandwidthNotification.Usage,

@@ -59,13 +59,13 @@ namespace Vpn.Client.Sdk
             }
 
             /// <summary>
-            /// The strategy runs in the Creation stage, so it can supply an instance before Unity
-            /// tries to construct the type itself.
+            /// The strategy runs in the PreCreation stage, so it can supply an instance before Unity
+            /// tries to construct the type itself (Unity's build plan runs first in the Creation stage).
             /// </summary>
             protected override void Initialize()
             {
                 var strategy = new UnityServiceRegistryBuilderStrategy(_registry);
-                Context.Strategies.Add(strategy, Unity.Builder.UnityBuildStage.Creation);
+                Context.Strategies.Add(strategy, Unity.Builder.UnityBuildStage.PreCreation);
             }
 
             private class UnityServiceRegistryBuilderStrategy : BuilderStrategy

@@ -276,12 +276,12 @@ namespace DaldaTro.Services.DLLCommunicator
             // The six slots the native side fills are zeroed first, so any slot it does not write
             // reads as off. The array must be long enough for the largest CustomSettings index
             // used here.
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.scan_cookies)] = 0;
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.check_spy_name_dir)] = 0;
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.acive_monitor)] = 0;
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.CheckSpySingle)] = 0;
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.AutoKill)] = 0;
-            arrCustomSettingNew[Convert.ToInt32(CustomSettings.UseHeuristicScan)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.ShowActMonNotification)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.CleanTempRecycleFiles)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.CleanTempInternetFiles)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.AutoLiveUpdate)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.LiveUpdateReminder)] = 0;
+            arrCustomSettingNew[Convert.ToInt32(CustomSettings.DontQuarantineBackup)] = 0;
 
             // This length must equal the number of settings zeroed above (six). The native side
             // receives it by ref and may change it.
@@ -315,17 +315,17 @@ namespace DaldaTro.Services.DLLCommunicator
         {
             // Eleven advanced-setting slots are cleared before the native fill. The array must
             // cover the largest AdvanceSettings index.
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.AutoProtectStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.HeuristicStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.CookieStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.RegMonStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ActiveMonStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.AutoQuarantinStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.DoNotTakeQntnBckpStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.TrustivaFilterStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ScanOnInsertionEnable)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ReplicationPatternFilterStatus)] = 0;
-            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ScanSchedulerStatus)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.WindowStartScan)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.HeuristicScanML)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.CookiesScan)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ProtectSysRegistry)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.ActiveMonitor)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.AutoQuarantine)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.SkipCompressFile)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.CleanBroswer)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.CopyProtection)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.BlockReplicatingPattern)] = 0;
+            ArrAdvSettingNew[Convert.ToInt32(AdvanceSettings.EnableGamingMode)] = 0;
             // This count must match the eleven slots zeroed above.
             int arrAdvSettingLength = 11;
             GetAdvanceSettings(ref arrAdvSettingLength, ArrAdvSettingNew);
@@ -371,7 +371,7 @@ namespace DaldaTro.Services.DLLCommunicator
                 SelectedValues[i].iSpyNameParent = 0;
             }
             RecoveredIndexArray = new int[RecoverLength];
-            RecoverData(SelectedValues, SelectedValues.Length, ref RecoverLength, RecoveredIndexArray, Convert.ToInt32(E_RECOVER_SPYWARE_ACTION.ENUM_RECOVER_AND_DELETE));
+            RecoverData(SelectedValues, SelectedValues.Length, ref RecoverLength, RecoveredIndexArray, Convert.ToInt32(E_RECOVER_SPYWARE_ACTION.E_ACTION_RECOVER));
             CloseRecoveryScanner();
         }
 
@@ -445,7 +445,7 @@ namespace DaldaTro.Services.DLLCommunicator
             CloseRecoveryScanner();
         }
 
-        public void StartScan(TYPE_OF_SCAN scanType, ENUM_SCAN_CONDITION scanCondition = ENUM_SCAN_CONDITION.SCAN_CDRIVE, bool isDeepScan = false, bool isCriticalScan = false, bool isShutdownFinish = false, string customFilePath = "")
+        public void StartScan(TYPE_OF_SCAN scanType, ENUM_SCAN_CONDITION scanCondition = ENUM_SCAN_CONDITION.ENUM_SC_DO_NOT_RUN_SCAN, bool isDeepScan = false, bool isCriticalScan = false, bool isShutdownFinish = false, string customFilePath = "")
         {
             // Each scan starts with an empty threat report list, so results from an earlier scan
             // never mix with the new one.

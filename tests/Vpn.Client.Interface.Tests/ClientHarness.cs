@@ -47,7 +47,7 @@ namespace Vpn.Client.Interface.Tests
             IContainerRegistry registry = extension;
             registry.RegisterSingleton<IEventAggregator, EventAggregator>();
             registry.RegisterSingleton<VpnServiceStandIn>();
-            registry.RegisterSingleton(new[] { typeof(IServiceManagement), typeof(IServiceCommunication), typeof(ICallbackObservable), typeof(ServiceLink) }, typeof(ServiceLink));
+            registry.RegisterSingleton(new[] { typeof(IServiceManagement), typeof(IServiceCommunication), typeof(ICallbackObservable) }, typeof(ServiceLink));
             new DesktopServicesModule().RegisterTypes(registry);
             new ClientInterfaceModule().RegisterTypes(registry);
 
@@ -62,6 +62,9 @@ namespace Vpn.Client.Interface.Tests
             registry.RegisterInstance(Errors.Proxy);
             registry.RegisterInstance<IAlertService>(Alerts);
             registry.RegisterInstance<IConfirmationDialogService>(Confirmation);
+
+            // The link to the service is up, as it is once the client has started.
+            Container.Resolve<ServiceLink>().Connect();
         }
 
         public IUnityContainer Container { get; }

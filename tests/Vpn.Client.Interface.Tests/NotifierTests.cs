@@ -10,7 +10,7 @@ using Vpn.Client.Interface.Events.MainWindow;
 using Vpn.Client.Interface.Services;
 using Vpn.Client.Rpc;
 using Vpn.Client.Services.Connection;
-using Vpn.Common.Rpc;
+using ConnectionState = Vpn.Common.Rpc.ConnectionState;
 using Vpn.Common.Rpc.Commands;
 using Xunit;
 

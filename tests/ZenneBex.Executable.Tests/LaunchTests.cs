@@ -65,6 +65,8 @@ namespace ZenneBex.Executable.Tests
 
             _firstRun.FirstRunAfterUpdate = true;
             CreateLauncher().Launch();
+            // The connect runs on the pool and reads the first-run state there.
+            Thread.Sleep(200);
             _userSettings.AutoConnectOnStartup.Value = false;
             _firstRun.FirstRunAfterUpdate = false;
             CreateLauncher().Launch();

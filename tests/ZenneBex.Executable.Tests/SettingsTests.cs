@@ -9,16 +9,18 @@ using ZenneBex.Executable.ViewModels;
 
 namespace ZenneBex.Executable.Tests
 {
-    /// <summary>The toggles of the settings screen, as the screen's view model sets them.</summary>
+    /// <summary>The toggles of the settings screen, as the screen's view model sets them, up to the VPN service stand-in.</summary>
     public sealed class SettingsTests
     {
-        private readonly IUserSettingsService _userSettings = new ClientServices().UserSettings;
+        private readonly ClientServices _services = new ClientServices();
+        private readonly IUserSettingsService _userSettings;
         private readonly AnsweringConfirmationDialogService _confirmations = new AnsweringConfirmationDialogService();
         private readonly RecordingMetaEventTracker _tracker = new RecordingMetaEventTracker();
         private readonly SettingsViewModel _settings;
 
         public SettingsTests()
         {
+            _userSettings = _services.UserSettings;
             _settings = new SettingsViewModel(_userSettings, new TestProductInstance(), _confirmations, new NoReconnectService())
             {
                 EventTracker = _tracker
@@ -40,8 +42,11 @@ namespace ZenneBex.Executable.Tests
             Assert.False(_userSettings.AutoConnectOnStartup.Value);
             Assert.False(_settings.AlwaysOnVpn);
 
+            Assert.False(_services.Service.UserSettings.ReconnectAutomatically);
+
             _settings.AlwaysOnVpn = true;
             Assert.True(_userSettings.ReconnectAutomatically.Value && _userSettings.AutoConnectOnStartup.Value);
+            Assert.True(_services.Service.UserSettings.ReconnectAutomatically);
 
             Assert.Equal(
                 new[]
@@ -65,10 +70,12 @@ namespace ZenneBex.Executable.Tests
             _confirmations.Answer = true;
             _settings.KillSwitch = true;
             Assert.True(SpinWait.SpinUntil(() => _userSettings.KillSwitch.Value, TimeSpan.FromSeconds(5)));
+            Assert.True(_services.Service.UserSettings.KillSwitch);
 
             // Turning it off asks nothing.
             _settings.KillSwitch = false;
             Assert.False(_userSettings.KillSwitch.Value);
+            Assert.False(_services.Service.UserSettings.KillSwitch);
             Assert.Equal(2, _confirmations.Titles.Count);
         }
     }

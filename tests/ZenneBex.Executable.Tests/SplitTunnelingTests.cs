@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
 using System.Threading;
+using Vpn.Client.Interface.Common;
+using Vpn.Client.Interface.Tracking;
 using Vpn.Client.Services.Connection;
 using Vpn.Client.Services.UserSettings;
 using Xunit;
+using ZenneBex.Executable.ViewModels;
 using ZenneBex.Executable.ViewModels.SplitTunneling;
 
 namespace ZenneBex.Executable.Tests
@@ -61,6 +65,38 @@ namespace ZenneBex.Executable.Tests
             _splitTunneling.BypassVpn = true;
             _splitTunneling.OnNavigatedFrom(null);
             Assert.True(_userSettings.ExcludeDomains.Value);
+        }
+
+        [Fact]
+        public void AddsOnlyAValidNewDomainToExcludeAndHandsItToTheServiceOnLeaving()
+        {
+            var services = new ClientServices();
+            var domains = new ExcludeDomainsViewModel
+            {
+                UserSettingsService = services.UserSettings,
+                ReconnectService = new NoReconnectService(),
+                EventTracker = new RecordingMetaEventTracker(),
+                ConnectionStateInfo = _connection
+            };
+            domains.OnNavigatedTo(null);
+            domains.ExcludeDomains = true;
+
+            foreach (var entry in new[] { "not a domain", "example.com", "EXAMPLE.com" })
+            {
+                domains.Domain = entry;
+                domains.AddDomainCommand.Execute(new UIEventDescription { Action = "add_domain" });
+            }
+
+            Assert.Equal(new[] { "example.com" }, domains.Domains.Select(x => x.Domain).ToArray());
+            Assert.Equal(LocalizedResources.ExcludeDomains_DomainAlreadyExists, domains[nameof(domains.Domain)]);
+            domains.Domain = "not a domain";
+            domains.AddDomainCommand.Execute(new UIEventDescription { Action = "add_domain" });
+            Assert.Equal(LocalizedResources.ExcludeDomains_InvalidDomainMessage, domains[nameof(domains.Domain)]);
+
+            domains.OnNavigatedFrom(null);
+
+            Assert.True(services.UserSettings.ExcludeDomains.Value);
+            Assert.Equal(new[] { "example.com" }, services.Service.UserSettings.ExcludeDomainsList);
         }
     }
 }

@@ -267,15 +267,19 @@ namespace ZenneBex.Executable.Tests
 namespace ZenneBex.Executable.Tests
 {
     using Foundation.Common.Data.Persistence;
-    using Prism.Unity;
+    using Foundation.Rpc.Client;
+    using Prism.Unity.Ioc;
     using Unity;
+    using Vpn.Client.Infrastructure.Initialization;
+    using Vpn.Client.Rpc;
     using Vpn.Client.Services;
     using Vpn.Client.Services.ApplicationSettings;
     using Vpn.Client.Services.UserSettings;
 
     /// <summary>
     /// The client services as the program registers them (DesktopServicesModule), over settings kept
-    /// in a fresh directory.
+    /// in a fresh directory and the link to the VPN service stand-in. The user settings reach the
+    /// service through the synchronization service, which DesktopServicesModule.OnInitialized creates.
     /// </summary>
     internal sealed class ClientServices
     {
@@ -284,9 +288,19 @@ namespace ZenneBex.Executable.Tests
         public ClientServices()
         {
             var extension = new UnityContainerExtension(_container);
+            // As ClientApplication.CreateContainerExtension does.
+            _container.AddNewExtension<InitializableContainerExtension>();
             _container.RegisterInstance<IDataContainer>(new FileDataContainer(TestSupport.NewTempDirectory()));
+            var link = new ServiceLink(Service);
+            link.Connect();
+            _container.RegisterInstance<IServiceManagement>(link);
+            _container.RegisterInstance<IServiceCommunication>(link);
+            _container.RegisterInstance<ICallbackObservable>(link);
             new DesktopServicesModule().RegisterTypes(extension);
+            _container.Resolve(typeof(DesktopServicesModule).Assembly.GetType("Vpn.Client.Services.UserSettings.UserSettingsSynchronizationService", true));
         }
+
+        public VpnServiceStandIn Service { get; } = new VpnServiceStandIn { TrafficSamplingInterval = System.TimeSpan.Zero };
 
         /// <summary>Replaces what the module registered for <typeparamref name="T"/>.</summary>
         public ClientServices Use<T>(T instance)

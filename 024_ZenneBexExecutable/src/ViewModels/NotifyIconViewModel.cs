@@ -20,7 +20,6 @@ using Vpn.Client.Interface.Events.MainWindow;
 using Vpn.Client.Interface.Extensions;
 using Vpn.Client.Interface.Tracking;
 using Vpn.Client.Services.Connection;
-using Vpn.Client.Services.Situation;
 using Vpn.Client.Services.Subscription;
 using Vpn.Client.Services.UpdateWall;
 using Vpn.Client.Services.VirtualLocation;

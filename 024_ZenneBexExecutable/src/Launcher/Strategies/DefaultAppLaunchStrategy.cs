@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using NLog;
 
 using Vpn.Client.Infrastructure.Navigation;
-using Vpn.Client.Services.ApiError;
 using Vpn.Client.Services.ConnectOnAppLaunch;
 using Vpn.Client.Services.FirstRun;
 using Vpn.Client.Services.Subscription;

@@ -55,3 +55,35 @@ namespace Foundation.Sdk.Features
         bool IsFeatureExist(FeatureKey featureKey);
     }
 }
+
+namespace Foundation.Sdk.Features
+{
+    using Foundation.Composition;
+
+    /// <summary>
+    /// The flags this process knows itself; it knows none, so every flag is asked of the feature
+    /// manager that decorates it (the client's asks the VPN service).
+    /// </summary>
+    public sealed class LocalFeatureManager : IFeatureManager, IFeatureExistence
+    {
+        public event EventHandler<FeatureChangedEventArgs> FeatureChanged
+        {
+            add { }
+            remove { }
+        }
+
+        public bool IsFeatureExist(FeatureKey featureKey) => false;
+
+        public bool IsFeatureEnabled(FeatureKey featureKey) => false;
+    }
+
+    /// <summary>Registers the local feature flags as the feature manager and the feature existence.</summary>
+    public sealed class FeaturesCoreComponent : ICompositionComponent
+    {
+        public void Register(ICompositionRegistrar registrar)
+        {
+            Check.NotNull(registrar, nameof(registrar));
+            registrar.RegisterSingleton<IFeatureManager, IFeatureExistence, LocalFeatureManager>();
+        }
+    }
+}

@@ -32,16 +32,16 @@ namespace Vpn.Client.Infrastructure.Navigation
         }
     }
 
-    /// <summary>The navigation parameter keys that the notification and dialog views read.</summary>
+    /// <summary>The navigation parameter keys that the alert view models (AlertViewModel, ActionAlertViewModel) read.</summary>
     public static class KnownNavigationParameters
     {
-        public const string Message = "Message";
+        public const string Message = "_message";
 
-        public const string Placement = "Placement";
+        public const string Placement = "_placement";
 
-        public const string NotificationActionTitle = "Action";
+        public const string NotificationActionTitle = "_actionTitle";
 
-        public const string NotificationActionCommand = "ActionCommand";
+        public const string NotificationActionCommand = "_action";
     }
 
     public interface INavigationService

@@ -8,3 +8,19 @@ namespace Foundation.Common.Data
         public const string IsTrafficDivertedValueProviderName = "IsTrafficDiverted";
     }
 }
+
+namespace Foundation.Common.Data
+{
+    /// <summary>Names of the SDK's own value providers.</summary>
+    public static class FoundationValues
+    {
+        /// <summary>Bool: whether the SDK works without its backend.</summary>
+        public const string Offline = "Offline";
+    }
+
+    /// <summary>Names of the application's value providers.</summary>
+    public static class AppValues
+    {
+        public const string AppId = "AppId";
+    }
+}

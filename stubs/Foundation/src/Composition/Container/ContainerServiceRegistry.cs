@@ -3,16 +3,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Unity;
+using Unity.Lifetime;
 
 namespace Foundation.Composition.SimpleInjector
 {
     /// <summary>
     /// The IServiceRegistry members are explicit, so the generic GetInstance extensions apply to it.
     /// </summary>
-    public sealed class ContainerServiceRegistry : IServiceRegistry, IDisposable
+    public sealed class ContainerServiceRegistry : IServiceRegistry, IAsyncDisposable, IDisposable
     {
         private readonly IUnityContainer _container;
+        private readonly List<object> _scopeServices = new List<object>();
+        private IReadOnlyList<LifetimeManager> _singletonLifetimes = new LifetimeManager[0];
         private bool _disposed;
 
         internal ContainerServiceRegistry(string name, IUnityContainer container)
@@ -48,7 +52,35 @@ namespace Foundation.Composition.SimpleInjector
         }
 
         /// <summary>
-        /// Disposes the singletons this scope created.
+        /// Disposes what this scope created, latest first: its scope services, then its singletons.
+        /// Those that dispose asynchronously (a tracker that flushes, a launcher that stops its
+        /// service) are disposed so.
+        /// </summary>
+        public async ValueTask DisposeAsync()
+        {
+            if (_disposed)
+            {
+                return;
+            }
+
+            var singletons = _singletonLifetimes.Reverse().Select(lifetime => lifetime.GetValue()).OfType<IAsyncDisposable>();
+            foreach (var instance in TakeScopeServices().Concat(singletons))
+            {
+                if (instance is IAsyncDisposable asyncDisposable)
+                {
+                    await asyncDisposable.DisposeAsync().ConfigureAwait(false);
+                }
+                else
+                {
+                    (instance as IDisposable)?.Dispose();
+                }
+            }
+
+            Dispose();
+        }
+
+        /// <summary>
+        /// Disposes the scope services and the singletons this scope created.
         /// </summary>
         public void Dispose()
         {
@@ -58,17 +90,37 @@ namespace Foundation.Composition.SimpleInjector
             }
 
             _disposed = true;
+            foreach (var instance in TakeScopeServices())
+            {
+                (instance as IDisposable)?.Dispose();
+            }
+
             _container.Dispose();
         }
 
         /// <summary>
         /// Creates (and so initializes) the scope services of this scope.
         /// </summary>
-        internal void Start(IEnumerable<string> scopeServiceNames)
+        internal void Start(IEnumerable<string> scopeServiceNames, IReadOnlyList<LifetimeManager> singletonLifetimes)
         {
+            _singletonLifetimes = singletonLifetimes;
             foreach (var name in scopeServiceNames)
             {
-                _container.Resolve<IContainerScopeService>(name);
+                _scopeServices.Add(_container.Resolve<IContainerScopeService>(name));
+            }
+        }
+
+        /// <summary>
+        /// The scope services, latest first, handed out once: the container does not dispose them,
+        /// as it made each for its own name.
+        /// </summary>
+        private IReadOnlyList<object> TakeScopeServices()
+        {
+            lock (_scopeServices)
+            {
+                var scopeServices = Enumerable.Reverse(_scopeServices).ToArray();
+                _scopeServices.Clear();
+                return scopeServices;
             }
         }
     }

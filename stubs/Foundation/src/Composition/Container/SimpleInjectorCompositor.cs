@@ -66,7 +66,7 @@ namespace Foundation.Composition.SimpleInjector
                 registrar.AddComponent(component);
             }
 
-            registry.Start(registrar.ScopeServiceNames);
+            registry.Start(registrar.ScopeServiceNames, registrar.SingletonLifetimes);
             return registry;
         }
     }

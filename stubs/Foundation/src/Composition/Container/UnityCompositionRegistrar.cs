@@ -20,6 +20,7 @@ namespace Foundation.Composition.SimpleInjector
         // a decorator can take it as its inner service.
         private readonly Dictionary<Type, Action<string>> _reRegistrations = new Dictionary<Type, Action<string>>();
         private readonly List<string> _scopeServiceNames = new List<string>();
+        private readonly List<LifetimeManager> _singletonLifetimes = new List<LifetimeManager>();
         private int _nameCounter;
 
         public UnityCompositionRegistrar(IUnityContainer container, IUnityContainer parent)
@@ -33,6 +34,9 @@ namespace Foundation.Composition.SimpleInjector
         }
 
         public IReadOnlyList<string> ScopeServiceNames => _scopeServiceNames;
+
+        /// <summary>The lifetimes of the singletons of this scope, in the order they were registered.</summary>
+        public IReadOnlyList<LifetimeManager> SingletonLifetimes => _singletonLifetimes;
 
         public void RegisterRegistry(IServiceRegistry registry)
         {
@@ -158,7 +162,9 @@ namespace Foundation.Composition.SimpleInjector
             // One instance of an implementation per scope, whatever it is registered for.
             if (_singletonImplementations.Add(implementationType))
             {
-                _container.RegisterType(implementationType, new ContainerControlledLifetimeManager());
+                var lifetime = new ContainerControlledLifetimeManager();
+                _singletonLifetimes.Add(lifetime);
+                _container.RegisterType(implementationType, lifetime);
             }
         }
 
