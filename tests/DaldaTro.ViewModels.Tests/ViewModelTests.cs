@@ -46,7 +46,7 @@ public class ViewModelTests
     {
         var finished = false;
         _events.GetEvent<ScanningDataRecievedEventMessage>().Subscribe(s => { if (s.IsCompleted) finished = true; }, true);
-        _backend.StartScan(TYPE_OF_SCAN.ENUM_SCAN_CUSTOM, customFilePath: folder);
+        _backend.StartScan(TYPE_OF_SCAN.ENUM_SCAN_CUSTOM, ENUM_SCAN_CONDITION.ENUM_SC_USERCLICKED, customFilePath: folder);
         Assert.True(Wait.Until(() => finished), "the scan did not finish");
     }
 
@@ -84,6 +84,23 @@ public class ViewModelTests
 
         Assert.True(Wait.Until(() => File.Exists(eicar)), "the file was not recovered");
         Assert.True(Wait.Until(() => !_backend.GetQuarantainDataList().Any(t => t.ThreatFilePath.EndsWith("eicar.com"))));
+    }
+
+    [Fact]
+    public void ScanHistoryListsTheFinishedScanAndDeletesASelectedEntry()
+    {
+        var folder = FolderWithEicar();
+        ScanAndWait(folder);
+
+        var history = new ScanHistoryViewModel(_backend, _events, _popups, _resources);
+        history.OnLoadedCommand.Execute(null);
+        Assert.True(Wait.Until(() => history.FullScanReportList.Any(h => h.Path != null && h.Path.StartsWith(folder))), "the scan is not in the history");
+
+        var entry = history.FullScanReportList.First(h => h.Path.StartsWith(folder));
+        entry.IsSelected = true;
+        history.ClearScanHistoryCommand.Execute(null);
+        Assert.True(Wait.Until(() => _popups.Toasts.Any(t => t.Message == "ThreatViewModel_DeleteEntry_History")));
+        Assert.DoesNotContain(_backend.ShowFullScanHistoryList(), h => h.Path == entry.Path && h.ScanDateTimeString == entry.ScanDateTimeString);
     }
 
     [Fact]
@@ -172,6 +189,18 @@ public class ViewModelTests
         Assert.True(Wait.Until(() => login.ToastMessage.Icon == NotificationIcon.Error && !login.IsBusy));
         Assert.True(login.ValidEmail);
         Assert.StartsWith("Account couldn", login.ToastMessage.Title);
+        Assert.False(closed);
+
+        // Forgot password shows the service's own error text and stays open.
+        var elite = new EliteBackend();
+        var forgot = new ForgotPasswordViewModel(_resources, elite, new DialogManagerService());
+        forgot.RequestClose += _ => closed = true;
+        forgot.UserName = "user@example.com";
+        forgot.SendResetLinkCommand.Execute(null);
+
+        Assert.True(Wait.Until(() => forgot.ToastMessage != null && forgot.ToastMessage.Icon == NotificationIcon.Error && !forgot.IsBusy));
+        Assert.False(string.IsNullOrEmpty(forgot.ToastMessage.Title));
+        Assert.Equal(elite.LastErrorDescription(), forgot.ToastMessage.Title);
         Assert.False(closed);
     }
 
