@@ -18,7 +18,7 @@ namespace DaldaTro.ViewModels
 {
     /// <summary>
     /// View model of the main window. It holds the language, the left menu's labels and the
-    /// window-wide flags (scan running, loader, open modal, back button, toast) that the screens
+    /// window-wide flags (scan running, back button, toast) that the screens
     /// publish, and it navigates the main region to the screen a menu item names.
     /// </summary>
     public class DaldaTroViewModel : ValidatableBindableBaseVM<DaldaTroViewModel>
@@ -31,9 +31,6 @@ namespace DaldaTro.ViewModels
         private readonly IUserLoginService _userLoginService;
         private LanguageEntity _selectedLanguage;
         private bool _isScanningOn;
-        private bool _isLiveUpdateOn;
-        private bool _isDataLoadInProgress;
-        private bool _isModalOpen;
         private bool _isBackButtonVisible;
         private string _backButtonSource;
         private ToastMessageContent _toastMessage = new ToastMessageContent();
@@ -53,7 +50,6 @@ namespace DaldaTro.ViewModels
 
             NavigateCommand = new DelegateCommand<string>(Navigate);
             BackCommand = new DelegateCommand(OnBack);
-            LoginCommand = new DelegateCommand(OnLogin);
 
             // The languages that the program ships resources for; the first one is applied at start.
             Languages = new ObservableCollection<LanguageEntity>
@@ -78,8 +74,6 @@ namespace DaldaTro.ViewModels
 
         public ICommand BackCommand { get; }
 
-        public ICommand LoginCommand { get; }
-
         public ObservableCollection<LanguageEntity> Languages { get; }
 
         public LanguageEntity SelectedLanguage
@@ -92,24 +86,6 @@ namespace DaldaTro.ViewModels
         {
             get { return _isScanningOn; }
             set { SetProperty(ref _isScanningOn, value); }
-        }
-
-        public bool IsLiveUpdateOn
-        {
-            get { return _isLiveUpdateOn; }
-            set { SetProperty(ref _isLiveUpdateOn, value); }
-        }
-
-        public bool IsDataLoadInProgress
-        {
-            get { return _isDataLoadInProgress; }
-            set { SetProperty(ref _isDataLoadInProgress, value); }
-        }
-
-        public bool IsModalOpen
-        {
-            get { return _isModalOpen; }
-            set { SetProperty(ref _isModalOpen, value); }
         }
 
         public bool IsBackButtonVisible
@@ -127,7 +103,7 @@ namespace DaldaTro.ViewModels
         #region Menu item names
 
         private string _menuHome, _menuScanOptions, _menuScanReport, _menuScanHistory, _menuLiveUpdates, _menuSettings, _menuTools,
-            _menuOptions, _menuPrivacy, _menuIdentity, _menuProfile, _menuAbout, _menuHelpCenter, _menuContactSupport, _menuLogin;
+            _menuOptions, _menuPrivacy, _menuIdentity, _menuProfile, _menuAbout, _menuHelpCenter, _menuContactSupport;
 
         public string MenuHome { get => _menuHome; set => SetProperty(ref _menuHome, value); }
         public string MenuScanOptions { get => _menuScanOptions; set => SetProperty(ref _menuScanOptions, value); }
@@ -143,7 +119,6 @@ namespace DaldaTro.ViewModels
         public string MenuAbout { get => _menuAbout; set => SetProperty(ref _menuAbout, value); }
         public string MenuHelpCenter { get => _menuHelpCenter; set => SetProperty(ref _menuHelpCenter, value); }
         public string MenuContactSupport { get => _menuContactSupport; set => SetProperty(ref _menuContactSupport, value); }
-        public string MenuLogin { get => _menuLogin; set => SetProperty(ref _menuLogin, value); }
 
         #endregion
 
@@ -174,7 +149,6 @@ namespace DaldaTro.ViewModels
             MenuAbout = _resourceManager.GetResourceValue("LeftSideMenu_MenuItemLabel_About");
             MenuHelpCenter = _resourceManager.GetResourceValue("LeftSideMenu_MenuItemLabel_HelpCenter");
             MenuContactSupport = _resourceManager.GetResourceValue("LeftSideMenu_MenuItemLabel_ContactSupport");
-            MenuLogin = _resourceManager.GetResourceValue("LeftSideMenu_MenuItemLabel_LoginButton");
         }
 
         /// <summary>
@@ -240,26 +214,12 @@ namespace DaldaTro.ViewModels
             }
         }
 
-        private async void OnLogin()
-        {
-            await _userLoginService.CreateAccount();
-        }
-
         private void OnBoolStatusEventRecieved(BoolStatusEvent boolStatusEvent)
         {
             switch (boolStatusEvent.EventName)
             {
                 case BoolEventConstants.ScanningOnStatusUpdate:
                     IsScanningOn = boolStatusEvent.EventValue;
-                    break;
-                case BoolEventConstants.LiveupdateOnStatusUpdate:
-                    IsLiveUpdateOn = boolStatusEvent.EventValue;
-                    break;
-                case BoolEventConstants.DataprocessLoader:
-                    IsDataLoadInProgress = boolStatusEvent.EventValue;
-                    break;
-                case BoolEventConstants.ModalOpenClose:
-                    IsModalOpen = boolStatusEvent.EventValue;
                     break;
                 case BoolEventConstants.IsBackButtonVisible:
                     IsBackButtonVisible = boolStatusEvent.EventValue;
