@@ -371,7 +371,7 @@ namespace Vpn.Client.Interface
             moduleCatalog.AddModule(ServicesModuleType, new[] { SdkModuleType.Name, ProductOverridesModuleType.Name, nameof(Vpn.Client.Services.ClientServicesModule) });
             // Dependencies are given by module name, so each of these names must match a
             // registered module.
-            moduleCatalog.AddModule(InterfaceModuleType, new[] { SdkModuleType.Name, nameof(CoreModule) });
+            moduleCatalog.AddModule(InterfaceModuleType, new[] { SdkModuleType.Name, nameof(CoreModule), nameof(ClientInterfaceModule) });
         }
 
         protected override IContainerExtension CreateContainerExtension()

@@ -6,8 +6,9 @@ namespace Vpn.Client.Interface
     public static class ModuleNames
     {
         /// <summary>
-        /// The product's interface module, which registers the views and view models for navigation.
+        /// The product's module that registers the alert, error and confirmation services the view
+        /// models use; the client interface module starts after it.
         /// </summary>
-        public const string ViewModels = "InterfaceModule";
+        public const string ViewModels = "NotificationModule";
     }
 }
