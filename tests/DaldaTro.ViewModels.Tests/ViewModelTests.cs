@@ -19,7 +19,8 @@ using Xunit;
 /// </summary>
 public class ViewModelTests : IDisposable
 {
-    const string Eicar = @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EICAR-STANDARD-ANTIVIRUS-TEST-FILE!$H+H*";
+    // The test string is put together at run time so that no file in the repository holds it.
+    static readonly string Eicar = string.Concat(@"X5O!P%@AP[4\PZX54(P^)7CC)7}$", "EICAR-STANDARD-", "ANTIVIRUS-", "TEST-FILE!$H+H*");
 
     readonly EventAggregator _events = new EventAggregator();
     readonly RecordingPopupFactory _popups = new RecordingPopupFactory();
