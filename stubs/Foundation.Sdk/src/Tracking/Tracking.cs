@@ -69,9 +69,10 @@ namespace Foundation.Tracking
             var properties = new Dictionary<string, object>(StringComparer.Ordinal);
             foreach (var property in types.SelectMany(x => x.GetProperties(BindingFlags.Public | BindingFlags.Instance)))
             {
-                if (property.CanRead && property.GetIndexParameters().Length == 0 && !properties.ContainsKey(property.Name))
+                var name = property.GetCustomAttribute<Declarative.PropertyMetadataAttribute>()?.PropertyName ?? property.Name;
+                if (property.CanRead && property.GetIndexParameters().Length == 0 && !properties.ContainsKey(name))
                 {
-                    properties[property.Name] = property.GetValue(metaEvent);
+                    properties[name] = property.GetValue(metaEvent);
                 }
             }
 

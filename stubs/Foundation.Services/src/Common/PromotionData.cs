@@ -51,6 +51,13 @@ namespace Foundation.Common.Rpc.Promotions
         [DataMember] public long RecurrentDelay { get; set; }
         [DataMember] public PromotionCondition Condition { get; set; }
         [DataMember] public PromotionAction[] Actions { get; set; } = Array.Empty<PromotionAction>();
+        [DataMember] public PromotionContent Content { get; set; }
+    }
+
+    /// <summary>What a full-screen promotion shows; the screen only hands it on to its view.</summary>
+    [DataContract]
+    public sealed class PromotionContent
+    {
     }
 
     /// <summary>A promotion to show now, with the trigger date that asked for it, if any.</summary>
