@@ -14,21 +14,16 @@ using Newtonsoft.Json.Linq;
 
 namespace IdentityGuardServer
 {
-    public sealed class IdentityGuardServer : IDisposable
+    public sealed class IdentityGuardServer : JsonHttpServer.JsonHttpServer
     {
-        private readonly HttpListener _listener = new HttpListener();
         private readonly object _lock = new object();
         private readonly List<Breach> _breaches = new List<Breach>();
         private readonly Dictionary<string, List<JObject>> _alerts = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
-        private Task _loop;
 
         public IdentityGuardServer(int port)
+            : base(port)
         {
-            BaseAddress = new Uri($"http://127.0.0.1:{port}/");
-            _listener.Prefixes.Add(BaseAddress.ToString());
         }
-
-        public Uri BaseAddress { get; }
 
         /// <summary>A record of a breach that exposed this e-mail.</summary>
         public void AddBreach(string email, string source, DateTime breachDate)
@@ -37,22 +32,6 @@ namespace IdentityGuardServer
             {
                 _breaches.Add(new Breach(email, source, breachDate));
             }
-        }
-
-        public void Start()
-        {
-            _listener.Start();
-            _loop = Task.Run(Listen);
-        }
-
-        public void Dispose()
-        {
-            if (_listener.IsListening)
-            {
-                _listener.Stop();
-            }
-
-            _listener.Close();
         }
 
         public static int Main(string[] args)
@@ -79,40 +58,7 @@ namespace IdentityGuardServer
             return 0;
         }
 
-        private async Task Listen()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _listener.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!_listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception e)
-                {
-                    Reply(context, 500, new JObject { ["message"] = e.Message });
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
+        protected override void Handle(HttpListenerContext context)
         {
             var request = context.Request;
             var user = UserOf(request.Headers["Authorization"]);
@@ -219,16 +165,6 @@ namespace IdentityGuardServer
             {
                 return null;
             }
-        }
-
-        private static void Reply(HttpListenerContext context, int status, JObject body)
-        {
-            var bytes = Encoding.UTF8.GetBytes(body.ToString());
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
         }
 
         private sealed class Breach
