@@ -35,8 +35,11 @@ namespace ZenneBex.Executable
 
         public const string OnApplyDomainKey = "OnApplyDomain";
 
-        /// <summary>A lower-case host name: dotted labels of 1-63 characters, no hyphen at either end.</summary>
-        public const string DomainPattern = @"(([a-z0-9]|[a-z0-9][a-z0-9\-]{0,61}[a-z0-9])\.)+([a-z0-9]|[a-z0-9][a-z0-9\-]{0,61}[a-z0-9])";
+        /// <summary>
+        /// A whole lower-case host name (RFC 1035 and RFC 1123): dotted labels of 1-63 characters,
+        /// no hyphen at either end, and a top-level label of 2-63 characters.
+        /// </summary>
+        public const string DomainPattern = @"^(([a-z0-9]|[a-z0-9][a-z0-9\-]{0,61}[a-z0-9])\.)+([a-z0-9\-]{2,63})$";
 
         /// <summary>A host name or a URL around it; the host is the group "subdomainOrDomain".</summary>
         public const string URLDomainPattern = @"(?:[a-zA-Z][a-zA-Z0-9+.\-]*://)?(?<subdomainOrDomain>[^/:?#\s]+)(?::[0-9]{1,5})?(?:[/?#]\S*)?";

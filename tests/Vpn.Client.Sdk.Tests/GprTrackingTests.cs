@@ -105,7 +105,7 @@ namespace Vpn.Client.Sdk.Tests
             public IObservable<GprDomains> GetObservable() => new SingleValueObservable<GprDomains>(DefaultConfiguration);
         }
 
-        private sealed class PathCatalog : IPathCatalog
+        internal sealed class PathCatalog : IPathCatalog
         {
             public PathCatalog(string path) => WriteRootCommonDataPath = ApplicationCommonDataPath = ApplicationLocalDataPath = ApplicationInstallationPath = path;
 

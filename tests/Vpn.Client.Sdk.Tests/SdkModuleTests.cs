@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,6 +8,10 @@ using Foundation.Common.Data.Persistence;
 using Foundation.Common.Data.Persistence.Registry;
 using Foundation.Composition;
 using Foundation.Rpc.Client;
+using Foundation.ServiceDiscovery;
+using Foundation.Tracking;
+using Newtonsoft.Json.Linq;
+using Vpn.Common.Sdk.Tracking.Gpr;
 using Foundation.Sdk;
 using Foundation.Sdk.Features;
 using Foundation.Vpn.BandwidthLimit;
@@ -81,6 +86,24 @@ namespace Vpn.Client.Sdk.Tests
             await ((IAsyncDisposable)container.Instance.Resolve<IServiceRegistry>()).DisposeAsync();
         }
 
+        [Fact]
+        public async Task TheTrackerSendsToTheGprEndpointOfTheShippedDiscoveryFileAndFlushesAtExit()
+        {
+            var discovery = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LocalConfigurationProvider.DefaultFileName)));
+            using var server = new GprTrackingServer.GprTrackingServer(new Uri((string)discovery["GprDomains"]["Domains"][0]).Port);
+            server.Start();
+            // The GPR tracking the product adds to the SDK, as its own SDK module does.
+            var container = await StartAsync(new TestSdkModule(values => CompositionComponent.Create(x => x
+                .AddComponent(new GprTrackingComponent("sdk-module-test", values))
+                .RegisterInstance<IPathCatalog>(new GprTrackingTests.PathCatalog(TestSupport.NewTempDirectory())))));
+
+            container.Instance.Resolve<IEventTracker>().Track("tracked-by-the-program", null);
+            // The exit path disposes the SDK registry, which flushes the tracker.
+            await container.Instance.Resolve<IServiceRegistryFinalizer>().Execute().WithTimeout();
+
+            Assert.Equal("tracked-by-the-program", (string)Assert.Single(server.Events)["name"]);
+        }
+
         /// <summary>Starts the module as the application does, and waits for the link to the service.</summary>
         private static async Task<UnityContainerExtension> StartAsync(TestSdkModule module)
         {
@@ -99,80 +122,6 @@ namespace Vpn.Client.Sdk.Tests
             }
 
             return container;
-        }
-
-        public sealed class TestSdkModule : DesktopSdkModule
-        {
-            private const string Name = "SdkModuleTests";
-
-            protected override IEnumerable<ICompositionComponent> RootComponents =>
-                base.RootComponents.Append(CompositionComponent.Create(x =>
-                {
-                    // The user's data is kept in a folder of the test's, not of the user's.
-                    x.RegisterInstance<IRegistryDataContainerFactory>(new RegistryDataContainerFactory(TestSupport.NewTempDirectory()));
-                    x.RegisterInstance<IStaticProductInfo>(new Product());
-                    x.RegisterInstance<IProductSettings>(new Product());
-                }));
-
-            protected override IEnumerable<ICompositionComponent> GetAdditionalSdkComponents(IValueProviderRegistrar valueProviderRegistrar)
-            {
-                yield return CompositionComponent.Create(x =>
-                {
-                    x.RegisterInstance<IProductInstance>(new Product());
-                    x.RegisterInstance<IServiceNameInfo>(new Product());
-                    // The Windows service manager is not here (Mono has no Windows identity); the
-                    // stand-in service runs already, so the launcher has nothing to start.
-                    x.RegisterInstance<IServiceLauncher>(Launcher);
-                });
-            }
-
-            public RunningServiceLauncher Launcher { get; } = new RunningServiceLauncher();
-
-            public sealed class RunningServiceLauncher : IServiceLauncher
-            {
-                public bool Stopped { get; private set; }
-
-                public Task<bool> Launch() => Task.FromResult(true);
-
-                public bool Stop() => Stopped = true;
-            }
-
-            private sealed class Product : IProductInstance, IProductSettings, IServiceNameInfo
-            {
-                public string PrimaryCanonicalName => Name;
-
-                public string TrackingAppName => "test";
-
-                public string PartnerApiCarrierID => "test";
-
-                public string FullImageName => Name;
-
-                public string DisplayName => Name;
-
-                public ICollection<string> AlternativeCanonicalNames { get; } = new List<string>();
-
-                public string Brand => "test";
-
-                public Version Version { get; } = new Version(1, 0, 0, 0);
-
-                public int Release => 0;
-
-                public string PackageId => "test";
-
-                public IValueProvider<string> Channel { get; } = Valuable.CreateReadOnly("test");
-
-                public IValueProvider<string> ServiceDiscoveryChannel { get; } = Valuable.CreateReadOnly("test");
-
-                public IValueProvider<string> Tag { get; } = Valuable.CreateReadOnly(string.Empty);
-
-                public IValueProvider<string> DeviceHash { get; } = Valuable.CreateReadOnly("test");
-
-                public string DefaultVirtualLocationCode => "tr";
-
-                public string ServiceName => Name;
-
-                public string ServiceExecutableName => Name;
-            }
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Foundation.Common.Data;
 using Foundation.Common.Data.Persistence;
 using Foundation.Common.Rpc.Subscription;
+using Foundation.Composition;
 using Foundation.Rpc.Client;
 using Foundation.Sdk;
 using Foundation.Sdk.Features;
@@ -51,6 +52,10 @@ namespace Vpn.Client.Services.Tests
             var unity = new UnityContainer();
             unity.AddNewExtension<InitializableContainerExtension>();
             Registry = new UnityContainerExtension(unity);
+            // The SDK's registry first, as the program's modules start it: what the application
+            // container has no registration of (the configuration discoverers) comes from there.
+            new Vpn.Client.Sdk.Tests.TestSdkModule(_ => CompositionComponent.Create(x =>
+                x.RegisterInstance<ILocalConfigurationProvider>(new LocalConfigurationProvider(ConfigurationPath)))).RegisterTypes(Registry);
 
             Service = new VpnServiceStandIn { TrafficSamplingInterval = TimeSpan.Zero };
             Link = new ServiceLink(Service);
@@ -63,9 +68,6 @@ namespace Vpn.Client.Services.Tests
             Registry.RegisterInstance(typeof(IApiClient), Backend);
             Registry.RegisterInstance(typeof(IDataContainer), new FileDataContainer(DataPath));
             Registry.RegisterInstance(typeof(IValueProviderCatalog), CreateValues(productDefaultLocation));
-            Registry.RegisterInstance(typeof(ILocalConfigurationProvider),
-                new LocalConfigurationProvider(ConfigurationPath));
-            unity.RegisterType(typeof(IServiceConfigurationDiscoverer<>), typeof(ServiceConfigurationDiscoverer<>), new ContainerControlledLifetimeManager());
 
             Synchronization = new Synchronizer();
             Registry.RegisterInstance(typeof(IServiceSynchronization), Synchronization);

@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Prism.Regions;
 using Vpn.Client.Interface.Common;
 using Vpn.Client.Interface.Tracking;
+using Vpn.Client.Interface.ViewModels.SplitTunneling;
 using Vpn.Client.Services.Connection;
 using Vpn.Client.Services.UserSettings;
 using Xunit;
+using ZenneBex.Executable.Properties;
 using ZenneBex.Executable.ViewModels;
+using ZenneBex.Executable.ViewModels.Dialogs;
 using ZenneBex.Executable.ViewModels.SplitTunneling;
 
 namespace ZenneBex.Executable.Tests
@@ -65,6 +70,33 @@ namespace ZenneBex.Executable.Tests
             _splitTunneling.BypassVpn = true;
             _splitTunneling.OnNavigatedFrom(null);
             Assert.True(_userSettings.ExcludeDomains.Value);
+        }
+
+        [Fact]
+        public void TheAddWebsiteDialogHandsOnTheHostOfAHostNameOrAUrlAndRefusesAnInvalidEntry()
+        {
+            var added = new List<string>();
+            var dialog = new AddDomainDialogViewModel { EventTracker = new RecordingMetaEventTracker() };
+            // The parameters the selection screen opens the dialog with.
+            dialog.OnNavigatedTo(new NavigationContext(null, new Uri("AddDomainDialog", UriKind.Relative), new NavigationParameters
+            {
+                { Constants.OnApplyDomainKey, new Action<UIEventDescription>(x => added.Add((string)x.Parameter)) },
+                { Constants.SplitTunnelingSelectionTypeKey, SplitTunnelingSelectionType.BypassVpn }
+            }));
+
+            foreach (var entry in new[] { "split.example.com", "https://Split.Example.com/page?x=1" })
+            {
+                dialog.Domain = entry;
+                // After handing the host on, the dialog closes through the dialog service, whose
+                // members name WPF controls that do not load under Mono: none is set here.
+                Assert.Throws<NullReferenceException>(() => dialog.AddCommand.Execute(new UIEventDescription { Action = "add_domain" }));
+            }
+
+            dialog.Domain = "split.example.c";
+            dialog.AddCommand.Execute(new UIEventDescription { Action = "add_domain" });
+
+            Assert.Equal(new[] { "split.example.com", "Split.Example.com" }, added);
+            Assert.Equal(Resources.SplitTunnelingSelection_InvalidDomain, dialog[nameof(dialog.Domain)]);
         }
 
         [Fact]

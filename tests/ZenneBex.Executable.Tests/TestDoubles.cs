@@ -290,6 +290,8 @@ namespace ZenneBex.Executable.Tests
             var extension = new UnityContainerExtension(_container);
             // As ClientApplication.CreateContainerExtension does.
             _container.AddNewExtension<InitializableContainerExtension>();
+            // The SDK's registry, as the program's SDK module starts it before the services.
+            new Vpn.Client.Sdk.Tests.TestSdkModule().RegisterTypes(extension);
             _container.RegisterInstance<IDataContainer>(new FileDataContainer(TestSupport.NewTempDirectory()));
             var link = new ServiceLink(Service);
             link.Connect();

@@ -16,6 +16,7 @@ using Foundation.ServiceDiscovery.Configuration.GoogleSignIn;
 using Foundation.ServiceDiscovery.Configuration.PrivacyPolicyUpdate;
 using Foundation.ServiceDiscovery.Configuration.Survey;
 using Foundation.ServiceDiscovery.Configuration.VirtualLocations;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;
 
@@ -54,6 +55,8 @@ namespace Foundation.ServiceDiscovery
     /// <summary>A section of the configuration, not yet read as a type.</summary>
     public sealed class RawConfigurationSection
     {
+        private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+
         private readonly JToken _token;
 
         public RawConfigurationSection(string key, JToken token)
@@ -64,9 +67,13 @@ namespace Foundation.ServiceDiscovery
 
         public string Key { get; }
 
+        /// <summary>
+        /// Reads the section into new objects: the serializer's default would fill a property's
+        /// initial value in place, which for a shared sentinel (ConnectionRating.Empty) changes it.
+        /// </summary>
         public ConfigurationSection<T> ToSection<T>()
         {
-            return new ConfigurationSection<T>(Key, _token.ToObject<T>());
+            return new ConfigurationSection<T>(Key, _token.ToObject<T>(Serializer));
         }
     }
 

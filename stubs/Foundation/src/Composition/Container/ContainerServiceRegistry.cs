@@ -46,9 +46,14 @@ namespace Foundation.Composition.SimpleInjector
             return _container.Resolve(serviceType);
         }
 
+        /// <summary>
+        /// A closed generic type counts as registered when its open definition is (as the
+        /// discoverer of each configuration section is): the container closes it on resolve.
+        /// </summary>
         bool IServiceRegistry.IsRegistered(Type serviceType)
         {
-            return _container.IsRegistered(serviceType);
+            return _container.IsRegistered(serviceType)
+                || (serviceType.IsConstructedGenericType && _container.IsRegistered(serviceType.GetGenericTypeDefinition()));
         }
 
         /// <summary>
