@@ -40,6 +40,7 @@ namespace Vpn.Client.Services.Tests
             var settings = services.Resolve<IApplicationSettingsService>();
             var subscription = services.Resolve<ISubscriptionService>();
             var user = services.Resolve<IUserService>();
+            services.Aura.AddAccount("user@example.com", "secret");
 
             var info = await linking.SignIn("user@example.com", "secret");
 

@@ -26,7 +26,6 @@ namespace Vpn.Client.Services.Tests
     /// </summary>
     public sealed class BundleTests
     {
-        private const int AuraPort = 5121;
         private const int IdentityGuardPort = 5123;
 
         [Fact]
@@ -36,6 +35,7 @@ namespace Vpn.Client.Services.Tests
             identityGuard.AddBreach("user@example.com", "shop.example", new DateTime(2024, 5, 1));
             identityGuard.Start();
             using var services = CreateServices();
+            services.Aura.AddAccount("user@example.com", "secret");
             var identityGuardApi = services.Resolve<IIdentityGuardApi>();
             var passWatch = services.Resolve<IPassWatchApi>();
             var subscription = services.Resolve<ISubscriptionService>();
@@ -62,10 +62,9 @@ namespace Vpn.Client.Services.Tests
         [Fact]
         public async Task JwtAuthService_RefreshesAnExpiredAccessToken_AndKeepsTheNewSession()
         {
-            using var aura = new AuraAuthServer.AuraAuthServer(AuraPort) { AccessTokenLifetime = TimeSpan.FromSeconds(1) };
-            aura.AddAccount("user@example.com", "secret");
-            aura.Start();
             using var services = CreateServices();
+            services.Aura.AccessTokenLifetime = TimeSpan.FromSeconds(1);
+            services.Aura.AddAccount("user@example.com", "secret");
             var authApi = services.Resolve<IAuthApi>();
             var jwt = services.Resolve<IJWTAuthService>();
             var settings = services.Resolve<IApplicationSettingsService>();
@@ -84,11 +83,7 @@ namespace Vpn.Client.Services.Tests
 
         private static ClientServices CreateServices()
         {
-            var services = new ClientServices(configure: x => x["AuraPlatform"] = new JObject
-            {
-                ["Domains"] = new JArray($"http://127.0.0.1:{AuraPort}/"),
-                ["IdentityGuardDomains"] = new JArray($"http://127.0.0.1:{IdentityGuardPort}"),
-            });
+            var services = new ClientServices(configure: x => x["AuraPlatform"]["IdentityGuardDomains"] = new JArray($"http://127.0.0.1:{IdentityGuardPort}"));
             var aura = new SimpleInjectorCompositor().Create("Aura")
                 .AddComponent(new AuraPlatformComponent())
                 .AddComponent(CompositionComponent.Create(r => r

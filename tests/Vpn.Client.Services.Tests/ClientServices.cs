@@ -34,7 +34,8 @@ namespace Vpn.Client.Services.Tests
     /// <summary>
     /// The services as the program joins them: the SDK's registrations (the link to the VPN service
     /// stand-in, the backend stand-in, data, values, service discovery), the product's settings, then
-    /// <see cref="DesktopServicesModule"/> registers and initializes the services.
+    /// <see cref="DesktopServicesModule"/> registers and initializes the services. Service discovery
+    /// names an Aura auth stand-in of its own, on a free port.
     /// </summary>
     internal sealed class ClientServices : IDisposable
     {
@@ -45,6 +46,9 @@ namespace Vpn.Client.Services.Tests
             DataPath = Path.Combine(Path.GetTempPath(), "vcs-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             var configuration = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LocalConfigurationProvider.DefaultFileName)));
+            Aura = new AuraAuthServer.AuraAuthServer(Vpn.Client.Sdk.Tests.TestSupport.FreePort());
+            Aura.Start();
+            configuration["AuraPlatform"]["Domains"] = new JArray(Aura.BaseAddress);
             configure?.Invoke(configuration);
             ConfigurationPath = Path.Combine(DataPath, LocalConfigurationProvider.DefaultFileName);
             File.WriteAllText(ConfigurationPath, configuration.ToString());
@@ -64,8 +68,7 @@ namespace Vpn.Client.Services.Tests
             Registry.RegisterInstance(typeof(IServiceCommunication), Link);
             Registry.RegisterInstance(typeof(ICallbackObservable), Link);
 
-            Backend = new LocalApiClient();
-            Registry.RegisterInstance(typeof(IApiClient), Backend);
+            Backend = (LocalApiClient)Registry.Resolve(typeof(IApiClient));
             Registry.RegisterInstance(typeof(IDataContainer), new FileDataContainer(DataPath));
             Registry.RegisterInstance(typeof(IValueProviderCatalog), CreateValues(productDefaultLocation));
 
@@ -104,6 +107,9 @@ namespace Vpn.Client.Services.Tests
 
         public LocalApiClient Backend { get; }
 
+        /// <summary>The Aura auth service the backend signs accounts in at.</summary>
+        public AuraAuthServer.AuraAuthServer Aura { get; }
+
         public Synchronizer Synchronization { get; }
 
         public RecordingTracker Tracker { get; } = new RecordingTracker();
@@ -116,6 +122,7 @@ namespace Vpn.Client.Services.Tests
         {
             Registry.Instance.Dispose();
             Service.Dispose();
+            Aura.Dispose();
             try
             {
                 Directory.Delete(DataPath, true);

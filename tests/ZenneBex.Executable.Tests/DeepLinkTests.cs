@@ -1,11 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Foundation.AuraPlatform.Auth;
 using Foundation.Auth;
-using Foundation.Backend;
-using Foundation.Common.Data.Persistence;
-using Vpn.Client.Services.Api;
 using Vpn.Client.Services.ApplicationSettings;
+using Vpn.Client.Services.Dialogs;
 using Vpn.Client.Services.Linking;
 using Vpn.Client.Services.Subscription;
 using Xunit;
@@ -14,31 +11,40 @@ using ZenneBex.Executable.Services;
 
 namespace ZenneBex.Executable.Tests
 {
-    /// <summary>The SSO sign-in link and sign-out against the backend stand-in.</summary>
-    public sealed class DeepLinkTests
+    /// <summary>
+    /// The SSO sign-in link and sign-out against the backend stand-in; the link's token is a session
+    /// of the Aura auth stand-in.
+    /// </summary>
+    [Collection(TestSupport.AuraCollection)]
+    public sealed class DeepLinkTests : IDisposable
     {
-        private readonly LocalApiClient _backend = new LocalApiClient();
+        private readonly AuraAuthServer.AuraAuthServer _aura = TestSupport.StartAura("user@example.com", "secret");
         private readonly SettableSubscriptionService _subscription = new SettableSubscriptionService();
+        private readonly ClientServices _services;
         private readonly IApplicationSettingsService _settings;
         private readonly DeeplinkHandlerService _handler;
 
         public DeepLinkTests()
         {
-            var services = new ClientServices().Use<ISubscriptionService>(_subscription);
-            _settings = services.ApplicationSettings;
-            var jwt = new JWTAuthService(new CountingProxy<IAuthApi>().Instance, new CountingProxy<IAuthTokenDetailsProvider>().Instance, _settings);
-            _handler = new DeeplinkHandlerService(_backend, jwt, _subscription, _settings, services.Resolve<IUserService>(),
-                new CountingProxy<IAppLaunchStrategy>().Instance, new AnsweringConfirmationDialogService());
+            _services = new ClientServices().Use<ISubscriptionService>(_subscription)
+                .Use(new CountingProxy<IAppLaunchStrategy>().Instance)
+                .Use<IConfirmationDialogService>(new AnsweringConfirmationDialogService());
+            _settings = _services.ApplicationSettings;
+            _handler = _services.Resolve<DeeplinkHandlerService>();
         }
+
+        public void Dispose() => _aura.Dispose();
 
         [Fact]
         public async Task SignsInWithTheLinksDeviceHashAndTokenAndSignsOut()
         {
+            var session = await _services.Resolve<IAuthApi>().SignInAsync("user@example.com", "secret");
+
             // What HandleDeepLinkUI hands on after "symeto://account/sso/login/".
-            var info = await _handler.SignIn("sso/device-hash/one-time-token");
+            var info = await _handler.SignIn("sso/device-hash/" + session.RefreshToken);
 
             Assert.True(info.IsSignedIn);
-            Assert.EndsWith("@localhost", info.Email);
+            Assert.Equal("user@example.com", info.Email);
             Assert.Equal(DeviceLinkingStatus.Confirmed, _settings.LinkingStatus.Value);
             Assert.Equal(3, _settings.JwtToken.Value.Split('.').Length);
             Assert.False(string.IsNullOrEmpty(_settings.JwtRefreshToken.Value));

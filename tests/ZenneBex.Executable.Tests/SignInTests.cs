@@ -1,12 +1,11 @@
 using System;
 using System.Threading;
-using Foundation.AuraPlatform.Auth;
-using Foundation.Auth;
-using Foundation.Backend;
+using System.Threading.Tasks;
 using Prism.Regions;
 using Vpn.Client.Interface.Tracking;
 using Vpn.Client.Services.Api;
 using Vpn.Client.Services.ApplicationSettings;
+using Vpn.Client.Services.Dialogs;
 using Vpn.Client.Services.Linking;
 using Vpn.Client.Services.NetworkAvailability;
 using Xunit;
@@ -16,28 +15,37 @@ using ZenneBex.Executable.ViewModels.Auth;
 
 namespace ZenneBex.Executable.Tests
 {
-    /// <summary>The password step of the e-mail sign-in, through the product's linking service to the backend stand-in.</summary>
-    public sealed class SignInTests
+    /// <summary>
+    /// The password step of the e-mail sign-in, through the product's linking service to the backend
+    /// stand-in, which signs the account in at the Aura auth stand-in; the product's token service
+    /// then refreshes that session.
+    /// </summary>
+    [Collection(TestSupport.AuraCollection)]
+    public sealed class SignInTests : IDisposable
     {
+        private readonly AuraAuthServer.AuraAuthServer _aura = TestSupport.StartAura("user@example.com", "secret");
         private readonly SettableSubscriptionService _subscription = new SettableSubscriptionService();
         private readonly RecordingAlertService _alerts = new RecordingAlertService();
         private readonly IApplicationSettingsService _settings;
+        private readonly IJWTAuthService _jwt;
         private readonly SignInPasswordViewModel _signIn;
         private int _successes;
 
         public SignInTests()
         {
-            var services = new ClientServices().Use<Vpn.Client.Services.Subscription.ISubscriptionService>(_subscription);
+            var services = new ClientServices().Use<Vpn.Client.Services.Subscription.ISubscriptionService>(_subscription).Use<IAlertService>(_alerts);
             _settings = services.ApplicationSettings;
-            var jwt = new JWTAuthService(new CountingProxy<IAuthApi>().Instance, new CountingProxy<IAuthTokenDetailsProvider>().Instance, _settings);
+            _jwt = services.Resolve<IJWTAuthService>();
             _signIn = new SignInPasswordViewModel(new CountingProxy<IExternalLinkCatalog>().Instance, new Online())
             {
-                LinkingService = new LinkingServiceWithJWT(new LocalApiClient(), _alerts, _settings, _subscription, services.Resolve<Vpn.Client.Services.Subscription.IUserService>(), jwt),
+                LinkingService = services.Resolve<ILinkingService>(),
                 SettingsService = _settings,
                 AlertService = _alerts,
                 EventTracker = new RecordingMetaEventTracker()
             };
         }
+
+        public void Dispose() => _aura.Dispose();
 
         private void Open(string email)
         {
@@ -56,7 +64,7 @@ namespace ZenneBex.Executable.Tests
         }
 
         [Fact]
-        public void SignsInWithTheStoredEmailStoresTheSessionAndGoesOn()
+        public async Task SignsInWithTheStoredEmailStoresTheSessionGoesOnAndRefreshesIt()
         {
             Open("user@example.com");
             SignIn("secret");
@@ -64,8 +72,15 @@ namespace ZenneBex.Executable.Tests
             Assert.Equal(1, _successes);
             Assert.Empty(_alerts.Errors);
             Assert.Equal(DeviceLinkingStatus.Confirmed, _settings.LinkingStatus.Value);
-            Assert.Equal(3, _settings.JwtToken.Value.Split('.').Length);
             Assert.Equal(1, _subscription.Updates);
+
+            // The stored session is one the auth service refreshes; a later call goes with the new
+            // refresh token (the auth service takes each one once).
+            var signedIn = _settings.JwtRefreshToken.Value;
+            var refreshed = await _jwt.ForceRefreshJWTToken();
+            Assert.Equal(refreshed.ToString(), _settings.JwtToken.Value);
+            Assert.NotEqual(signedIn, _settings.JwtRefreshToken.Value);
+            Assert.NotEqual(refreshed.ToString(), (await _jwt.ForceRefreshJWTToken()).ToString());
         }
 
         [Fact]
@@ -91,8 +106,8 @@ namespace ZenneBex.Executable.Tests
         {
             public bool IsNetworkAvailable => true;
 
-            public System.Threading.Tasks.Task<bool> WaitForInternetConnection(TimeSpan timeout, CancellationToken cancellationToken = default) =>
-                System.Threading.Tasks.Task.FromResult(true);
+            public Task<bool> WaitForInternetConnection(TimeSpan timeout, CancellationToken cancellationToken = default) =>
+                Task.FromResult(true);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Foundation.Common;
 using Foundation.Common.Rpc.Subscription;
+using Newtonsoft.Json.Linq;
 using Prism.Regions;
 using Vpn.Client.Infrastructure.Navigation;
 using Vpn.Client.Services.ConnectOnAppLaunch;
@@ -16,11 +17,24 @@ namespace ZenneBex.Executable.Tests
 {
     internal static class TestSupport
     {
+        /// <summary>The tests that run the Aura auth stand-in at its one address, one at a time.</summary>
+        public const string AuraCollection = "Aura auth stand-in";
+
         public static string NewTempDirectory()
         {
             var path = Path.Combine(Path.GetTempPath(), "ZenneBexExecutableTests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path;
+        }
+
+        /// <summary>The Aura auth stand-in at the address the shipped discovery file names, with one account.</summary>
+        public static AuraAuthServer.AuraAuthServer StartAura(string alias, string password)
+        {
+            var discovery = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceDiscovery.json")));
+            var aura = new AuraAuthServer.AuraAuthServer(new Uri((string)discovery["AuraPlatform"]["Domains"][0]).Port);
+            aura.AddAccount(alias, password);
+            aura.Start();
+            return aura;
         }
 
         public static SubscriptionInfo Free(string email) =>
@@ -290,14 +304,16 @@ namespace ZenneBex.Executable.Tests
             var extension = new UnityContainerExtension(_container);
             // As ClientApplication.CreateContainerExtension does.
             _container.AddNewExtension<InitializableContainerExtension>();
-            // The SDK's registry, as the program's SDK module starts it before the services.
-            new Vpn.Client.Sdk.Tests.TestSdkModule().RegisterTypes(extension);
+            // The SDK's registry with the product's SDK services, as the program's SDK module starts
+            // it before the services.
+            new Vpn.Client.Sdk.Tests.TestSdkModule(_ => new SelnerexSdkServiceComponent()).RegisterTypes(extension);
             _container.RegisterInstance<IDataContainer>(new FileDataContainer(TestSupport.NewTempDirectory()));
             var link = new ServiceLink(Service);
             link.Connect();
             _container.RegisterInstance<IServiceManagement>(link);
             _container.RegisterInstance<IServiceCommunication>(link);
             _container.RegisterInstance<ICallbackObservable>(link);
+            new SelnerexModule().RegisterTypes(extension);
             new DesktopServicesModule().RegisterTypes(extension);
             _container.Resolve(typeof(DesktopServicesModule).Assembly.GetType("Vpn.Client.Services.UserSettings.UserSettingsSynchronizationService", true));
         }

@@ -1,16 +1,22 @@
 // Stands in for Foundation.Backend of the maker's SDK (the client of the account, linking,
 // subscription and purchase backend), which is not available, with an in-process stand-in of that
-// backend: sign-in and device linking let the code run (any e-mail, a non-empty password), and an
-// account stays free and unpaid. Only a test's own call (GrantSubscription) sets another state.
+// backend: an e-mail sign-in is the Aura auth service's sign-in of that account, and an SSO sign-in
+// exchanges the link's token (a refresh token that service issued) for a session, so the tokens it
+// hands out are ones that service can refresh. Device linking takes any e-mail. An account stays
+// free and unpaid; only a test's own call (GrantSubscription) sets another state.
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Foundation.Common.Rpc.Subscription;
 using Foundation.Composition;
+using Foundation.ServiceDiscovery.Configuration;
+using Foundation.ServiceDiscovery.Configuration.AuraPlatform;
 using Foundation.UnifiedApi;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Foundation.Backend
 {
@@ -41,23 +47,30 @@ namespace Foundation.Backend
     public sealed class LocalApiClient : IApiClient
     {
         private const int MaxDevices = 5;
-        private static readonly TimeSpan AccessTokenLifetime = TimeSpan.FromHours(1);
-        private static readonly TimeSpan RefreshTokenLifetime = TimeSpan.FromDays(30);
+        private static readonly HttpClient Http = new HttpClient();
 
+        private readonly IServiceConfigurationDiscoverer<AuraPlatformConfig> _auraConfiguration;
         private readonly object _sync = new object();
         private string _login;
         private string _pendingLinkEmail;
         private SubscriptionPackage[] _packages = Array.Empty<SubscriptionPackage>();
         private BundleConfig _bundleConfig;
 
-        public Task<SubscriptionStatus> SignIn(SignInInfo signInInfo)
+        /// <param name="auraConfiguration">Where the Aura auth service is, as service discovery names it.</param>
+        public LocalApiClient(IServiceConfigurationDiscoverer<AuraPlatformConfig> auraConfiguration)
+        {
+            _auraConfiguration = auraConfiguration;
+        }
+
+        public async Task<SubscriptionStatus> SignIn(SignInInfo signInInfo)
         {
             if (signInInfo == null || string.IsNullOrWhiteSpace(signInInfo.Login) || string.IsNullOrEmpty(signInInfo.Password))
             {
                 throw new UnifiedApiException("Invalid credentials.");
             }
 
-            return Task.FromResult(SignInAs(signInInfo.Login.Trim()));
+            var login = signInInfo.Login.Trim();
+            return SignInAs(login, await PostToAuraAsync("login", new JObject { ["alias"] = login, ["password"] = signInInfo.Password }).ConfigureAwait(false));
         }
 
         public Task<SubscriptionStatus> SignOut()
@@ -66,7 +79,7 @@ namespace Foundation.Backend
             {
                 _login = null;
                 _pendingLinkEmail = null;
-                return Task.FromResult(CreateStatus(withTokens: false));
+                return Task.FromResult(CreateStatus());
             }
         }
 
@@ -103,7 +116,7 @@ namespace Foundation.Backend
                     _pendingLinkEmail = null;
                 }
 
-                return Task.FromResult(CreateStatus(withTokens: false));
+                return Task.FromResult(CreateStatus());
             }
         }
 
@@ -132,18 +145,22 @@ namespace Foundation.Backend
                 return Task.FromResult(new GoogleSigninStatus { Success = false });
             }
 
-            SignInAs("google-" + Hash(signInInfo.IdToken) + "@localhost");
+            SignInAs("google-" + Hash(signInInfo.IdToken) + "@localhost", null);
             return Task.FromResult(new GoogleSigninStatus { Success = true });
         }
 
-        public Task<SubscriptionStatus> SubmitAVUserSignInRequest(AVUserSignInInfo signInInfo)
+        /// <summary>The link's token is a refresh token of the Aura auth service: the session is its account's.</summary>
+        public async Task<SubscriptionStatus> SubmitAVUserSignInRequest(AVUserSignInInfo signInInfo)
         {
             if (string.IsNullOrEmpty(signInInfo?.DeviceHash) || string.IsNullOrEmpty(signInInfo.Token))
             {
                 throw new UnifiedApiException("Invalid antivirus sign-in request.");
             }
 
-            return Task.FromResult(SignInAs("av-" + Hash(signInInfo.DeviceHash) + "@localhost"));
+            var tokens = await PostToAuraAsync("refresh-tokens", new JObject { ["refresh_token"] = signInInfo.Token }).ConfigureAwait(false);
+            var payload = ((string)tokens["access_token"]).Split('.')[1].Replace('-', '+').Replace('_', '/');
+            var claims = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '='))));
+            return SignInAs((string)claims["aud"], tokens);
         }
 
         public Task PassWatchCreate()
@@ -174,17 +191,37 @@ namespace Foundation.Backend
             }
         }
 
-        private SubscriptionStatus SignInAs(string login)
+        /// <summary>Posts to the Aura auth service; a refusal (an unknown account, a used token) fails the sign-in.</summary>
+        private async Task<JObject> PostToAuraAsync(string path, JObject body)
+        {
+            using (var request = new HttpRequestMessage(HttpMethod.Post, new Uri(_auraConfiguration.DefaultConfiguration.Domains.First(), path)))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("ApiKey", "backend");
+                request.Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
+                using (var response = await Http.SendAsync(request).ConfigureAwait(false))
+                {
+                    var reply = JObject.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        throw new UnifiedApiException((string)reply["message"] ?? response.ReasonPhrase);
+                    }
+
+                    return reply;
+                }
+            }
+        }
+
+        private SubscriptionStatus SignInAs(string login, JObject tokens)
         {
             lock (_sync)
             {
                 _login = login;
                 _pendingLinkEmail = null;
-                return CreateStatus(withTokens: true);
+                return CreateStatus(tokens);
             }
         }
 
-        private SubscriptionStatus CreateStatus(bool withTokens)
+        private SubscriptionStatus CreateStatus(JObject tokens = null)
         {
             var signedIn = _login != null;
             var status = new SubscriptionStatus
@@ -197,33 +234,14 @@ namespace Foundation.Backend
                 BundleConfig = signedIn ? _bundleConfig : null,
                 TrialPeriod = SubscriptionPeriod.Unspecified,
             };
-            if (signedIn && withTokens)
+            if (signedIn && tokens != null)
             {
-                var now = DateTime.UtcNow;
-                status.JWTToken = CreateToken(_login, now + AccessTokenLifetime);
-                status.JWTRefreshToken = CreateToken(_login, now + RefreshTokenLifetime);
+                status.JWTToken = (string)tokens["access_token"];
+                status.JWTRefreshToken = (string)tokens["refresh_token"];
             }
 
             return status;
         }
-
-        /// <summary>An unsigned JWT that names the account and when it expires.</summary>
-        private static string CreateToken(string login, DateTime expires)
-        {
-            var header = new { alg = "none", typ = "JWT" };
-            var payload = new
-            {
-                sub = Hash(login),
-                aud = login,
-                iat = new DateTimeOffset(DateTime.UtcNow).ToUnixTimeSeconds(),
-                exp = new DateTimeOffset(expires).ToUnixTimeSeconds(),
-                jti = Guid.NewGuid().ToString("N"),
-            };
-            return Base64Url(JsonConvert.SerializeObject(header)) + "." + Base64Url(JsonConvert.SerializeObject(payload)) + ".";
-        }
-
-        private static string Base64Url(string text) =>
-            Convert.ToBase64String(Encoding.UTF8.GetBytes(text)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 
         private static string Hash(string text)
         {
