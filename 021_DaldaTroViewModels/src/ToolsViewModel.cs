@@ -690,6 +690,7 @@ namespace DaldaTro.ViewModels
             SetUSBManagerSettingCommand = new DelegateCommand(SetUSBSetting);
             SetEnablePorpertyCommand = new DelegateCommand(SetEnableProperty);
             SetUSBWhitelistEnableCommand = new DelegateCommand(OnSetUSBWhitelistEnableCommand);
+            BlockAllPhoneDeviceCommand = new DelegateCommand(OnBlockCheckAllPhoneDevice);
             OpenViewLogCommand = new DelegateCommand(OnOpenViewLogCommand);
 
             // The statuses, the USB whitelist, the USB settings and the visibility are loaded once
