@@ -39,8 +39,6 @@ namespace GprTrackingServer
             }
         }
 
-        public IReadOnlyList<JObject> Events => Batches.SelectMany(x => x.Events).ToArray();
-
         /// <summary>Starts listening; a stopped collector can be started again.</summary>
         public void Start()
         {

@@ -15,8 +15,6 @@ namespace System.Windows.Interactivity
     /// <summary>An object that can be attached to one element.</summary>
     public interface IAttachedObject
     {
-        DependencyObject AssociatedObject { get; }
-
         void Attach(DependencyObject dependencyObject);
 
         void Detach();
@@ -32,10 +30,6 @@ namespace System.Windows.Interactivity
         {
             _associatedType = associatedType;
         }
-
-        protected Type AssociatedType => _associatedType;
-
-        DependencyObject IAttachedObject.AssociatedObject => _associatedObject;
 
         protected DependencyObject AssociatedObjectCore => _associatedObject;
 
@@ -99,8 +93,6 @@ namespace System.Windows.Interactivity
             : base(associatedType)
         {
         }
-
-        protected DependencyObject AssociatedObject => AssociatedObjectCore;
     }
 
     /// <summary>A behaviour attached to an element of type <typeparamref name="T"/>.</summary>
@@ -111,7 +103,7 @@ namespace System.Windows.Interactivity
         {
         }
 
-        protected new T AssociatedObject => (T)AssociatedObjectCore;
+        protected T AssociatedObject => (T)AssociatedObjectCore;
     }
 
     /// <summary>An action that a trigger invokes.</summary>
@@ -130,8 +122,6 @@ namespace System.Windows.Interactivity
             get => (bool)GetValue(IsEnabledProperty);
             set => SetValue(IsEnabledProperty, value);
         }
-
-        protected DependencyObject AssociatedObject => AssociatedObjectCore;
 
         internal void CallInvoke(object parameter)
         {
@@ -152,7 +142,7 @@ namespace System.Windows.Interactivity
         {
         }
 
-        protected new T AssociatedObject => (T)AssociatedObjectCore;
+        protected T AssociatedObject => (T)AssociatedObjectCore;
     }
 
     /// <summary>A trigger that invokes its actions.</summary>
@@ -320,10 +310,6 @@ namespace System.Windows.Interactivity
         {
             ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
-
-        protected DependencyObject AssociatedObject => _associatedObject;
-
-        DependencyObject IAttachedObject.AssociatedObject => _associatedObject;
 
         public void Attach(DependencyObject dependencyObject)
         {

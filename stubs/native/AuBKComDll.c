@@ -707,7 +707,7 @@ void UpdateFullScanReportData(FullScanReport *arr, uint32_t len)
 }
 
 /* ---- quarantine ---- */
-static int next_quarantine_index = 1;
+static int next_backup_number = 1;
 
 static void quarantine_dir(char *out, size_t cap)
 {
@@ -742,11 +742,11 @@ void DoManualQuarantine(uint32_t len, uint32_t *indexes, uint32_t total, uint32_
         Threat *t = &threats[indexes[k]];
         char from[PATH_MAX], to[PATH_MAX];
         w_to_utf8(from, sizeof from, t->path);
-        snprintf(to, sizeof to, "%s/%d-%d.qbk", dir, (int)getpid(), next_quarantine_index);
+        snprintf(to, sizeof to, "%s/%d-%d.qbk", dir, (int)getpid(), next_backup_number++);
         if (move_file(from, to) != 0) continue;
         QuarantainData *q = &quarantine[quarantine_n++];
         memset(q, 0, sizeof *q);
-        q->Index = next_quarantine_index++;
+        q->Index = quarantine_n;
         w_copy(q->SpyName, 260, t->spy_name);
         w_copy(q->ThreatFilePath, 260, t->path);
         w_from_utf8(q->BackupFilePath, 260, to);
@@ -769,7 +769,9 @@ void ReadQuarantineData(QuarantainData *arr, int size)
 }
 
 /* Recover moves the file back, exclude-recover also excludes its path, delete drops the backup.
- * RecoveredIndexArray receives the Index of each entry handled; RecoverLength their number. */
+ * RecoveredIndexArray receives the Index of each entry handled; RecoverLength their number. The
+ * entries left are then numbered from 1 again, in stored order, as the quarantine screen renumbers
+ * its rows (ThreatViewModel.ProcessSelectedThreadsForReindex). */
 void RecoverData(QuarantainData *arr, int size, int *recover_len, int *recovered, int action)
 {
     int done = 0;
@@ -791,6 +793,7 @@ void RecoverData(QuarantainData *arr, int size, int *recover_len, int *recovered
         memmove(q, q + 1, (quarantine_n - i - 1) * sizeof *q);
         quarantine_n--;
     }
+    for (int i = 0; i < quarantine_n; i++) quarantine[i].Index = i + 1;
     pthread_mutex_unlock(&lock);
     *recover_len = done;
 }

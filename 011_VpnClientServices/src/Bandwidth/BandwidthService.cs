@@ -250,8 +250,8 @@ namespace Vpn.Client.Services.Bandwidth
         private async void OnConnectionStateInfoStateChanged(object sender, ValueEventArgs<Connection.ConnectionState> e)
         {
             Logger.Trace(FormattableString.Invariant($"OnConnectionStateInfoStateChanged ==> state:{this.ConnectionStateInfo.State}"));
-            // Usage is rechecked whenever the connection becomes Free, because the free allowance
-            // only matters in that state.
+            // Usage is rechecked whenever the connection becomes Connected, because the free
+            // allowance only matters in that state.
             if (this.ConnectionStateInfo.State == Connection.ConnectionState.Connected)
             {
                 await this.UpdateBandwidthStatus();

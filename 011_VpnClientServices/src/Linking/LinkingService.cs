@@ -227,7 +227,7 @@ namespace Vpn.Client.Services.Linking
 
 		private void HandleUserTypeChanged(Object sender, ValueEventArgs<UserType> e)
 		{
-			// Null args or any user type other than Anonymous or Premium keep the current linking
+			// Null args or any user type other than Free or Premium keep the current linking
 			// status.
 			SettingsService.LinkingStatus.Value = e != null ? e.Value switch
 			{

@@ -158,7 +158,7 @@ namespace DaldaTro.ViewModels.Service
             // when registration fails.
             UpdateLoginStatus();
 
-            // True only when the backend result equals the REGISTERED status code.
+            // True only when the backend result equals STATUS_REGISTERED_COPY (1).
             return System.Convert.ToInt32((int)REGISTRATION_STATUS.STATUS_REGISTERED_COPY) == result;
         }
 

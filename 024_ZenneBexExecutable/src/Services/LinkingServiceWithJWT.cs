@@ -48,7 +48,7 @@ namespace ZenneBex.Executable.Services
             });
 
             // Anonymous results leave the linking status untouched; only a non-anonymous sign-in
-            // marks the device as linked with a subscription.
+            // sets it to Confirmed.
             if (!result.IsAnonymous)
             {
                 SettingsService.LinkingStatus.Value = DeviceLinkingStatus.Confirmed;

@@ -72,7 +72,7 @@ namespace Vpn.Client.Interface.ViewModels
                 }
 
                 // The value is set only when it differs, so repeated updates with an email do not
-                // rewrite an unchanged Linked status.
+                // rewrite an unchanged Confirmed status.
                 if (!oldInfoEmail && SettingsService.LinkingStatus.Value != Services.Linking.DeviceLinkingStatus.Confirmed)
                 {
                     SettingsService.LinkingStatus.Value = Services.Linking.DeviceLinkingStatus.Confirmed;

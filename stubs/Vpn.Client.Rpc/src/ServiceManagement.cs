@@ -16,8 +16,6 @@ namespace Vpn.Client.Rpc
     {
         Response SendQuery(Query query);
 
-        Task<Response> SendQueryAsync(Query query);
-
         TResponse Request<TResponse>(Query query) where TResponse : Response;
 
         Task<TResponse> RequestAsync<TResponse>(Query query) where TResponse : Response;
@@ -107,11 +105,6 @@ namespace Vpn.Client.Rpc
             return _service.Answer(query);
         }
 
-        public Task<Response> SendQueryAsync(Query query)
-        {
-            return Task.Run(() => SendQuery(query));
-        }
-
         public TResponse Request<TResponse>(Query query) where TResponse : Response
         {
             return Cast<TResponse>(SendQuery(query), query);
@@ -119,7 +112,7 @@ namespace Vpn.Client.Rpc
 
         public async Task<TResponse> RequestAsync<TResponse>(Query query) where TResponse : Response
         {
-            return Cast<TResponse>(await SendQueryAsync(query).ConfigureAwait(false), query);
+            return Cast<TResponse>(await Task.Run(() => SendQuery(query)).ConfigureAwait(false), query);
         }
 
         public void Execute(Command command)
@@ -167,7 +160,7 @@ namespace Vpn.Client.Rpc
                 _isEstablished = false;
             }
 
-            Drop?.Invoke(this, new DropEventArgs(new ServiceCommunicationException("The VPN service stopped.")));
+            Drop?.Invoke(this, new DropEventArgs());
         }
     }
 

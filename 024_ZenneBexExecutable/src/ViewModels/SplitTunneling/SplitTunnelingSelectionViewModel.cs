@@ -88,7 +88,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                             }
 
                             // Duplicate websites are detected by case-insensitive name among
-                            // Custom items only.
+                            // Domain items only.
                             var existingItem = SelectedItems.FirstOrDefault(x => x.Type == SplitTunnelingSelectionItemType.Domain && string.Equals(x.Name, uri, StringComparison.OrdinalIgnoreCase));
                             if (existingItem != null)
                             {
@@ -160,13 +160,13 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                     }) },
                 };
 
-                // Custom items are removed only after the user confirms in the dialog; closing it
+                // Domain items are removed only after the user confirms in the dialog; closing it
                 // without confirming is tracked as declined.
                 DialogService.Show<DeleteDomainDialog>(parameters, () => OnDeleteDomainDialogClosed(data.Name));
             }
             else if (data.Type == SplitTunnelingSelectionItemType.Process)
             {
-                // Other items are removed at once and return to the pick list through
+                // Process items are removed at once and return to the pick list through
                 // RefreshItems.
                 SelectedItems.Remove(data);
                 RefreshItems();
@@ -196,7 +196,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             SearchText = null;
             Items = new CollectionView(Array.Empty<SplitTunnelingSelectionItem>());
             Type = navigationContext.Parameters.GetOrDefault<SplitTunnelingSelectionType>(SplitTunnelingSelectionTypeKey);
-            // Example: Type Exclude gives the screen key "exclusion_exclude", used as the
+            // Example: Type BypassVpn gives the screen key "exclusion_bypassvpn", used as the
             // placement on tracked events.
             ScreenKey = string.Format(CultureInfo.InvariantCulture, "exclusion_{0}", Type.ToString().ToLower(CultureInfo.InvariantCulture));
             _isSelectionChanged = navigationContext.Parameters.GetOrDefault<bool>(SplitTunnelingIsSelectionChangedKey);
@@ -508,8 +508,8 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             // already in place when the new domain and process lists are stored.
             _applyChangesAction?.Invoke();
             
-            // A pending mode switch makes this screen's mode the active one: Exclude turns domain
-            // exclusion on and routing off, and Route does the opposite.
+            // A pending mode switch makes this screen's mode the active one: BypassVpn turns domain
+            // exclusion on and routing off, and RouteViaVpn does the opposite.
             if (_isSelectionChanged)
             {
                 var isExcludeTunneling = Type == SplitTunnelingSelectionType.BypassVpn;
@@ -517,7 +517,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 _userSettingsService.RouteDomains.Value = !isExcludeTunneling;
             }
 
-            // Custom items are saved as domains and Other items as processes; the list for the
+            // Domain items are saved as domains and Process items as processes; the list for the
             // other mode is left untouched.
             if (Type == SplitTunnelingSelectionType.BypassVpn)
             {

@@ -10,10 +10,6 @@ namespace Vpn.Client.Interface.Common.Traffic
         private readonly TrafficUnit _unit;
 
         /// <summary>
-        /// Negative byte counts are clamped to zero. Value is bytes / 1024^unit, e.g. 1536 bytes in
-        /// kilobytes gives 1.5.
-        /// </summary>
-        /// <summary>
         /// The unit is the largest one in which the value is at least 1.
         /// </summary>
         public TrafficValue(long bytes)
@@ -21,6 +17,10 @@ namespace Vpn.Client.Interface.Common.Traffic
         {
         }
 
+        /// <summary>
+        /// Negative byte counts are clamped to zero. Value is bytes / 1024^unit, e.g. 1536 bytes in
+        /// kilobytes gives 1.5.
+        /// </summary>
         public TrafficValue(long bytes, TrafficUnit unit, bool round = true)
         {
             bytes = Math.Max(bytes, 0);

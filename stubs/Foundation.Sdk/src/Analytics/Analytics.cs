@@ -1,7 +1,6 @@
 // Stands in for Foundation.Analytics of the maker's SDK (Google Analytics parameters, their
 // appenders and the client identification), which is not available.
 using System;
-using System.Collections.Generic;
 using Foundation.Analytics.GA.Appender;
 using Foundation.Analytics.GA.Parameters;
 using Foundation.Analytics.Identification;
@@ -61,30 +60,20 @@ namespace Foundation.Analytics.GA.Parameters
 
 namespace Foundation.Analytics.GA.Appender
 {
-    /// <summary>Adds parameters to each analytics hit.</summary>
+    /// <summary>Adds parameters to each analytics hit (the trackers here ask for none).</summary>
     public interface IAnalyticsParametersAppender
     {
-        void Append(IDictionary<string, string> parameters);
     }
 
-    /// <summary>Sends the product's version as the application version parameter.</summary>
+    /// <summary>The product's version as the application version parameter.</summary>
     public class ProductInstanceAppInfoParametersAppender : IAnalyticsParametersAppender
     {
-        private readonly IProductInstance _productInstance;
-
         public ProductInstanceAppInfoParametersAppender(IProductInstance productInstance)
         {
-            _productInstance = Check.NotNull(productInstance, nameof(productInstance));
         }
 
         /// <summary>The parameter's name; "av" (application version) unless overridden.</summary>
         protected virtual string NameOverride => "av";
-
-        public void Append(IDictionary<string, string> parameters)
-        {
-            Check.NotNull(parameters, nameof(parameters));
-            parameters[NameOverride] = _productInstance.Version.ToString();
-        }
     }
 }
 

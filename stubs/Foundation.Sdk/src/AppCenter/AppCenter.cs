@@ -1,6 +1,5 @@
 // Stands in for Foundation.AppCenter of the maker's SDK (crash and usage reporting to AppCenter),
-// which is not available: a plain stand-in that keeps the product's secret and reports nothing.
-using System;
+// which is not available: a plain stand-in that reports nothing.
 using Foundation.Annotations;
 using Foundation.Composition;
 
@@ -8,7 +7,6 @@ namespace Foundation.AppCenter
 {
     public interface IAppCenterSecret
     {
-        Guid AppSecret { get; }
     }
 
     public sealed class AppCenterComponent : ICompositionComponent

@@ -1,41 +1,19 @@
 // Stands in for Foundation.Diagnostics of the maker's SDK (the diagnostics tool launcher and the
 // shared diagnostics registrations), which is not available.
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using Foundation.Annotations;
 using Foundation.Composition;
 
 namespace Foundation.Diagnostics.Launcher
 {
+    /// <summary>Starts the diagnostics tool (nothing here asks it to).</summary>
     public interface IDiagnosticsLauncher
     {
-        /// <summary>Starts the diagnostics tool; false when there is none or it failed to start.</summary>
-        bool Launch();
     }
 
-    /// <summary>Starts the diagnostics tool that lies beside the application, unless it is running.</summary>
+    /// <summary>The launcher of the diagnostics tool named by the process name.</summary>
     public abstract class DiagnosticsLauncherBase : IDiagnosticsLauncher
     {
         protected abstract string DiagnosticsToolProcessName { get; }
-
-        public bool Launch()
-        {
-            var name = DiagnosticsToolProcessName;
-            if (string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-
-            if (Process.GetProcessesByName(name).Any())
-            {
-                return true;
-            }
-
-            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".exe");
-            return File.Exists(path) && Process.Start(path) != null;
-        }
     }
 }
 

@@ -16,13 +16,6 @@ namespace Foundation.Rpc.Client
 
     public sealed class DropEventArgs : EventArgs
     {
-        public DropEventArgs(Exception reason = null)
-        {
-            Reason = reason;
-        }
-
-        /// <summary>What broke the link, if known.</summary>
-        public Exception Reason { get; }
     }
 
     /// <summary>The callbacks that the service sends, by type.</summary>

@@ -29,23 +29,16 @@ namespace Foundation.Sdk.Features
         public override string ToString() => Name;
     }
 
+    /// <summary>A feature flag changed (nothing here reads which).</summary>
     public sealed class FeatureChangedEventArgs : EventArgs
     {
         public FeatureChangedEventArgs(FeatureKey featureKey, bool isEnabled)
         {
-            FeatureKey = Check.NotNull(featureKey, nameof(featureKey));
-            IsEnabled = isEnabled;
         }
-
-        public FeatureKey FeatureKey { get; }
-
-        public bool IsEnabled { get; }
     }
 
     public interface IFeatureManager
     {
-        event EventHandler<FeatureChangedEventArgs> FeatureChanged;
-
         bool IsFeatureEnabled(FeatureKey featureKey);
     }
 
@@ -66,12 +59,6 @@ namespace Foundation.Sdk.Features
     /// </summary>
     public sealed class LocalFeatureManager : IFeatureManager, IFeatureExistence
     {
-        public event EventHandler<FeatureChangedEventArgs> FeatureChanged
-        {
-            add { }
-            remove { }
-        }
-
         public bool IsFeatureExist(FeatureKey featureKey) => false;
 
         public bool IsFeatureEnabled(FeatureKey featureKey) => false;

@@ -49,10 +49,6 @@ namespace Foundation.Sdk
     {
         string ApplicationCommonDataPath { get; }
 
-        string ApplicationLocalDataPath { get; }
-
         string WriteRootCommonDataPath { get; }
-
-        string ApplicationInstallationPath { get; }
     }
 }

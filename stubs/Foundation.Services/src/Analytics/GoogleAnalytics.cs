@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Foundation.Analytics.GA.Builder;
 using Foundation.Analytics.GA.Parameters;
 using Foundation.Analytics.Identification;
-using Foundation.Composition;
 using NLog;
 
 namespace Foundation.Analytics.GA.Builder
@@ -37,8 +36,6 @@ namespace Foundation.Analytics.GA
 
     public interface IPropertyTracker
     {
-        string TrackingId { get; }
-
         Task Track(HitBuilder builder);
     }
 
@@ -83,16 +80,6 @@ namespace Foundation.Analytics.GA
                 Logger.Debug("GA hit: {0}", string.Join("&", parameters.Select(x => x.Key + "=" + Uri.EscapeDataString(x.Value ?? string.Empty))));
                 return Task.CompletedTask;
             }
-        }
-    }
-
-    /// <summary>Registers the hit factory and the trackers.</summary>
-    public sealed class GoogleAnalyticsComponent : ICompositionComponent
-    {
-        public void Register(ICompositionRegistrar registrar)
-        {
-            registrar.RegisterSingleton<IAnalyticsHitFactory, AnalyticsHitFactory>();
-            registrar.RegisterSingleton<IPropertyTrackerFactory, PropertyTrackerFactory>();
         }
     }
 }

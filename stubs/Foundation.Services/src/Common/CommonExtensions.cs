@@ -3,7 +3,6 @@
 // completed tasks, URI and string helpers, logging codecs, query strings, instance id versions and
 // writes that report failure.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -154,43 +153,26 @@ namespace Foundation.Common.Serialization
     /// <summary>How a value of a type is written to the log.</summary>
     public interface IBitCodec
     {
-        Type Type { get; }
-
-        string Encode(object value);
     }
 
-    /// <summary>The codecs the log uses for types it does not write by default.</summary>
+    /// <summary>
+    /// The codecs the log uses for types it does not write by default; the log here writes every
+    /// value as it is, so none is kept.
+    /// </summary>
     public static class BitCodec
     {
-        private static readonly ConcurrentDictionary<Type, IBitCodec> Codecs = new ConcurrentDictionary<Type, IBitCodec>();
-
         public static void RegisterCodec(IBitCodec codec)
         {
-            Codecs[codec.Type] = codec;
         }
 
         public static IBitCodec CreateEnumCodec<T>()
             where T : struct, Enum
         {
-            return new EnumCodec(typeof(T));
-        }
-
-        /// <summary>The value as its codec writes it; null when its type has none.</summary>
-        public static string TryEncode(object value)
-        {
-            return value != null && Codecs.TryGetValue(value.GetType(), out var codec) ? codec.Encode(value) : null;
+            return new EnumCodec();
         }
 
         private sealed class EnumCodec : IBitCodec
         {
-            public EnumCodec(Type type)
-            {
-                Type = type;
-            }
-
-            public Type Type { get; }
-
-            public string Encode(object value) => Enum.Format(Type, value, "G");
         }
     }
 }

@@ -30,7 +30,6 @@ namespace Foundation.Common.Rpc.Promotions
     public sealed class PromotionAction
     {
         [DataMember] public string Type { get; set; }
-        [DataMember] public string Title { get; set; }
         [DataMember] public Uri BrowseToUrl { get; set; }
         [DataMember] public string NavigationTarget { get; set; }
         [DataMember] public int PurchaseProductBatchId { get; set; }
@@ -50,7 +49,6 @@ namespace Foundation.Common.Rpc.Promotions
         [DataMember] public long[] TriggerUnixDates { get; set; } = Array.Empty<long>();
         [DataMember] public long RecurrentDelay { get; set; }
         [DataMember] public PromotionCondition Condition { get; set; }
-        [DataMember] public PromotionAction[] Actions { get; set; } = Array.Empty<PromotionAction>();
         [DataMember] public PromotionContent Content { get; set; }
     }
 
@@ -60,18 +58,15 @@ namespace Foundation.Common.Rpc.Promotions
     {
     }
 
-    /// <summary>A promotion to show now, with the trigger date that asked for it, if any.</summary>
+    /// <summary>
+    /// A promotion to show now, with the trigger date that asked for it, if any (no screen here
+    /// listens, so neither is kept).
+    /// </summary>
     public sealed class PromotionRequestedEventArgs : EventArgs
     {
         public PromotionRequestedEventArgs(Promotion promotion, long? triggerUnixDate)
         {
-            Promotion = promotion;
-            TriggerUnixDate = triggerUnixDate;
         }
-
-        public Promotion Promotion { get; }
-
-        public long? TriggerUnixDate { get; }
     }
 }
 

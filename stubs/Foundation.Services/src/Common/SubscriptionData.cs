@@ -230,8 +230,6 @@ namespace Foundation.Common.Rpc.Subscription
         [DataMember] public string CardHolderName { get; set; }
         [DataMember] public string Number { get; set; }
         [DataMember] public string Csc { get; set; }
-        [DataMember] public int ExpiryMonth { get; set; }
-        [DataMember] public int ExpiryYear { get; set; }
         [DataMember] public BillingAddress BillingAddress { get; set; }
         [DataMember] public string Email { get; set; }
         [DataMember] public string StripeToken { get; set; }
@@ -242,7 +240,6 @@ namespace Foundation.Common.Rpc.Subscription
     [DataContract]
     public sealed class PaymentDetails
     {
-        [DataMember] public PaymentCard Card { get; set; }
     }
 
     [DataContract]

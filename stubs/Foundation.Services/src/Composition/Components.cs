@@ -53,10 +53,7 @@ namespace Foundation.Premium
     {
         public PremiumComponent(IValueProviderRegistrar valueProviderRegistrar)
         {
-            ValueProviderRegistrar = valueProviderRegistrar;
         }
-
-        public IValueProviderRegistrar ValueProviderRegistrar { get; }
 
         public void Register(ICompositionRegistrar registrar)
         {

@@ -151,8 +151,6 @@ namespace Foundation.Promotions.Configuration.ServiceDiscovery.Promotions
     /// <summary>The campaigns and the update wall that service discovery hands out.</summary>
     public sealed class PromotionsConfig
     {
-        public static readonly PromotionsConfig Default = new PromotionsConfig();
-
         public List<Promotion> Promotions { get; set; } = new List<Promotion>();
 
         public UpdateWall UpdateWall { get; set; }

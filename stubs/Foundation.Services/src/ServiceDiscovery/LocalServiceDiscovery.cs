@@ -56,29 +56,23 @@ namespace Foundation.ServiceDiscovery
     {
         private readonly JToken _token;
 
-        public RawConfigurationSection(string key, JToken token)
+        public RawConfigurationSection(JToken token)
         {
-            Key = key;
             _token = token;
         }
 
-        public string Key { get; }
-
         public ConfigurationSection<T> ToSection<T>()
         {
-            return new ConfigurationSection<T>(Key, _token.ToObject<T>());
+            return new ConfigurationSection<T>(_token.ToObject<T>());
         }
     }
 
     public sealed class ConfigurationSection<T>
     {
-        public ConfigurationSection(string key, T value)
+        public ConfigurationSection(T value)
         {
-            Key = key;
             Value = value;
         }
-
-        public string Key { get; }
 
         public T Value { get; }
     }
@@ -121,7 +115,7 @@ namespace Foundation.ServiceDiscovery
                 return false;
             }
 
-            section = new RawConfigurationSection(key, token);
+            section = new RawConfigurationSection(token);
             return true;
         }
 
@@ -140,43 +134,22 @@ namespace Foundation.ServiceDiscovery
     }
 
     /// <summary>
-    /// Hands out the configuration of one section: each subscriber first gets the current one, then
-    /// every one that <see cref="Publish"/> brings.
+    /// Hands out the configuration of one section: each subscriber gets the one of the file (the
+    /// file is read once, so no other one follows).
     /// </summary>
     public sealed class ServiceConfigurationDiscoverer<T> : IServiceConfigurationDiscoverer<T>
         where T : class
     {
-        private readonly object _sync = new object();
-        private readonly List<IObserver<T>> _observers = new List<IObserver<T>>();
-        private T _current;
-
         public ServiceConfigurationDiscoverer(ILocalConfigurationProvider configurationProvider)
         {
             DefaultConfiguration = configurationProvider.TryGetSection(SectionKeys.Of(typeof(T)), out var section)
                 ? section.ToSection<T>().Value
                 : CreateEmpty();
-            _current = DefaultConfiguration;
         }
 
         public T DefaultConfiguration { get; }
 
         public IObservable<T> GetObservable() => new Observable(this);
-
-        /// <summary>A newly discovered configuration: every subscriber gets it.</summary>
-        public void Publish(T configuration)
-        {
-            IObserver<T>[] observers;
-            lock (_sync)
-            {
-                _current = configuration;
-                observers = _observers.ToArray();
-            }
-
-            foreach (var observer in observers)
-            {
-                observer.OnNext(configuration);
-            }
-        }
 
         private static T CreateEmpty()
         {
@@ -201,25 +174,12 @@ namespace Foundation.ServiceDiscovery
 
             public IDisposable Subscribe(IObserver<T> observer)
             {
-                T current;
-                lock (_owner._sync)
+                if (_owner.DefaultConfiguration != null)
                 {
-                    _owner._observers.Add(observer);
-                    current = _owner._current;
+                    observer.OnNext(_owner.DefaultConfiguration);
                 }
 
-                if (current != null)
-                {
-                    observer.OnNext(current);
-                }
-
-                return Foundation.Common.Disposable.Create(() =>
-                {
-                    lock (_owner._sync)
-                    {
-                        _owner._observers.Remove(observer);
-                    }
-                });
+                return Foundation.Common.Disposable.Create(() => { });
             }
         }
     }

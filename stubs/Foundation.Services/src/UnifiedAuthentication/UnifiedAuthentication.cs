@@ -72,14 +72,11 @@ namespace Foundation.UnifiedAuthentication.PartnerStatusUpdate
         Task UpdateStatus(string accessToken);
     }
 
-    /// <summary>No partner product is here: keeps the last session it was told about.</summary>
+    /// <summary>No partner product is here: tells no one.</summary>
     public sealed class PartnerStatusUpdateService : IPartnerStatusUpdateService
     {
-        public string LastAccessToken { get; private set; }
-
         public Task UpdateStatus(string accessToken)
         {
-            LastAccessToken = accessToken;
             return Task.CompletedTask;
         }
     }
@@ -106,8 +103,6 @@ namespace Foundation.UnifiedAuthentication
     public interface IUnifiedAuthenticationStateService
     {
         Task<UnifiedAuthenticationState> Login(Reason reason, CancellationToken cancellationToken);
-
-        Task Logout();
     }
 
     /// <summary>Signs in through the state service.</summary>
@@ -144,11 +139,6 @@ namespace Foundation.ServiceDiscovery.Unified.Authentication
     /// <summary>The service discovery session (its token comes from the VPN service in the client).</summary>
     public interface IUnifiedSDAuthenticationStateService
     {
-        Task<string> Login(ServiceDiscoveryParameters parameters, CancellationToken cancellationToken);
-
-        Task Logout();
-
-        Task PartnerLogout();
     }
 }
 

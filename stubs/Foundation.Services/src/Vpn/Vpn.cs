@@ -97,8 +97,6 @@ namespace Foundation.Vpn.BandwidthLimit
         bool IsEnabled { get; }
 
         Task<BandwidthStatus> QueryBandwidthFor24Hours(CancellationToken token = default);
-
-        Task<BandwidthStatus> SubmitBandwidthLimitReached(CancellationToken token);
     }
 }
 

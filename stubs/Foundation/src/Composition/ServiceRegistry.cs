@@ -2,7 +2,6 @@
 // available.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Foundation.Composition
 {
@@ -23,16 +22,6 @@ namespace Foundation.Composition
         public static T GetInstance<T>(this IServiceRegistry registry)
         {
             return (T)registry.GetInstance(typeof(T));
-        }
-
-        public static IEnumerable<T> GetAllInstances<T>(this IServiceRegistry registry)
-        {
-            return registry.GetAllInstances(typeof(T)).Cast<T>();
-        }
-
-        public static bool IsRegistered<T>(this IServiceRegistry registry)
-        {
-            return registry.IsRegistered(typeof(T));
         }
     }
 }

@@ -23,8 +23,6 @@ namespace Prism.Services.Dialogs
 
     public interface IDialogParameters
     {
-        void Add(string key, object value);
-
         bool ContainsKey(string key);
 
         T GetValue<T>(string key);

@@ -18,11 +18,6 @@ namespace Prism.Events
             return Subscribe(action, threadOption, false);
         }
 
-        public SubscriptionToken Subscribe(Action action, bool keepSubscriberReferenceAlive)
-        {
-            return Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
-        }
-
         public virtual SubscriptionToken Subscribe(Action action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
         {
             return InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive, null);
@@ -31,11 +26,6 @@ namespace Prism.Events
         public virtual void Publish()
         {
             InternalPublish(new object[0]);
-        }
-
-        public virtual void Unsubscribe(Action subscriber)
-        {
-            InternalUnsubscribe(subscriber);
         }
     }
 

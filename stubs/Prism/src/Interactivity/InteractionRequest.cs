@@ -32,20 +32,17 @@ namespace Prism.Interactivity.InteractionRequest
 
         public void Raise(T context)
         {
-            Raised?.Invoke(this, new InteractionRequestedEventArgs(context, () => { }));
+            Raised?.Invoke(this, new InteractionRequestedEventArgs(context));
         }
     }
 
     public class InteractionRequestedEventArgs : EventArgs
     {
-        public InteractionRequestedEventArgs(INotification context, Action callback)
+        public InteractionRequestedEventArgs(INotification context)
         {
             Context = context;
-            Callback = callback;
         }
 
         public INotification Context { get; }
-
-        public Action Callback { get; }
     }
 }

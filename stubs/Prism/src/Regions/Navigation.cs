@@ -68,20 +68,16 @@ namespace Prism.Regions
     /// </summary>
     public class NavigationResult
     {
-        public NavigationResult(NavigationContext context, bool? result)
+        public NavigationResult(bool? result)
         {
-            Context = context;
             Result = result;
         }
 
-        public NavigationResult(NavigationContext context, Exception error)
+        public NavigationResult(Exception error)
         {
-            Context = context;
             Error = error;
             Result = false;
         }
-
-        public NavigationContext Context { get; }
 
         public bool? Result { get; }
 

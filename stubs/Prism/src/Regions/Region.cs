@@ -91,13 +91,13 @@ namespace Prism.Regions
                     }
                     else
                     {
-                        callback(new NavigationResult(context, false));
+                        callback(new NavigationResult(false));
                     }
                 });
             }
             catch (Exception e)
             {
-                callback(new NavigationResult(context, e));
+                callback(new NavigationResult(e));
             }
         }
 
@@ -147,11 +147,11 @@ namespace Prism.Regions
                 }
 
                 ForEachAware(view, aware => aware.OnNavigatedTo(context));
-                callback(new NavigationResult(context, true));
+                callback(new NavigationResult(true));
             }
             catch (Exception e)
             {
-                callback(new NavigationResult(context, e));
+                callback(new NavigationResult(e));
             }
         }
 

@@ -18,8 +18,6 @@ namespace Prism.Regions
 
         void RequestNavigate(string regionName, string source, NavigationParameters navigationParameters);
 
-        void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback);
-
         void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback, NavigationParameters navigationParameters);
     }
 
@@ -97,11 +95,6 @@ namespace Prism.Regions
             RequestNavigate(regionName, source, _ => { }, navigationParameters);
         }
 
-        public void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback)
-        {
-            RequestNavigate(regionName, source, navigationCallback, null);
-        }
-
         public void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback, NavigationParameters navigationParameters)
         {
             if (navigationCallback == null)
@@ -117,8 +110,7 @@ namespace Prism.Regions
 
             if (!_regions.ContainsRegionWithName(regionName))
             {
-                var context = new NavigationContext(null, uri, navigationParameters);
-                navigationCallback(new NavigationResult(context, new KeyNotFoundException("The region manager does not contain the " + regionName + " region.")));
+                navigationCallback(new NavigationResult(new KeyNotFoundException("The region manager does not contain the " + regionName + " region.")));
                 return;
             }
 

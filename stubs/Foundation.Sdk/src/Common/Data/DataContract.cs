@@ -107,7 +107,7 @@ namespace Foundation.Common.Data
 
         /// <summary>
         /// A method of the contract calls the method of <see cref="DataContractObject"/> with its name
-        /// and parameters (Clone, GetObjectData); any other one is not supported.
+        /// and parameters (GetObjectData); any other one is not supported.
         /// </summary>
         private static void DefineForwarder(TypeBuilder builder, MethodInfo method)
         {
@@ -149,12 +149,6 @@ namespace Foundation.Common.Data
     /// <summary>The base of the objects that <see cref="DataContract.Create{T}"/> makes.</summary>
     public abstract class DataContractObject
     {
-        /// <summary>A copy holding the same property values.</summary>
-        public object Clone()
-        {
-            return MemberwiseClone();
-        }
-
         /// <summary>Writes each property under its name.</summary>
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {

@@ -80,13 +80,10 @@ namespace Foundation.Common.Data
         }
     }
 
-    /// <summary>
-    /// Passes on the value of the provider it is switched to, and its changes; Switch moves it to
-    /// another provider.
-    /// </summary>
+    /// <summary>Passes on the value of the provider it is given, and its changes.</summary>
     public sealed class ValueProviderSwitch<T> : IValueProvider<T>, IDisposable
     {
-        private IValueProvider<T> _source;
+        private readonly IValueProvider<T> _source;
 
         public ValueProviderSwitch(IValueProvider<T> source)
         {
@@ -97,15 +94,6 @@ namespace Foundation.Common.Data
         public event ValueEventHandler<T> ValueChanged;
 
         public T Value => _source.Value;
-
-        public void Switch(IValueProvider<T> source)
-        {
-            Check.NotNull(source, nameof(source));
-            _source.ValueChanged -= OnSourceValueChanged;
-            _source = source;
-            _source.ValueChanged += OnSourceValueChanged;
-            ValueChanged?.Invoke(this, new ValueEventArgs<T>(source.Value));
-        }
 
         public void Dispose()
         {

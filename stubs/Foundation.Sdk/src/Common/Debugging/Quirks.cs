@@ -44,7 +44,7 @@ namespace Foundation.Common.Debugging
         public Quirk<T> Get<T>(string name)
         {
             var token = Find(name);
-            return token == null || token.Type == JTokenType.Null ? new Quirk<T>(false, default) : new Quirk<T>(true, token.ToObject<T>());
+            return new Quirk<T>(token == null || token.Type == JTokenType.Null ? default : token.ToObject<T>());
         }
 
         private JToken Find(string name)
@@ -61,13 +61,10 @@ namespace Foundation.Common.Debugging
 
     public readonly struct Quirk<T>
     {
-        public Quirk(bool isSet, T value)
+        public Quirk(T value)
         {
-            IsSet = isSet;
             Value = value;
         }
-
-        public bool IsSet { get; }
 
         /// <summary>The quirk's value, or the type's default when it is not set.</summary>
         public T Value { get; }

@@ -57,8 +57,6 @@ namespace Foundation.Common.Data.Persistence
             _writable = writable;
         }
 
-        public string DirectoryPath => _directory;
-
         public bool TryRead<T>(string key, out T value)
         {
             Check.NotEmpty(key, nameof(key));

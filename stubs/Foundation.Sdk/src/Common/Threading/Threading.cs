@@ -128,12 +128,6 @@ namespace Foundation.Common.Threading
             return Disposable.Create(() => _semaphore.Release());
         }
 
-        public async Task<IDisposable> LockAsync(CancellationToken cancellationToken = default)
-        {
-            await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
-            return Disposable.Create(() => _semaphore.Release());
-        }
-
         public void Dispose()
         {
             _semaphore.Dispose();

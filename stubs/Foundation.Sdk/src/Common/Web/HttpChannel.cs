@@ -81,8 +81,6 @@ namespace Foundation.Common.Web
 
         public Uri BaseAddress => Volatile.Read(ref _baseAddress);
 
-        public ChannelParameters Parameters => _parameters;
-
         public void UpdateBaseAddress(Uri baseAddress)
         {
             Check.NotNull(baseAddress, nameof(baseAddress));

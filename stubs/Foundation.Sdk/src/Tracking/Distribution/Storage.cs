@@ -26,16 +26,8 @@ namespace Foundation.Tracking.Distribution.Storage
         public int Attempts { get; set; }
     }
 
-    /// <summary>Reads and writes event records; records over the size limit are not written.</summary>
-    public interface IEventRecordSerializationStrategy
-    {
-        void Write(BinaryWriter writer, EventRecord record);
-
-        EventRecord Read(BinaryReader reader);
-    }
-
     /// <summary>Each record as its creation time, its attempts, its length and its bytes.</summary>
-    public sealed class DefaultEventRecordSerializationStrategy : IEventRecordSerializationStrategy, IDisposable
+    public sealed class DefaultEventRecordSerializationStrategy : IDisposable
     {
         public DefaultEventRecordSerializationStrategy(long maxRecordSize)
         {
