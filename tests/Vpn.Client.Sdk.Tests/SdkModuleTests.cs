@@ -101,7 +101,7 @@ namespace Vpn.Client.Sdk.Tests
             // The exit path disposes the SDK registry, which flushes the tracker.
             await container.Instance.Resolve<IServiceRegistryFinalizer>().Execute().WithTimeout();
 
-            Assert.Equal("tracked-by-the-program", (string)Assert.Single(server.Events)["name"]);
+            Assert.Equal("tracked-by-the-program", (string)Assert.Single(server.Batches.SelectMany(x => x.Events))["name"]);
         }
 
         /// <summary>Starts the module as the application does, and waits for the link to the service.</summary>
