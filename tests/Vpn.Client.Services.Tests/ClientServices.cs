@@ -76,7 +76,6 @@ namespace Vpn.Client.Services.Tests
             Registry.RegisterInstance(typeof(IFeatureManager), new NoFeatures());
             Registry.RegisterInstance(typeof(IEventTracker), Tracker);
             Registry.RegisterInstance(typeof(IProductSettings), new ProductSettings(productDefaultLocation));
-            Registry.RegisterInstance(typeof(IProductInstance), new ProductInstance());
             Registry.RegisterInstance(typeof(IPathCatalog), new PathCatalog(DataPath));
             Registry.RegisterInstance(typeof(IConnectionServiceSettings), new ConnectionServiceSettings());
             Registry.RegisterInstance(typeof(IDefaultProductsProvider), new DefaultProductsProvider());
@@ -232,24 +231,6 @@ namespace Vpn.Client.Services.Tests
             public string WriteRootCommonDataPath { get; }
 
             public string ApplicationInstallationPath { get; }
-        }
-
-        private sealed class ProductInstance : IProductInstance
-        {
-            public string PrimaryCanonicalName => "VpnClient";
-            public string TrackingAppName => "vpn";
-            public string PartnerApiCarrierID => "carrier";
-            public string FullImageName => "VpnClient.exe";
-            public string DisplayName => "VPN client";
-            public ICollection<string> AlternativeCanonicalNames { get; } = new List<string>();
-            public string Brand => "brand";
-            public Version Version { get; } = new Version(1, 0, 0, 0);
-            public int Release => 1;
-            public string PackageId => "package";
-            public IValueProvider<string> Channel { get; } = ValueProvider.Create("release");
-            public IValueProvider<string> ServiceDiscoveryChannel { get; } = ValueProvider.Create("release");
-            public IValueProvider<string> Tag { get; } = ValueProvider.Create(string.Empty);
-            public IValueProvider<string> DeviceHash { get; } = ValueProvider.Create("device");
         }
 
         private sealed class ConnectionServiceSettings : IConnectionServiceSettings

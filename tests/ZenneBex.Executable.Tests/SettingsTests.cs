@@ -21,7 +21,7 @@ namespace ZenneBex.Executable.Tests
         public SettingsTests()
         {
             _userSettings = _services.UserSettings;
-            _settings = new SettingsViewModel(_userSettings, new TestProductInstance(), _confirmations, new NoReconnectService())
+            _settings = new SettingsViewModel(_userSettings, _services.Resolve<Foundation.Sdk.IProductInstance>(), _confirmations, new NoReconnectService())
             {
                 EventTracker = _tracker
             };

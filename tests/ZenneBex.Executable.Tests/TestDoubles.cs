@@ -226,24 +226,6 @@ namespace ZenneBex.Executable.Tests
 
         public void ShowSuccess(string message, string placement) => Successes.Add(message);
     }
-
-    internal sealed class TestProductInstance : IProductInstance
-    {
-        public string PrimaryCanonicalName => "symeto";
-        public string TrackingAppName => "symeto";
-        public string PartnerApiCarrierID => "symeto";
-        public string FullImageName => string.Empty;
-        public string DisplayName => "SymeTo";
-        public ICollection<string> AlternativeCanonicalNames => new[] { "symeto" };
-        public string Brand => "selnerex";
-        public Version Version => new Version(1, 0);
-        public int Release => 0;
-        public string PackageId => "test";
-        public IValueProvider<string> Channel => ValueProvider.Create(string.Empty);
-        public IValueProvider<string> ServiceDiscoveryChannel => ValueProvider.Create(string.Empty);
-        public IValueProvider<string> Tag => ValueProvider.Create(string.Empty);
-        public IValueProvider<string> DeviceHash => ValueProvider.Create("device");
-    }
 }
 
 namespace ZenneBex.Executable.Tests
