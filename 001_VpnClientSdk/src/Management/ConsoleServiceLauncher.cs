@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -50,7 +51,7 @@ namespace Vpn.Client.Sdk.Management
 
                 // Only a process running from the same full path counts as launched; a same-named
                 // executable elsewhere does not block a new start.
-                if (existingProcesses.Any(x => string.Equals(x.MainModule?.FileName, serviceExecutablePath, StringComparison.OrdinalIgnoreCase)))
+                if (existingProcesses.Any(x => string.Equals(TryGetMainModuleFileName(x), serviceExecutablePath, StringComparison.OrdinalIgnoreCase)))
                 {
                     return LaunchResult.AlreadyLaunched;
                 }
@@ -90,6 +91,22 @@ namespace Vpn.Client.Sdk.Management
             }
 
             return true;
+        }
+
+        private static string? TryGetMainModuleFileName(Process process)
+        {
+            try
+            {
+                return process.MainModule?.FileName;
+            }
+            catch (Win32Exception)
+            {
+                return null;
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
         }
 
         private IEnumerable<string> EnumerateHostinParameters()
