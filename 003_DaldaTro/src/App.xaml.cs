@@ -200,9 +200,9 @@ public partial class App : PrismApplication
                 // repeat indefinitely.
                 var userLoginService = Container.Resolve<IUserLoginService>();
                 var retry = false;
-                // InvokeAsync with an async lambda completes once the lambda reaches its first
-                // await, so retry may still be false when checked below.
-                await Application.Current.Dispatcher.InvokeAsync(async () =>
+                // The Task returned by the async lambda is awaited as well, so retry is set
+                // before it is checked below.
+                await await Application.Current.Dispatcher.InvokeAsync(async () =>
                 {
                     retry = await userLoginService.ShowErrorRetry();
                 });
@@ -292,7 +292,7 @@ public partial class App : PrismApplication
         else
         {
             var retry = false;
-            await Application.Current.Dispatcher.InvokeAsync(async () =>
+            await await Application.Current.Dispatcher.InvokeAsync(async () =>
             {
                 retry = await userLoginService.ShowErrorRetry();
             });
