@@ -122,9 +122,10 @@ namespace DaldaTro.IPC
         private static void CloseServer()
         {
             Console.WriteLine("Deeplink IPC close server");
-            // Disconnect throws when no client is connected, as on Unregister while waiting;
-            // Unregister catches that.
-            _server?.Disconnect();
+            // Disconnect throws when no client is connected, as on Unregister while waiting,
+            // so it is only called while a client is connected.
+            if (_server?.IsConnected == true)
+                _server.Disconnect();
             _server?.Close();
             _server?.Dispose();
         }
