@@ -49,7 +49,7 @@ namespace DaldaTro.Views
             {
                 Application.Current.MainWindow.WindowState = WindowState.Minimized;
             }
-            else if (Application.Current.MainWindow.WindowState == WindowState.Minimized)
+            else if (Application.Current.MainWindow.WindowState == WindowState.Maximized)
             {
                 Application.Current.MainWindow.WindowState = WindowState.Minimized;
             }
