@@ -156,8 +156,10 @@ namespace Vpn.Client.Services.Bandwidth
         {
             Bandwidth24HoursService.IsEnabledChanged -= HandleBandwidthEnableChanged;
             BandwidthEvents.BandwidthNotification -= HandleBandwidthNotification;
+            BandwidthEvents.BandwidthStatusChanged -= HandleBandwidthStatusChanged;
             UserService.UserTypeChanged -= HandleUserTypeChanged;
             BandwidthResetWatcher.BandwidthReset -= HandleBandwidthReset;
+            ConnectionStateInfo.StateChanged -= HandleConnectionStateChanged;
         }
 
         private async Task UpdateBandwidthStatus()
