@@ -68,11 +68,23 @@ namespace Vpn.Client.Services.ConnectOnAppLaunch
                     // Every call made while unsynchronized adds one more subscription, and each
                     // one leads to its own connection attempt.
                     ServiceSynchronization.Synchronized += ServiceSynchronization_Synchronized;
+                    if (ServiceSynchronization.IsSynchronized)
+                    {
+                        ServiceSynchronization.Synchronized -= ServiceSynchronization_Synchronized;
+                        await ConnectInternal()
+                            .ConfigureAwait(false);
+                    }
                 }
             }
             else
             {
                 ServiceCommunication.Establish += ServiceCommunication_Establish;
+                if (ServiceCommunication.IsEstablished)
+                {
+                    ServiceCommunication.Establish -= ServiceCommunication_Establish;
+                    await Connect()
+                        .ConfigureAwait(false);
+                }
             }
         }
 
@@ -90,8 +102,14 @@ namespace Vpn.Client.Services.ConnectOnAppLaunch
             // synchronization is still pending, Connect subscribes to the next event instead.
             ServiceCommunication.Establish -= ServiceCommunication_Establish;
             // As an async void handler, any exception from Connect cannot be awaited by the
-            // event's raiser and surfaces on the captured context.
-            await Connect();
+            // event's raiser, so it is caught here and the launch connection is skipped.
+            try
+            {
+                await Connect();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private async void ServiceSynchronization_Synchronized(object sender, EventArgs e)
@@ -99,7 +117,13 @@ namespace Vpn.Client.Services.ConnectOnAppLaunch
             // Unsubscribe first so one Synchronized event starts at most one connection attempt
             // from this handler.
             ServiceSynchronization.Synchronized -= ServiceSynchronization_Synchronized;
-            await Connect();
+            try
+            {
+                await Connect();
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }
