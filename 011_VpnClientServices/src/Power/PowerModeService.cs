@@ -153,6 +153,9 @@ namespace Vpn.Client.Services.Power {
               }
             }
           }
+        } catch (Exception ex) {
+          _Logger.Error (ex, "Received error while restoring the connection on resume");
+          ex.ReportException ();
         } finally {
           cancellationTokenSource.Dispose ();
         }
