@@ -68,6 +68,16 @@ namespace Vpn.Client.Services.UnifiedAuthentication
         /// </summary>
         private bool SendCommand(Command command)
         {
+            lock (m_commandQueue)
+            {
+                if (m_commandQueue.Count > 0)
+                {
+                    MessageLogger.Trace($"Added command to queue: {command}");
+                    m_commandQueue.Enqueue(command);
+                    return false;
+                }
+            }
+
             if (!SendCommandInternal(command))
             {
                 MessageLogger.Trace($"Added command to queue: {command}");
