@@ -10,8 +10,7 @@ namespace Vpn.Client.Services.VirtualLocation
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// ResolveMnc looks up four-character strings in this table, so a key only matches when its
-        /// length equals the length of that substring.
+        /// ResolveMnc looks up the first three characters of its four-character string in this table.
         /// </summary>
         private static readonly Dictionary<string, string> MapSpecialCodes = new Dictionary<string, string>
         {
@@ -228,7 +227,7 @@ namespace Vpn.Client.Services.VirtualLocation
         {
             e = e.ToUpperInvariant();
             string v;
-            if (MapSpecialCodes.TryGetValue(e, out v))
+            if (MapSpecialCodes.TryGetValue(e.Substring(0, 3), out v))
             {
                 return v;
             }
