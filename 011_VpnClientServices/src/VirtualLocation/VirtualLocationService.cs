@@ -251,7 +251,7 @@ namespace Vpn.Client.Services.VirtualLocation
                     temp.Add(loc);
                 }
 
-                temp.AddRange(loc.Children.Where(x => x.IsFree));
+                temp.AddRange(loc.Children?.Where(x => x.IsFree) ?? Enumerable.Empty<VirtualLocation>());
             }
 
             var locations = ToVpnLocations(temp)
