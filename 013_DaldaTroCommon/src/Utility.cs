@@ -71,9 +71,22 @@ namespace DaldaTro.Common
 
         public static string FormatAuthStrings(string strResponseBody)
         {
-            // Strips braces, colons, commas, quotes and the text "access_token" from anywhere in
-            // the reply, so a body holding other fields returns them run together with the token.
+            // Returns the quoted value of the "access_token" field when one is present; otherwise
+            // strips braces, colons, commas, quotes and the text "access_token" from the reply.
             // Throws on null.
+            const string key = "\"access_token\"";
+            int keyIndex = strResponseBody.IndexOf(key, StringComparison.Ordinal);
+            if (keyIndex >= 0)
+            {
+                int colon = strResponseBody.IndexOf(':', keyIndex + key.Length);
+                int start = colon >= 0 ? strResponseBody.IndexOf('"', colon + 1) : -1;
+                int end = start >= 0 ? strResponseBody.IndexOf('"', start + 1) : -1;
+                if (end > start)
+                {
+                    return strResponseBody.Substring(start + 1, end - start - 1);
+                }
+            }
+
             return strResponseBody.Replace("{", "").Replace("}", "").Replace(":", "").Replace(",", "").Replace("access_token", "").Replace("\"", "");
         }
     }
