@@ -115,6 +115,7 @@ namespace DaldaTro.ViewModels
                 // Initialize also runs on every OnNavigatedTo and subscribes each time. The
                 // matching Unsubscribe in OnNavigatedFrom keeps the same handler from stacking up
                 // across visits.
+                UnSubscribeEvents();
                 _eventAggregator.GetEvent<ScanningReportDataRecievedEventMessage>().Subscribe(OnScanningReportDataRecieved);
             }
             catch (Exception ex)
@@ -153,6 +154,7 @@ namespace DaldaTro.ViewModels
                      _backendCommunicator.ManualQuarantainData(selectedQuarantainDataList, (uint)ThreatReportList.Count);
                  }).ContinueWith((t) =>
                  {
+                     t.GetAwaiter().GetResult();
                      // Rows are removed on the captured UI context, since an ObservableCollection
                      // bound to the view must be changed on the thread that owns it.
                      foreach (var itemToDelete in selectedQuarantainDataList)
