@@ -272,6 +272,10 @@ namespace DaldaTro.ViewModels
                     _backendCommunicator.ManualUSBQuarantainData(selectedQuarantainDataList, (uint)ThreatReportList.Count);
                 }).ContinueWith((t) =>
                 {
+                    if (t.IsFaulted)
+                    {
+                        throw t.Exception.GetBaseException();
+                    }
                     foreach (var itemToDelete in selectedQuarantainDataList)
                     {
                         if (ThreatReportList.Contains(itemToDelete))
