@@ -231,9 +231,9 @@ namespace DaldaTro.Services.DLLCommunicator
                 StartScanFromUI(oScanStatus, oScanResult, startInfo);
             }
 
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                throw;
             }
         }
 
@@ -247,7 +247,7 @@ namespace DaldaTro.Services.DLLCommunicator
             {
                 System.Diagnostics.Trace.WriteLine("UI: FileCount:" + objData.dwFilesCount.ToString() + ", Detected:" + objData.dwThreatCount.ToString() + ", Percentage:" + objData.iPercentage.ToString() + ":" + objData.csData);
                 // The id of each status message is turned into display text, and the end of a
-                // computer scan is marked by comparing it with SD_SCANNER_END.
+                // computer or USB scan is marked by comparing it with the matching end message.
                 var scanStatus = new ScanStatusEntity
                 {
                     FilesCount = objData.dwFilesCount,
@@ -256,7 +256,7 @@ namespace DaldaTro.Services.DLLCommunicator
                     ScanPath = objData.csData,
                     ThreatCount = objData.dwThreatCount,
                     ScanStatus = GetScanStatusById(objData.iMessageId),
-                    IsCompleted = objData.iMessageId == (int)SD_Message_Info.SD_SCANNER_END
+                    IsCompleted = objData.iMessageId == (int)SD_Message_Info.SD_SCANNER_END || objData.iMessageId == (int)SD_Message_Info.SD_USB_SCANNER_END
                 };
 
                 // The engine invokes this callback, so subscribers receive the event on whatever
@@ -448,9 +448,8 @@ namespace DaldaTro.Services.DLLCommunicator
                 case (int)SD_Message_Info.SD_SCAN_STARTUP:
                     status = "Starting startup scanner";
                     break;
-                // Both the computer and USB end messages map to the same finished text. However,
-                // IsCompleted in the status update is set only for the computer scanner's end
-                // message.
+                // Both the computer and USB end messages map to the same finished text, and both
+                // set IsCompleted in the status update.
                 case (int)SD_Message_Info.SD_SCANNER_END:
                     status = "Scan Finished";
                     break;
