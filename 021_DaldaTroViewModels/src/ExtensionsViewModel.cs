@@ -147,18 +147,18 @@ namespace DaldaTro.ViewModels
             try
             {
                 this.IsDataLoadInProgress = true;
-                // The worker assigns the field directly without notification; the continuation
-                // then sets the property, and because the field already holds that value the
-                // notification may not fire.
-                await Task.Factory.StartNew<ObservableCollection<ExtensionEntity>>(() => this._extensionEntity = this._backendCommunicator.ExcludExtensionDataList()).ContinueWith(t => 
+                // The worker only returns the list; the continuation then sets the property, so
+                // the notification fires.
+                await Task.Factory.StartNew<ObservableCollection<ExtensionEntity>>(() => this._backendCommunicator.ExcludExtensionDataList()).ContinueWith(t => 
                 {
-                    this.ExtensionEntites = this._extensionEntity;
+                    this.ExtensionEntites = t.GetAwaiter().GetResult();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
                 this.IsDataLoadInProgress = false;
                 return;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this._commonPopupDialogFactory.ShowToastMessage(this._resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Warning);
                 return;
             }
             finally {

@@ -142,6 +142,12 @@ public class ViewModelTests : IDisposable
         var reopened = new ExtensionsViewModel(_backend, _events, _popups, _resources);
         Assert.True(Wait.Until(() => reopened.ExtensionEntites != null && reopened.ExtensionEntites.Any(e => e.Extension == name)));
         Assert.DoesNotContain(reopened.ExtensionEntites, e => e.Extension == ".exe");
+
+        // The view learns of a loaded list through its change notification.
+        var announced = false;
+        reopened.PropertyChanged += (_, e) => announced |= e.PropertyName == nameof(ExtensionsViewModel.ExtensionEntites);
+        reopened.InitializeData();
+        Assert.True(Wait.Until(() => announced), "the loaded list is not announced to the view");
     }
 
     [Fact]
