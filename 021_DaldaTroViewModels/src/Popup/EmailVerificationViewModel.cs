@@ -85,8 +85,8 @@ namespace DaldaTro.ViewModels.Popup
             ShowToastMessage("Email sent! Check your inbox.", NotificationIcon.Success);
         }
         /// <summary>
-        /// async void, so callers cannot await the result. A failed ConfirmEmail call throws on the
-        /// UI context because there is no catch here, only the finally that clears IsLoading.
+        /// async void, so callers cannot await the result. A failed ConfirmEmail call is caught and
+        /// shown as an error toast, and the finally clears IsLoading.
         /// </summary>
         public async void HandleVerificationCode(string code)
         {
@@ -112,6 +112,10 @@ namespace DaldaTro.ViewModels.Popup
                 // The dialog closes only when both confirmation and activation succeed. Each
                 // failure leaves it open with a toast.
                 RequestClose?.Invoke(new DialogResult(ButtonResult.OK));
+            }
+            catch (Exception)
+            {
+                ShowToastMessage("Verification failed, please try again", NotificationIcon.Error);
             }
             finally
             {
