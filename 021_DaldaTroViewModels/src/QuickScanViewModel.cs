@@ -667,16 +667,10 @@ namespace DaldaTro.ViewModels
 
         /// <summary>
         /// This CanExecute predicate also sets ApplyScheduleEnable to the opposite of
-        /// IsScheduleSet. When the user is not logged in, it shows a toast and returns true. It
-        /// runs each time the command is re-evaluated, so the toast can appear without any click.
+        /// IsScheduleSet. The login check is made when the command runs.
         /// </summary>
         private bool CanCancelSchedule()
         {
-            if (Utility.IsUserLoggedIn == false)
-            {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Generic_Error_UserNotLoggedIn"), Models.Common.NotificationIcon.Error);
-                return true;
-            }
             if (IsScheduleSet)
             {
                 ApplyScheduleEnable = false;
@@ -696,6 +690,11 @@ namespace DaldaTro.ViewModels
         {
             try
             {
+                if (Utility.IsUserLoggedIn == false)
+                {
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Generic_Error_UserNotLoggedIn"), Models.Common.NotificationIcon.Error);
+                    return;
+                }
                 _backendCommunicator.CancelSchedule();
                 IsScheduleSet = false;
 
