@@ -149,7 +149,8 @@ namespace DaldaTro.ViewModels
             try
             {
 
-                FullScanReportList = new ObservableCollection<FullScanReportEntity>();
+                var targetReportList = new ObservableCollection<FullScanReportEntity>();
+                FullScanReportList = targetReportList;
                 List<FullScanReportEntity> scanHistortReportData = null;
                 // The backend call runs off the UI thread. The continuation adds to the bound
                 // collection on the captured UI context, because WPF views must be changed on the
@@ -158,7 +159,7 @@ namespace DaldaTro.ViewModels
                 {
                     if (scanHistortReportData != null && scanHistortReportData.Any())
                     {
-                        FullScanReportList.AddRange(scanHistortReportData);
+                        targetReportList.AddRange(scanHistortReportData);
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }

@@ -100,8 +100,12 @@ public class ViewModelTests : IDisposable
         ScanAndWait(folder);
 
         var history = new ScanHistoryViewModel(_backend, _events, _popups, _resources);
+        // A visit both navigates to the screen and loads it; each entry is still listed once.
+        history.OnNavigatedTo(null);
         history.OnLoadedCommand.Execute(null);
         Assert.True(Wait.Until(() => history.FullScanReportList.Any(h => h.Path != null && h.Path.StartsWith(folder))), "the scan is not in the history");
+        var listed = _backend.ShowFullScanHistoryList().Count;
+        Assert.False(Wait.Until(() => history.FullScanReportList.Count > listed, 2000), "an entry is listed twice");
 
         var entry = history.FullScanReportList.First(h => h.Path.StartsWith(folder));
         entry.IsSelected = true;
