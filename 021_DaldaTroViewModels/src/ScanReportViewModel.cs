@@ -110,6 +110,7 @@ namespace DaldaTro.ViewModels
             _commonPopupDialogFactory = commonPopupDialogFactory;
             OnLoadedCommand = new DelegateCommand(OnLoaded);
             OnUnLoadedCommand = new DelegateCommand(OnUnLoaded);
+            CleanThreatListCommand = new DelegateCommand(OnCleanThreatList, CanCleanThreatList);
         }
         #endregion
 
@@ -143,8 +144,8 @@ namespace DaldaTro.ViewModels
         }
         #endregion
         /// <summary>
-        /// Runs on both Loaded and OnNavigatedTo. It reads the advanced settings, rebuilds the
-        /// command, copies the backend's threat list, and subscribes to events.
+        /// Runs on both Loaded and OnNavigatedTo. It reads the advanced settings, copies the
+        /// backend's threat list, and subscribes to events.
         /// </summary>
         private void Initialize()
         {
@@ -165,9 +166,6 @@ namespace DaldaTro.ViewModels
                 {
                     IsEnable = true;
                 }
-                    // The command is created again on every Initialize, so a view bound to the
-                    // earlier instance has to pick up the new property value.
-                    CleanThreatListCommand = new DelegateCommand(OnCleanThreatList, CanCleanThreatList);
                 if (_backendCommunicator?.ThreatReportList != null && _backendCommunicator.ThreatReportList.Any())
                 {
                     // Copies the backend's list, so changes made here reach the backend only when
@@ -180,7 +178,8 @@ namespace DaldaTro.ViewModels
                 }
 
                 // Subscriptions are added on every Initialize. Only the report-data subscription
-                // is removed in UnSubscribeEvents.
+                // is removed in UnSubscribeEvents, which runs first so it is never held twice.
+                UnSubscribeEvents();
                 _eventAggregator.GetEvent<ScanningReportDataRecievedEventMessage>().Subscribe(OnScanningReportDataRecieved);
                 _eventAggregator.GetEvent<BoolStatusEventMessage>().Subscribe(OnBoolStatusEventRecieved);
             }
@@ -212,13 +211,14 @@ namespace DaldaTro.ViewModels
                     return;
                 }
                 // The continuation runs even when the quarantine task faults, because no
-                // continuation option limits it. The selected items are then removed anyway and
-                // the fault is not observed.
+                // continuation option limits it. It rethrows that fault first, so nothing is
+                // removed and the error reaches the catch below.
                 await Task.Factory.StartNew(() =>
                 {
                     _backendCommunicator.ManualQuarantainData(selectedQuarantainDataList, (uint)ThreatReportList.Count);
                 }).ContinueWith(t =>
                 {
+                    t.GetAwaiter().GetResult();
                     foreach (var param in selectedQuarantainDataList)
                     {
                         // Contains guards against an item already taken out, for example by a list
