@@ -266,7 +266,15 @@ namespace DaldaTro.ViewModels
 
         private async void OpenSelnerexVpn()
         {
-            GetLoginStatus();
+            try
+            {
+                GetLoginStatus();
+            }
+            catch (Exception ex)
+            {
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+                return;
+            }
             if (!Utility.IsUserLoggedIn)
             {
                 _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Generic_Error_UserNotLoggedIn"), NotificationIcon.Error);
