@@ -68,10 +68,16 @@ namespace DaldaTro.ViewModels.Service
             {
                 // Not awaited: VerifyUser returns true as soon as verification succeeds, while the
                 // welcome and activation dialogs keep running afterwards.
-                ShowEmailWelcomeDialog().ContinueWith(t => ShowUserActivationDialog());
+                ShowWelcomeThenActivation();
                 return true;
             }
             return false;
+        }
+
+        private async void ShowWelcomeThenActivation()
+        {
+            await ShowEmailWelcomeDialog();
+            await ShowUserActivationDialog();
         }
 
         public async Task ShowUserActivationMessage()
