@@ -1149,19 +1149,27 @@ namespace DaldaTro.ViewModels
         /// <summary>
         /// Appends each picked file to the path text followed by ';'. The setter lower-cases the
         /// text, so the box shows, for example, "c:\a.exe;c:\b.exe;". Paths already in the box are
-        /// kept, while SelectedFileArray holds only the latest pick.
+        /// kept, and SelectedFileArray keeps the earlier picks along with the latest one.
         /// </summary>
         private void SelectScanByNameFileFolderForScan()
         {
             try
             {
-                SelectedFileArray = _commonPopupDialogFactory.OpenMultipleFileDialog();
-                // Throws on a null result. The catch below turns that into an error toast.
-                if (SelectedFileArray.Count > 0)
+                var picked = _commonPopupDialogFactory.OpenMultipleFileDialog();
+                if (!string.IsNullOrEmpty(ScanByNameFileFolderPath) && SelectedFileArray != null)
                 {
-                    for (int i = 0; i < SelectedFileArray.Count; i++)
+                    SelectedFileArray = SelectedFileArray.Concat(picked).ToList();
+                }
+                else
+                {
+                    SelectedFileArray = picked;
+                }
+                // Throws on a null result. The catch below turns that into an error toast.
+                if (picked.Count > 0)
+                {
+                    for (int i = 0; i < picked.Count; i++)
                     {
-                        ScanByNameFileFolderPath = ScanByNameFileFolderPath +_selectedFileArray[i] + ";";
+                        ScanByNameFileFolderPath = ScanByNameFileFolderPath + picked[i] + ";";
                     }
                 }
             }
@@ -1309,11 +1317,15 @@ namespace DaldaTro.ViewModels
         }
 
         /// <summary>
-        /// Works on a copy of the list, and throws if the scan-by-name list failed to load and is
-        /// still null.
+        /// Works on a copy of the list, and does nothing if the scan-by-name list failed to load
+        /// and is still null.
         /// </summary>
         private void OnMenunavigate()
         {
+            if (ScanByNameEntites == null)
+            {
+                return;
+            }
             foreach (var item in ScanByNameEntites.ToList())
             {
                 item.IsSelected = false;
