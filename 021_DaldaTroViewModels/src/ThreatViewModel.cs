@@ -356,7 +356,7 @@ namespace DaldaTro.ViewModels
                      return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
                  }).ContinueWith(t =>
                  {
-                     ThreatFileList = _tempQuarantainDataList;
+                     ThreatFileList = t.GetAwaiter().GetResult();
                  }, TaskScheduler.FromCurrentSynchronizationContext());
 
                 IsDataLoadInProgress = false;
@@ -380,6 +380,7 @@ namespace DaldaTro.ViewModels
             catch (Exception ex)
             {
                 var msg = ex.Message;
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), msg, NotificationIcon.Error);
             }
             finally
             {
@@ -472,6 +473,7 @@ namespace DaldaTro.ViewModels
                     return _resultOfProcessedIndexes = _backendCommunicator.RecoverExcludeDeleteQuarantainData(selectedQuarantainDataList, action);
                 }).ContinueWith(t =>
                 {
+                    t.GetAwaiter().GetResult();
                     if (_resultOfProcessedIndexes.Count != 0)
                     {
                         // Rows are matched by their Index value, not by their position in the
@@ -719,8 +721,12 @@ namespace DaldaTro.ViewModels
                     return _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList);
                 }).ContinueWith(t =>
                 {
-                    // All selected rows are removed from the list whatever the backend call
-                    // returned, since its result is not checked.
+                    if (!t.GetAwaiter().GetResult())
+                    {
+                        return;
+                    }
+                    // All selected rows are removed from the list once the backend call
+                    // reports success.
                     var threatRemovedFromList = ExcludeDataList.Where(tf => tf.IsSelected).ToList();
                     if (threatRemovedFromList != null && threatRemovedFromList.Any())
                     {
