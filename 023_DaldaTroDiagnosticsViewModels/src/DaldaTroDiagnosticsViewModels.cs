@@ -247,9 +247,14 @@ namespace DaldaTro.Diagnostics.ViewModels
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    // Reading t.Result rethrows any exception from the save task, wrapped in an
-                    // AggregateException.
-                    if(t.Result.Length > 0)
+                    // A failed save shows its error instead of reading t.Result, which would
+                    // rethrow it.
+                    if (t.IsFaulted)
+                    {
+                        _commonPopupDialogFactory.ShowModalMessage(_resourceManager.GetResourceValue("Generic_Error_Title"),
+                         t.Exception.GetBaseException().Message, NotificationIcon.Error);
+                    }
+                    else if(t.Result != null && t.Result.Length > 0)
                     {
                         _messageboxViewModel.InitializeData("Report has been saved", t.Result);
 
