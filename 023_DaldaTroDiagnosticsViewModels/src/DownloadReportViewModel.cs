@@ -132,7 +132,7 @@ namespace DaldaTro.Diagnostics.ViewModels
                 _regionManager.RequestNavigate("MainContentRegion", "UCDownloadingLoader");
               
                 // Exceptions thrown inside the task are not caught by the surrounding try; they
-                // surface only when t.Result is read in the continuation.
+                // surface through the task's status in the continuation.
                 Task.Run(() => CollectAndSendLog.GenrateAndSaveLog()).
                        ContinueWith(t =>
                        {
@@ -142,7 +142,7 @@ namespace DaldaTro.Diagnostics.ViewModels
                            {
                                // A non-empty result is treated as the saved report path; an empty
                                // string means generation failed.
-                               if (t.Result.Length > 0)
+                               if (t.Status == TaskStatus.RanToCompletion && !string.IsNullOrEmpty(t.Result))
                                {
 
                                    navigationParameters.Add("path", t.Result);
