@@ -117,18 +117,19 @@ namespace DaldaTro.Diagnostics.ViewModels
             var msgtitle = "Report send successfully.";
             
             // Log collection and sending run on a pool thread so the UI stays responsive; the
-            // continuation runs whatever the task's outcome, because t is never inspected.
+            // continuation runs whatever the task's outcome and reports success or failure.
             System.Threading.Tasks.Task.Run(() =>
             {               
                 return DaldaTro.Diagnostics.Models.Diagnostic.CollectAndSendLog.GenrateAndSendLog(msgtxt);
             }).ContinueWith(t =>
             {
+                var sent = t.Status == System.Threading.Tasks.TaskStatus.RanToCompletion && t.Result == "Report Sent Successfully !!!";
                
                 // The message box and the busy flag are bound to the UI, so they are updated on
                 // the dispatcher thread.
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    _messageboxViewModel.InitializeData(msgtitle, string.Empty);
+                    _messageboxViewModel.InitializeData(sent ? msgtitle : "Report could not be sent.", string.Empty);
                     var dialog = new CommonPopupDialogMessage
                     {
                         DialogRegion = "Messagebox",
