@@ -96,7 +96,7 @@ namespace ZenneBex.Executable
                 Container.Resolve<DeeplinkHandlerService>().HandleDeepLinkUI(link);
             }
 
-            base.HandleDeepLink(link);
+            base.HandleDeepLinkServer(link);
         }
     }
 }
