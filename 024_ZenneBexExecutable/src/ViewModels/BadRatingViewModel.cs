@@ -189,6 +189,7 @@ namespace ZenneBex.Executable.ViewModels
             Check.NotNull(navigationContext, "navigationContext");
             Rating = navigationContext.Parameters.GetOrDefault<int>("Rating");
             Question = navigationContext.Parameters.GetOrDefault<BadRatingQuestionModel>("Question");
+            SurveyId = navigationContext.Parameters.GetOrDefault<string>("SurveyId");
             IsSubmitEnabled = false;
             LastQuestionText = null;
             IsLastTextQuestion = false;
@@ -303,7 +304,8 @@ namespace ZenneBex.Executable.ViewModels
             NavigationParameters parameters2 = new NavigationParameters
             {
                 { "Rating", Rating },
-                { "Question", question }
+                { "Question", question },
+                { "SurveyId", SurveyId }
             };
             NavigateTo<BadRatingView>(parameters2);
         }
