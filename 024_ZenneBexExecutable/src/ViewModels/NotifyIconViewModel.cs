@@ -67,9 +67,8 @@ namespace ZenneBex.Executable.ViewModels
         {
             get
             {
-                // Created lazily on first read, usually by the view binding. OnSystemNotification
-                // uses the field directly, so a notification that arrives before anything has read
-                // this property would hit a null field.
+                // Created lazily on first read, usually by the view binding or by
+                // OnSystemNotification.
                 return showBalloonInteractionRequest ?? (showBalloonInteractionRequest = new InteractionRequest<Notification>());
             }
         }
@@ -366,7 +365,7 @@ namespace ZenneBex.Executable.ViewModels
 
         private void OnSystemNotification(Notification d)
         {
-            showBalloonInteractionRequest.Raise(d);
+            ((InteractionRequest<Notification>)ShowBalloonInteractionRequest).Raise(d);
         }
 
         public void Dispose()
