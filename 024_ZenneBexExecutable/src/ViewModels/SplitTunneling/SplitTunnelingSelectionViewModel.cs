@@ -52,6 +52,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
         private ObservableCollection<SplitTunnelingSelectionItem> _selectedItems;
         private List<SplitTunnelingSelectionItem> _defaultSelectedItems;
         private bool _isDomainDeleted;
+        private int _loadVersion;
 
         public SplitTunnelingSelectionViewModel(IUserSettingsService userSettingsService, IReconnectService reconnectService)
             : base(reconnectService)
@@ -327,6 +328,7 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
         /// </summary>
         private async void LoadItemsAsync()
         {
+            var version = ++_loadVersion;
             try
             {
                 // Route mode lists only the "add website" entry; apps are not listed here and no
@@ -345,7 +347,8 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
 
                 // Holds every installed app found, including those already selected, so
                 // RefreshItems can rebuild the list without enumerating again.
-                _defaultSelectedItems = new List<SplitTunnelingSelectionItem>();
+                var defaultItems = new List<SplitTunnelingSelectionItem>();
+                _defaultSelectedItems = defaultItems;
                 // Apps already selected are hidden from the pick list by Name, not Key, so two
                 // apps with the same name hide each other.
                 var selectedNames = SelectedItems
@@ -358,11 +361,16 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
                 // all of them have arrived.
                 await foreach (var app in AppsAsync())
                 {
-                    _defaultSelectedItems.Add(app);
+                    defaultItems.Add(app);
                     if (!selectedNames.Contains(app.Name))
                     {
                         selectedItems.Add(app);
                     }
+                }
+
+                if (version != _loadVersion)
+                {
+                    return;
                 }
 
                 var excludedView = new ObservableCollection<SplitTunnelingSelectionItem>(selectedItems.OrderBy(x => x.Name));
@@ -375,11 +383,17 @@ namespace ZenneBex.Executable.ViewModels.SplitTunneling
             {
                 // _defaultSelectedItems is empty or partial here, so RefreshItems will enumerate
                 // again on its next call.
-                _defaultSelectedItems.Clear();
+                if (version == _loadVersion)
+                {
+                    _defaultSelectedItems.Clear();
+                }
             }
             finally
             {
-                IsReady = true;
+                if (version == _loadVersion)
+                {
+                    IsReady = true;
+                }
             }
         }
 
