@@ -163,10 +163,10 @@ namespace Vpn.Client.Interface.Behavior
             // month "12" and year "25".
             var digits = Regex.Split(date.Replace("/", string.Empty), @"(^\d{2})");
 
-            // A single digit does not match the capture, so digits[1] holds it and there is no
-            // digits[2]. This line relies on the split giving three parts.
-            var month = digits[1].Trim();
-            var year = digits[2].Trim();
+            // A single digit or empty text does not match the capture, so the split gives one part
+            // that holds it as the month, with no year.
+            var month = (digits.Length > 1 ? digits[1] : digits[0]).Trim();
+            var year = digits.Length > 2 ? digits[2].Trim() : string.Empty;
 
             // A part longer than two digits falls back to the last good value, which caps the
             // month and the year at two digits each.
