@@ -67,10 +67,10 @@ namespace Vpn.Client.Interface.Behavior
                 {
                     _lastGoodCursorLocation = change.Offset + change.AddedLength;
 
-                    // A single character deleted just after a grouping space, such as a backspace
-                    // over the space, also removes the digit before it. Without this, the space
+                    // A single grouping space deleted, such as by a backspace over the space,
+                    // also removes the digit before it. Without this, the space
                     // would be re-inserted and the backspace would appear to do nothing.
-                    if (_lastGoodCursorLocation > 0 && change.RemovedLength == 1 && change.Offset > 0 && _lastGoodDate.Length >= change.Offset && _lastGoodDate[change.Offset - 1] == ' ')
+                    if (_lastGoodCursorLocation > 0 && change.RemovedLength == 1 && change.Offset > 0 && _lastGoodDate.Length > change.Offset && _lastGoodDate[change.Offset] == ' ')
                     {
                         date = date.Remove(change.Offset - 1, 1); 
                         _lastGoodCursorLocation--;
