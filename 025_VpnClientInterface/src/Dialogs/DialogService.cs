@@ -46,9 +46,10 @@ namespace Vpn.Client.Interface.Dialogs
 
             if (_onCloseDialog != null)
             {
-                _onCloseDialog();
-                // Reset after the call so a repeated dismiss does not run the callback twice.
+                var onCloseDialog = _onCloseDialog;
+                // Reset before the call so a repeated dismiss does not run the callback twice.
                 _onCloseDialog = null;
+                onCloseDialog();
             }
         }
     }
