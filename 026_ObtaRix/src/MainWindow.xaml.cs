@@ -141,6 +141,13 @@ namespace ObtaRix
                 // progress.
                 BackgroundWorker loaddll = new BackgroundWorker();
                 loaddll.DoWork += new DoWorkEventHandler(worker_DoWorkloadDLL);
+                loaddll.RunWorkerCompleted += (s, args) =>
+                {
+                    if (args.Error != null)
+                    {
+                        MessageBox.Show(args.Error.Message);
+                    }
+                };
                 loaddll.RunWorkerAsync();
             }
             else
