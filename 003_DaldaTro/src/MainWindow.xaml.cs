@@ -53,7 +53,7 @@ public partial class MainWindow : Window
 
     #region Windows control
     /// <summary>
-    /// Event raised when the minimize button is clicked. Minimizes the window when it is in normal state.
+    /// Event raised when the minimize button is clicked. Minimizes the window when it is in normal or maximized state.
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
@@ -63,7 +63,7 @@ public partial class MainWindow : Window
         {
             this.WindowState = WindowState.Minimized;
         }
-        else if (this.WindowState == WindowState.Minimized)
+        else if (this.WindowState == WindowState.Maximized)
         {
             this.WindowState = WindowState.Minimized;
         }
