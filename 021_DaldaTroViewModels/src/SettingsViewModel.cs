@@ -919,10 +919,14 @@ namespace DaldaTro.ViewModels
                     _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ThreatViewModel_Message_PleaseSelectFolder), NotificationIcon.Warning);
                     return;
                 }
-                // The continuation runs even if the restore task faults, so rows are removed and
-                // the success toast still shows in that case.
-                await Task.Factory.StartNew(() => _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList)).ContinueWith(t =>
+                // A faulted restore rethrows into the catch below; a failed one keeps the rows and
+                // shows no success toast.
+                var recovered = await Task.Factory.StartNew(() => _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList)).ContinueWith(t =>
                 {
+                    if (!t.GetAwaiter().GetResult())
+                    {
+                        return false;
+                    }
                     var items = ExcludeDataList.Where(tf => tf.IsSelected).ToList();
                     if (items != null && items.Any())
                     {
@@ -931,9 +935,13 @@ namespace DaldaTro.ViewModels
                             ExcludeDataList.Remove(item);
                         }
                     }
+                    return true;
                 }, TaskScheduler.FromCurrentSynchronizationContext());
                 IsDataLoadInProgress = false;
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Exclude_folder_Restore_Success"), NotificationIcon.Success);
+                if (recovered)
+                {
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Exclude_folder_Restore_Success"), NotificationIcon.Success);
+                }
             }
             catch (Exception ex)
             {

@@ -512,19 +512,26 @@ namespace DaldaTro.ViewModels
 
         /// <summary>
         /// Replaces ThreatFileList with a fresh backend read; the busy flag is set for the duration
-        /// of the read.
+        /// of the read, and a failed read is shown as an error toast.
         /// </summary>
         public async void Loadlist()
         {
             IsDataLoadInProgress = true;
-            await Task.Factory.StartNew(() =>
+            try
             {
+                await Task.Factory.StartNew(() =>
+                {
 
-                return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
-            }).ContinueWith(t =>
+                    return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
+                }).ContinueWith(t =>
+                {
+                    ThreatFileList = t.GetAwaiter().GetResult();
+                }, TaskScheduler.FromCurrentSynchronizationContext());
+            }
+            catch (Exception ex)
             {
-                ThreatFileList = _tempQuarantainDataList;
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+            }
             IsDataLoadInProgress = false;
         }
 
