@@ -131,7 +131,15 @@ namespace DaldaTro.ViewModels
                 // The flag is cleared before the awaited account creation, so a second load during
                 // that await cannot start another CreateAccount.
                 _isFirstTime = false;                
-                GetLoginStatus();
+                try
+                {
+                    GetLoginStatus();
+                }
+                catch (Exception ex)
+                {
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+                    return;
+                }
 
                 if (!Utility.IsUserLoggedIn)
                 {
