@@ -131,7 +131,15 @@ namespace DaldaTro.ViewModels
                 // The flag is cleared before the awaited account creation, so a second load during
                 // that await cannot start another CreateAccount.
                 _isFirstTime = false;                
-                GetLoginStatus();
+                try
+                {
+                    GetLoginStatus();
+                }
+                catch (Exception ex)
+                {
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+                    return;
+                }
 
                 if (!Utility.IsUserLoggedIn)
                 {
@@ -266,7 +274,15 @@ namespace DaldaTro.ViewModels
 
         private async void OpenSelnerexVpn()
         {
-            GetLoginStatus();
+            try
+            {
+                GetLoginStatus();
+            }
+            catch (Exception ex)
+            {
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+                return;
+            }
             if (!Utility.IsUserLoggedIn)
             {
                 _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Generic_Error_UserNotLoggedIn"), NotificationIcon.Error);

@@ -919,10 +919,14 @@ namespace DaldaTro.ViewModels
                     _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue(ThreatViewModel_Message_PleaseSelectFolder), NotificationIcon.Warning);
                     return;
                 }
-                // The continuation runs even if the restore task faults, so rows are removed and
-                // the success toast still shows in that case.
-                await Task.Factory.StartNew(() => _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList)).ContinueWith(t =>
+                // A faulted restore rethrows into the catch below; a failed one keeps the rows and
+                // shows no success toast.
+                var recovered = await Task.Factory.StartNew(() => _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList)).ContinueWith(t =>
                 {
+                    if (!t.GetAwaiter().GetResult())
+                    {
+                        return false;
+                    }
                     var items = ExcludeDataList.Where(tf => tf.IsSelected).ToList();
                     if (items != null && items.Any())
                     {
@@ -931,9 +935,13 @@ namespace DaldaTro.ViewModels
                             ExcludeDataList.Remove(item);
                         }
                     }
+                    return true;
                 }, TaskScheduler.FromCurrentSynchronizationContext());
                 IsDataLoadInProgress = false;
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Exclude_folder_Restore_Success"), NotificationIcon.Success);
+                if (recovered)
+                {
+                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Validation"), _resourceManager.GetResourceValue("Exclude_folder_Restore_Success"), NotificationIcon.Success);
+                }
             }
             catch (Exception ex)
             {
@@ -1149,19 +1157,27 @@ namespace DaldaTro.ViewModels
         /// <summary>
         /// Appends each picked file to the path text followed by ';'. The setter lower-cases the
         /// text, so the box shows, for example, "c:\a.exe;c:\b.exe;". Paths already in the box are
-        /// kept, while SelectedFileArray holds only the latest pick.
+        /// kept, and SelectedFileArray keeps the earlier picks along with the latest one.
         /// </summary>
         private void SelectScanByNameFileFolderForScan()
         {
             try
             {
-                SelectedFileArray = _commonPopupDialogFactory.OpenMultipleFileDialog();
-                // Throws on a null result. The catch below turns that into an error toast.
-                if (SelectedFileArray.Count > 0)
+                var picked = _commonPopupDialogFactory.OpenMultipleFileDialog();
+                if (!string.IsNullOrEmpty(ScanByNameFileFolderPath) && SelectedFileArray != null)
                 {
-                    for (int i = 0; i < SelectedFileArray.Count; i++)
+                    SelectedFileArray = SelectedFileArray.Concat(picked).ToList();
+                }
+                else
+                {
+                    SelectedFileArray = picked;
+                }
+                // Throws on a null result. The catch below turns that into an error toast.
+                if (picked.Count > 0)
+                {
+                    for (int i = 0; i < picked.Count; i++)
                     {
-                        ScanByNameFileFolderPath = ScanByNameFileFolderPath +_selectedFileArray[i] + ";";
+                        ScanByNameFileFolderPath = ScanByNameFileFolderPath + picked[i] + ";";
                     }
                 }
             }
@@ -1309,11 +1325,15 @@ namespace DaldaTro.ViewModels
         }
 
         /// <summary>
-        /// Works on a copy of the list, and throws if the scan-by-name list failed to load and is
-        /// still null.
+        /// Works on a copy of the list, and does nothing if the scan-by-name list failed to load
+        /// and is still null.
         /// </summary>
         private void OnMenunavigate()
         {
+            if (ScanByNameEntites == null)
+            {
+                return;
+            }
             foreach (var item in ScanByNameEntites.ToList())
             {
                 item.IsSelected = false;

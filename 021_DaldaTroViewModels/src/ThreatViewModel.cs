@@ -356,7 +356,7 @@ namespace DaldaTro.ViewModels
                      return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
                  }).ContinueWith(t =>
                  {
-                     ThreatFileList = _tempQuarantainDataList;
+                     ThreatFileList = t.GetAwaiter().GetResult();
                  }, TaskScheduler.FromCurrentSynchronizationContext());
 
                 IsDataLoadInProgress = false;
@@ -380,6 +380,7 @@ namespace DaldaTro.ViewModels
             catch (Exception ex)
             {
                 var msg = ex.Message;
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), msg, NotificationIcon.Error);
             }
             finally
             {
@@ -472,6 +473,7 @@ namespace DaldaTro.ViewModels
                     return _resultOfProcessedIndexes = _backendCommunicator.RecoverExcludeDeleteQuarantainData(selectedQuarantainDataList, action);
                 }).ContinueWith(t =>
                 {
+                    t.GetAwaiter().GetResult();
                     if (_resultOfProcessedIndexes.Count != 0)
                     {
                         // Rows are matched by their Index value, not by their position in the
@@ -510,19 +512,26 @@ namespace DaldaTro.ViewModels
 
         /// <summary>
         /// Replaces ThreatFileList with a fresh backend read; the busy flag is set for the duration
-        /// of the read.
+        /// of the read, and a failed read is shown as an error toast.
         /// </summary>
         public async void Loadlist()
         {
             IsDataLoadInProgress = true;
-            await Task.Factory.StartNew(() =>
+            try
             {
+                await Task.Factory.StartNew(() =>
+                {
 
-                return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
-            }).ContinueWith(t =>
+                    return _tempQuarantainDataList = _backendCommunicator.GetQuarantainDataList();
+                }).ContinueWith(t =>
+                {
+                    ThreatFileList = t.GetAwaiter().GetResult();
+                }, TaskScheduler.FromCurrentSynchronizationContext());
+            }
+            catch (Exception ex)
             {
-                ThreatFileList = _tempQuarantainDataList;
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+            }
             IsDataLoadInProgress = false;
         }
 
@@ -719,8 +728,12 @@ namespace DaldaTro.ViewModels
                     return _backendCommunicator.RecoverExcludedFolderData(selectedExcludeDataList);
                 }).ContinueWith(t =>
                 {
-                    // All selected rows are removed from the list whatever the backend call
-                    // returned, since its result is not checked.
+                    if (!t.GetAwaiter().GetResult())
+                    {
+                        return;
+                    }
+                    // All selected rows are removed from the list once the backend call
+                    // reports success.
                     var threatRemovedFromList = ExcludeDataList.Where(tf => tf.IsSelected).ToList();
                     if (threatRemovedFromList != null && threatRemovedFromList.Any())
                     {

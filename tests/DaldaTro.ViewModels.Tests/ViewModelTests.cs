@@ -100,8 +100,12 @@ public class ViewModelTests : IDisposable
         ScanAndWait(folder);
 
         var history = new ScanHistoryViewModel(_backend, _events, _popups, _resources);
+        // A visit both navigates to the screen and loads it; each entry is still listed once.
+        history.OnNavigatedTo(null);
         history.OnLoadedCommand.Execute(null);
         Assert.True(Wait.Until(() => history.FullScanReportList.Any(h => h.Path != null && h.Path.StartsWith(folder))), "the scan is not in the history");
+        var listed = _backend.ShowFullScanHistoryList().Count;
+        Assert.False(Wait.Until(() => history.FullScanReportList.Count > listed, 2000), "an entry is listed twice");
 
         var entry = history.FullScanReportList.First(h => h.Path.StartsWith(folder));
         entry.IsSelected = true;
@@ -142,6 +146,12 @@ public class ViewModelTests : IDisposable
         var reopened = new ExtensionsViewModel(_backend, _events, _popups, _resources);
         Assert.True(Wait.Until(() => reopened.ExtensionEntites != null && reopened.ExtensionEntites.Any(e => e.Extension == name)));
         Assert.DoesNotContain(reopened.ExtensionEntites, e => e.Extension == ".exe");
+
+        // The view learns of a loaded list through its change notification.
+        var announced = false;
+        reopened.PropertyChanged += (_, e) => announced |= e.PropertyName == nameof(ExtensionsViewModel.ExtensionEntites);
+        reopened.InitializeData();
+        Assert.True(Wait.Until(() => announced), "the loaded list is not announced to the view");
     }
 
     [Fact]
