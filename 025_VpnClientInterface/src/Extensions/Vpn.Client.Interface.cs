@@ -28,18 +28,18 @@ namespace Vpn.Client.Interface.Extensions
             {
                 return null;
             }
-            T val = null;
+            T found = null;
             int childrenCount = VisualTreeHelper.GetChildrenCount(parent);
             for (int i = 0; i < childrenCount; i++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-                T val2 = child as T;
+                T typedChild = child as T;
                 // Only children that are not T are searched further. A T whose name does not match
                 // is skipped together with its subtree.
-                if (val2 == null)
+                if (typedChild == null)
                 {
-                    val = child.FindChild<T>(childName);
-                    if (val != null)
+                    found = child.FindChild<T>(childName);
+                    if (found != null)
                     {
                         break;
                     }
@@ -47,18 +47,18 @@ namespace Vpn.Client.Interface.Extensions
                 }
                 if (!string.IsNullOrEmpty(childName))
                 {
-                    FrameworkElement val3 = child as FrameworkElement;
-                    if (val3 == null || !(val3.Name == childName))
+                    FrameworkElement element = child as FrameworkElement;
+                    if (element == null || element.Name != childName)
                     {
                         continue;
                     }
-                    val = val2;
+                    found = typedChild;
                     break;
                 }
-                val = val2;
+                found = typedChild;
                 break;
             }
-            return val;
+            return found;
         }
 
         /// <summary>
@@ -112,12 +112,12 @@ namespace Vpn.Client.Interface.Extensions
         /// </summary>
         public static T FindParent<T>(this DependencyObject obj) where T : DependencyObject
         {
-            T val = obj.FindLogicalParent<T>();
-            if (val == null)
+            T parent = obj.FindLogicalParent<T>();
+            if (parent == null)
             {
-                val = obj.FindVisualParent<T>();
+                parent = obj.FindVisualParent<T>();
             }
-            return val;
+            return parent;
         }
 
         /// <summary>
@@ -136,13 +136,13 @@ namespace Vpn.Client.Interface.Extensions
         {
             foreach (object child in LogicalTreeHelper.GetChildren(d))
             {
-                if (child is DependencyObject val)
+                if (child is DependencyObject childObject)
                 {
-                    if (val is T item)
+                    if (childObject is T item)
                     {
                         e.Add(item);
                     }
-                    val.GetLogicalChildCollection(e);
+                    childObject.GetLogicalChildCollection(e);
                 }
             }
         }
@@ -157,8 +157,8 @@ namespace Vpn.Client.Interface.Extensions
         public static void AddModule<TModule>(this IModuleCatalog catalog, params string[] dependsOn)
         {
             Check.NotNull(catalog, "catalog");
-            Type typeFromHandle = typeof(TModule);
-            ModuleInfo moduleInfo = new ModuleInfo(typeFromHandle.Name, typeFromHandle.AssemblyQualifiedName, dependsOn);
+            Type moduleType = typeof(TModule);
+            ModuleInfo moduleInfo = new ModuleInfo(moduleType.Name, moduleType.AssemblyQualifiedName, dependsOn);
             catalog.AddModule(moduleInfo);
         }
     }
@@ -173,8 +173,7 @@ namespace Vpn.Client.Interface.Extensions
             Check.NotNull(navigationService, "navigationService");
             NavigationParameters navigationParameters = new NavigationParameters();
             navigationParameters.Add("Notes", notes);
-            NavigationParameters parameters = navigationParameters;
-            NavigateTo<T>(navigationService, parameters);
+            NavigateTo<T>(navigationService, navigationParameters);
         }
 
         public static void NavigateTo<T>(this INavigationService navigationService, NavigationParameters parameters)
@@ -192,8 +191,7 @@ namespace Vpn.Client.Interface.Extensions
             Check.NotNull(dialogService, "dialogService");
             NavigationParameters navigationParameters = new NavigationParameters();
             navigationParameters.Add("Notes", notes);
-            NavigationParameters parameters = navigationParameters;
-            dialogService.Show<T>(parameters, null);
+            dialogService.Show<T>(navigationParameters, null);
         }
 
         public static T GetOrDefault<T>(this NavigationParameters parameters, string key)
