@@ -219,19 +219,15 @@ namespace ZenneBex.Executable.ViewModels
                         IsBusy = false;
                     }
                 }
-                BadRatingViewModel badRatingViewModel = this;
-                BadRatingQuestionModel? question = Question;
                 // The level counts as a text question when any child is a TextBox, and submit is
                 // enabled only then. Choice levels submit by picking an answer.
-                badRatingViewModel.IsLastTextQuestion = question?.Children?.FirstOrDefault((BadRatingQuestionModel x) => x.Type == QuestionType.TextBox) != null;
+                IsLastTextQuestion = Question?.Children?.FirstOrDefault((BadRatingQuestionModel x) => x.Type == QuestionType.TextBox) != null;
                 IsSubmitEnabled = IsLastTextQuestion;
                 if (IsLastTextQuestion)
                 {
-                    BadRatingViewModel badRatingViewModel2 = this;
-                    BadRatingQuestionModel? question2 = Question;
                     // The title comes from the first child, which need not be the TextBox child
                     // found above.
-                    badRatingViewModel2.ChildrenTitle = question2?.Children?.FirstOrDefault()?.Title;
+                    ChildrenTitle = Question?.Children?.FirstOrDefault()?.Title;
                 }
                 // Falls back to the survey id when no title was found.
                 if (string.IsNullOrEmpty(ChildrenTitle))
@@ -278,14 +274,13 @@ namespace ZenneBex.Executable.ViewModels
         /// </summary>
         private void SubmitAndGoBack(BadRatingQuestionModel question)
         {
-            DynamicBag dynamicBag = new DynamicBag();
-            dynamicBag.Add("SurveyId", SurveyId);
+            DynamicBag parameters = new DynamicBag();
+            parameters.Add("SurveyId", SurveyId);
             // Parent is never null here because answers are built as children of a question. A
             // root question passed here would throw.
-            dynamicBag.Add("SelectedGroupId", question.Parent.Code);
-            dynamicBag.Add("SelectedIndex", question.Index);
-            dynamicBag.Add("SelectedId", question.Code);
-            DynamicBag parameters = dynamicBag;
+            parameters.Add("SelectedGroupId", question.Parent.Code);
+            parameters.Add("SelectedIndex", question.Index);
+            parameters.Add("SelectedId", question.Code);
             UIEventDescription description = new UIEventDescription
             {
                 Action = "Choice",
@@ -301,13 +296,13 @@ namespace ZenneBex.Executable.ViewModels
                 SubmitSurveyResponse(question);
                 return;
             }
-            NavigationParameters parameters2 = new NavigationParameters
+            NavigationParameters navigationParameters = new NavigationParameters
             {
                 { "Rating", Rating },
                 { "Question", question },
                 { "SurveyId", SurveyId }
             };
-            NavigateTo<BadRatingView>(parameters2);
+            NavigateTo<BadRatingView>(navigationParameters);
         }
 
         private void DoSubmit()
@@ -340,39 +335,39 @@ namespace ZenneBex.Executable.ViewModels
         {
             // Survey fields go inside "Context"; connection details are split between that inner
             // bag and the outer event bag.
-            Dictionary<string, object> dictionary = new Dictionary<string, object>
+            Dictionary<string, object> context = new Dictionary<string, object>
             {
                 { "SurveyId", SurveyId },
                 { "Rating", Rating },
                 { "IsLastTextQuestion", isLastTextQuestion }
             };
-            Dictionary<string, object> dictionary2 = new Dictionary<string, object>
+            Dictionary<string, object> eventProperties = new Dictionary<string, object>
             {
                 { "Placement", "2:All" },
-                { "Context", dictionary }
+                { "Context", context }
             };
             if (choices != null)
             {
-                dictionary["Choices"] = choices.ToArray();
+                context["Choices"] = choices.ToArray();
             }
             // Connection fields are added only when a last connection is known.
             // LastConnectionLocation is dereferenced without a check.
             if (_connectionStateInfo.LastConnectionInfo != null)
             {
-                dictionary["ConnectionAttemptId"] = _connectionStateInfo.LastConnectionInfo.LastConnectionAttemptId;
-                dictionary["Address"] = _connectionStateInfo.LastConnectionInfo.LastConnectionLocationAddress;
-                dictionary2["Server"] = _connectionStateInfo.LastConnectionInfo.LastConnectionServerName;
-                dictionary2["Mode"] = _connectionStateInfo.LastConnectionInfo.LastConnectionBackendMode;
-                dictionary2["Location"] = _connectionStateInfo.LastConnectionInfo.LastConnectionLocation.Code;
-                dictionary2["Protocol"] = _connectionStateInfo.LastConnectionInfo.LastConnectionProtocol;
+                context["ConnectionAttemptId"] = _connectionStateInfo.LastConnectionInfo.LastConnectionAttemptId;
+                context["Address"] = _connectionStateInfo.LastConnectionInfo.LastConnectionLocationAddress;
+                eventProperties["Server"] = _connectionStateInfo.LastConnectionInfo.LastConnectionServerName;
+                eventProperties["Mode"] = _connectionStateInfo.LastConnectionInfo.LastConnectionBackendMode;
+                eventProperties["Location"] = _connectionStateInfo.LastConnectionInfo.LastConnectionLocation.Code;
+                eventProperties["Protocol"] = _connectionStateInfo.LastConnectionInfo.LastConnectionProtocol;
             }
             // Added after the inner bag is already in the outer one; this works because the outer
             // bag holds a reference to it, not a copy.
             if (!string.IsNullOrEmpty(LastQuestionText))
             {
-                dictionary.Add("LastQuestionText", LastQuestionText);
+                context.Add("LastQuestionText", LastQuestionText);
             }
-            _eventTracker.Track("ClientSurveyCompleted", dictionary2);
+            _eventTracker.Track("ClientSurveyCompleted", eventProperties);
         }
 
         /// <summary>
