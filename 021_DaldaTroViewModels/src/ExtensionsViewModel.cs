@@ -192,8 +192,8 @@ namespace DaldaTro.ViewModels
                 char ch = '.';
                 // Finds a space at index 1 or later; a space right after the leading dot makes the
                 // entry invalid.
-                int num1 = this.ExtensionStr.IndexOf(' ', 1);
-                int num2 = this.ExtensionStr.Count<char>(c => c == ch);
+                int spaceIndex = this.ExtensionStr.IndexOf(' ', 1);
+                int dotCount = this.ExtensionStr.Count<char>(c => c == ch);
                 // An entry must start with a dot, have at least one character after it and contain
                 // exactly one dot. For example ".log" is accepted, while ".tar.gz", "log" and "."
                 // are all rejected.
@@ -203,7 +203,7 @@ namespace DaldaTro.ViewModels
                     {
                         if (!string.IsNullOrEmpty(this.ExtensionStr.Substring(0, 2)))
                         {
-                            if (num2 == 1 && num1 != 1)
+                            if (dotCount == 1 && spaceIndex != 1)
                             {
                                 // New entries are inserted at the top and only stay in memory;
                                 // they reach the backend when the list is saved or an entry is

@@ -59,8 +59,8 @@ namespace DaldaTro.ViewModels
                 AuthRefreshToken authRefreshToken = this._backendCommunicator.GetRefreshToken();
                 if (authRefreshToken == null || string.IsNullOrWhiteSpace(authRefreshToken.RefreshToken))
                     return;
-                object obj = this.GetURI(this._eliteBackend.DeviceHash(), authRefreshToken.RefreshToken);
-                this.ActivateDeeplink(obj);
+                object deeplinkURI = this.GetURI(this._eliteBackend.DeviceHash(), authRefreshToken.RefreshToken);
+                this.ActivateDeeplink(deeplinkURI);
             }
             catch
             {
