@@ -491,7 +491,7 @@ namespace DaldaTro.Services.DLLCommunicator
                     ScanPath = objData.csData,
                     ThreatCount = objData.dwThreatCount,
                     ScanStatus = GetScanStatusById(objData.iMessageId),
-                    IsCompleted = objData.iMessageId == 230 ? true : false
+                    IsCompleted = objData.iMessageId == (int)E_SCAN_UI_MSG_ID.SCAN_SCANFINISHED
                 };
 
                 _eventAggregator.GetEvent<ScanningDataRecievedEventMessage>().Publish(dataObject);
@@ -816,7 +816,7 @@ namespace DaldaTro.Services.DLLCommunicator
                     FileStatus = objData.szStatus,
                     ElapsedTime = objData.szTimeRemaining,
                     DownloadStatus = fileName,
-                    IsCompleted = iMessageId == 15 ? true : false,
+                    IsCompleted = iMessageId == (int)E_LVUPDATE_MSG_ID.ENUM_DLD_FINISHED,
                     MessageId = iMessageId
                 };
 

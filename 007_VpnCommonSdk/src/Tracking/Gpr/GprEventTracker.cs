@@ -204,7 +204,7 @@ internal sealed class GprEventTracker : IFlushableEventTracker, IDisposable, IAs
 
     private void OnEndpointChanged(object sender, ValueEventArgs<Uri> e)
     {
-        Check.NotNull((object)e.Value, "<param name=\"e\"><see cref=\"P:Foundation.Common.ValueEventArgs`1.Value\" /> is null.</param>");
+        Check.NotNull(e.Value, "<param name=\"e\"><see cref=\"P:Foundation.Common.ValueEventArgs`1.Value\" /> is null.</param>");
         // Keeps the live channel aimed at whichever endpoint the switch currently selects.
         _httpChannel.UpdateBaseAddress(e.Value);
     }
