@@ -68,17 +68,14 @@ namespace Vpn.Client.Services.UnifiedAuthentication
         /// </summary>
         private bool SendCommand(Command command)
         {
+            // While older commands wait in the queue, a new one goes behind them to keep the order.
+            bool hasQueuedCommands;
             lock (m_commandQueue)
             {
-                if (m_commandQueue.Count > 0)
-                {
-                    MessageLogger.Trace($"Added command to queue: {command}");
-                    m_commandQueue.Enqueue(command);
-                    return false;
-                }
+                hasQueuedCommands = m_commandQueue.Count > 0;
             }
 
-            if (!SendCommandInternal(command))
+            if (hasQueuedCommands || !SendCommandInternal(command))
             {
                 MessageLogger.Trace($"Added command to queue: {command}");
                 lock (m_commandQueue)
