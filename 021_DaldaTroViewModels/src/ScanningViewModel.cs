@@ -131,13 +131,8 @@ namespace DaldaTro.ViewModels
                 // The flag is cleared before the awaited account creation, so a second load during
                 // that await cannot start another CreateAccount.
                 _isFirstTime = false;                
-                try
+                if (!TryGetLoginStatus())
                 {
-                    GetLoginStatus();
-                }
-                catch (Exception ex)
-                {
-                    _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
                     return;
                 }
 
@@ -256,6 +251,24 @@ namespace DaldaTro.ViewModels
             Utility.IsUserLoggedIn = _backendCommunicator.IsUserLoggedIn();
         }
 
+        /// <summary>
+        /// For the async void handlers: a failing login query is shown as an error toast and gives
+        /// false, instead of escaping to the UI context.
+        /// </summary>
+        private bool TryGetLoginStatus()
+        {
+            try
+            {
+                GetLoginStatus();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
+                return false;
+            }
+        }
+
         private void ActivateDeeplink(Object deeplinkURI)
         {
             var processInfo = new ProcessStartInfo { FileName = Convert.ToString(deeplinkURI) };
@@ -274,13 +287,8 @@ namespace DaldaTro.ViewModels
 
         private async void OpenSelnerexVpn()
         {
-            try
+            if (!TryGetLoginStatus())
             {
-                GetLoginStatus();
-            }
-            catch (Exception ex)
-            {
-                _commonPopupDialogFactory.ShowToastMessage(_resourceManager.GetResourceValue("Generic_Error_Title"), ex.Message, NotificationIcon.Error);
                 return;
             }
             if (!Utility.IsUserLoggedIn)
