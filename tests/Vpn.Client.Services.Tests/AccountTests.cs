@@ -4,9 +4,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using Foundation.Common.Rpc.Subscription;
 using Foundation.Vpn;
+using Newtonsoft.Json.Linq;
 using Vpn.Client.Services.ApplicationSettings;
 using Vpn.Client.Services.FirstRun;
 using Vpn.Client.Services.Linking;
+using Vpn.Client.Services.Promotion;
 using Vpn.Client.Services.Subscription;
 using Vpn.Client.Services.UserSettings;
 using Vpn.Common.Rpc.Commands;
@@ -56,6 +58,29 @@ namespace Vpn.Client.Services.Tests
             Assert.False(subscription.SubscriptionInfo.IsSignedIn);
             Assert.Equal(DeviceLinkingStatus.NotLinked, settings.LinkingStatus.Value);
             Assert.Equal(string.Empty, settings.UserEmailAddress.Value);
+        }
+
+        /// <summary>
+        /// A campaign with the banner template is offered as the banner only; signing in re-evaluates
+        /// the campaigns for a free user.
+        /// </summary>
+        [Fact]
+        public async Task BannerCampaign_IsShownAsBanner_AndNeverFullScreen()
+        {
+            var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var campaign = new JObject { ["Id"] = "spring", ["TemplateId"] = PromotionPresentationTemplate.Banner, ["EffectiveUnixDate"] = now - 60, ["ExpirationUnixDate"] = now + 3600 };
+            using var services = new ClientServices(configure: x => x["Promotions"]["Promotions"] = new JArray(campaign));
+            var promotions = services.Resolve<IPromotionService>();
+            var fullScreen = 0;
+            promotions.FullPromotionRequested += (_, _) => fullScreen++;
+            using var linking = services.Resolve<LinkingService>();
+            services.Aura.AddAccount("user@example.com", "secret");
+
+            await linking.SignIn("user@example.com", "secret");
+
+            Assert.True(await ClientServices.Eventually(() => promotions.VisibleBanner != null));
+            Assert.Equal("spring", promotions.VisibleBanner.Id);
+            Assert.Equal(0, fullScreen);
         }
 
         [Fact]

@@ -19,7 +19,7 @@ using Promotion = Foundation.Common.Rpc.Promotions.Promotion;
 
 internal class PromotionService : IPromotionService, IDisposable
 {
-    private const string BannerTemplateId = "banner";
+    private const string BannerTemplateId = PromotionPresentationTemplate.Banner;
 
     private static readonly ILogger Log = LogManager.GetCurrentClassLogger();
     private readonly DispatcherTimer timer = new DispatcherTimer();
