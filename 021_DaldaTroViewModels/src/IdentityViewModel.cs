@@ -77,8 +77,8 @@ namespace DaldaTro.ViewModels
         }
 
         /// <summary>
-        /// Async void because navigation callbacks return void; an exception thrown by the status
-        /// call is not caught here.
+        /// Async void because navigation callbacks return void; a status call that throws leaves
+        /// the button and the state as they were.
         /// </summary>
         public async void OnNavigatedTo(NavigationContext navigationContext)
         {
@@ -103,6 +103,9 @@ namespace DaldaTro.ViewModels
                     this.IdentityButtonText = "Activate";
                     this._identityService.State = IdentityState.Activate;
                 }
+            }
+            catch (Exception)
+            {
             }
             finally
             {
