@@ -216,6 +216,12 @@ public class ViewModelTests : IDisposable
 
         Assert.True(Wait.Until(() => forgot.ToastMessage != null && forgot.ToastMessage.Icon == NotificationIcon.Error && !forgot.IsBusy));
         Assert.False(closed);
+
+        // The retry dialog that a failed start sign-in opens (UserLoginService.ShowErrorRetry)
+        // tells of the failure.
+        var error = new ErrorDialogViewModel(new DialogManagerService());
+        error.OnDialogOpened(new Prism.Services.Dialogs.DialogParameters());
+        Assert.Equal(NotificationIcon.Error, error.ToastMessage.Icon);
     }
 
     /// <summary>

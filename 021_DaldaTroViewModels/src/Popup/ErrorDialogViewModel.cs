@@ -86,7 +86,7 @@ namespace DaldaTro.ViewModels.Popup
         {
             _dialogManagerService.RegisterDialog(this);
             // This toast is shown every time the dialog opens, whatever error caused it.
-            ShowToastMessage("Account verified", NotificationIcon.Success);
+            ShowToastMessage("Something went wrong, try again later", NotificationIcon.Error);
         }
 
         public void ShowToastMessage(string title, NotificationIcon notificationIcon)
