@@ -249,6 +249,13 @@ public class ViewModelTests : IDisposable
         verification.HandleVerificationCode(received);
         Assert.True(Wait.Until(() => verification.ToastMessage.Title == "Invalid code" && !verification.IsLoading));
         Assert.False(closed);
+
+        // The account service refuses to send the code again, in both code dialogs.
+        verification.ResendCodeCommand.Execute(null);
+        Assert.Equal(NotificationIcon.Error, verification.ToastMessage.Icon);
+        var checkEmail = new CheckEmailViewModel(elite, logins, _resources, dialogs);
+        checkEmail.ResendCodeCommand.Execute(null);
+        Assert.Equal(NotificationIcon.Error, checkEmail.ToastMessage.Icon);
     }
 
     [Fact]

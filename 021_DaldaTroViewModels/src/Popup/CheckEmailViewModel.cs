@@ -137,11 +137,19 @@ namespace DaldaTro.ViewModels.Popup
 
         private void ResendCode()
         {
-            // Runs synchronously on the UI thread, and the toast is shown whatever the backend
-            // returns.
-            _eliteBackend.ActivateByEmail(UserEmail);
-            ShowToastMessage("Verification code sent again, check your inbox",
-                NotificationIcon.Success);
+            // Runs synchronously on the UI thread; the success toast needs the backend's yes.
+            try
+            {
+                if (_eliteBackend.ActivateByEmail(UserEmail))
+                {
+                    ShowToastMessage("Verification code sent again, check your inbox", NotificationIcon.Success);
+                    return;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            ShowToastMessage("Verification code couldn't be sent, try again later", NotificationIcon.Error);
         }
     }
 }

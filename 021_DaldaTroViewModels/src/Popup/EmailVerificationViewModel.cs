@@ -141,13 +141,23 @@ namespace DaldaTro.ViewModels.Popup
         }
 
         /// <summary>
-        /// Runs synchronously on the UI thread, and its result is ignored. The success toast is
-        /// shown whether or not the send worked.
+        /// Runs synchronously on the UI thread. The success toast is shown only when the backend
+        /// sent the code; a refused or failed send shows an error.
         /// </summary>
         private void ResendCode()
         {
-            _eliteBackend.ActivateByEmail(UserEmail);
-            ShowToastMessage("Verification code sent again, check your inbox", NotificationIcon.Success);
+            try
+            {
+                if (_eliteBackend.ActivateByEmail(UserEmail))
+                {
+                    ShowToastMessage("Verification code sent again, check your inbox", NotificationIcon.Success);
+                    return;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            ShowToastMessage("Verification code couldn't be sent, try again later", NotificationIcon.Error);
         }
 
     }
